@@ -1,0 +1,93 @@
+using System.Xml.Linq;
+using Util;
+using System.Windows;
+
+namespace DataModel
+{
+    /// <summary>
+    /// Base for point and line loads: two load components and their XML form.
+    /// </summary>
+    public class Last : Model, IOblatoSaveElement {
+        // < summary >
+        // Load in x - direction
+        // </ summary >
+        private double mDx;
+
+
+        public double Dx
+        {
+            get { return mDx; }
+            set
+            {
+                // Exact comparison so only real changes raise PropertyChanged; both components
+                // default to 0.
+                if (mDx != value)
+                {
+                    mDx = value;
+                    OnPropertyChanged("Dx", value);
+                }
+            }
+        }
+
+        // < summary >
+        // Load in z - direction
+        // </ summary >
+        private double mDz;
+
+        public double Dz
+        {
+            get { return mDz; }
+            set
+            {
+                if (mDz != value)
+                {
+                    mDz = value;
+                    OnPropertyChanged("Dz", value);
+                }
+            }
+        }
+
+
+        // < summary >
+        // Indicates whether any load was specified
+        // </ summary >
+        public bool HasLoad
+        {
+            get
+            {
+                // A load counts as present when either component is nonzero; -0.0 compares equal
+                // to 0 and so counts as no load.
+                return (mDx != 0 || mDz != 0);
+            }
+        }
+
+        // < summary >
+        // Resets all load settings
+        // </ summary >
+        public void Reset()
+        {
+            // Writes the fields directly, so no PropertyChanged is raised for the reset.
+            mDx = 0;
+            mDz = 0;
+        }
+
+        /// <summary>
+        /// Element names stay "Dw" for Dx and "Ru" for Dz; they must match DeserializeFromXML and
+        /// existing files.
+        /// </summary>
+        public XElement SerializeToXML() {
+            XElement root = new XElement("Last",
+                new XElement("Dw", (mDx).ToString(Globals.CurrentCulture)),
+                new XElement("Ru", (mDz).ToString(Globals.CurrentCulture)));
+            return root;
+        }   // end of SerializeToXML
+
+        public void DeserializeFromXML(XElement root) {
+            // Parsing uses the same culture as writing; a file written under a different decimal
+            // separator will not parse or parses wrongly.
+            Dx = double.Parse(root.Element("Dw").Value, Globals.CurrentCulture);
+            Dz = double.Parse(root.Element("Ru").Value, Globals.CurrentCulture);
+        }    // end of DeserializeFromXML
+    }   // end of Last
+
+}   // end of namespace

@@ -1,0 +1,40 @@
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using Util;
+
+namespace Oblato.UserControls
+{
+    /// <summary>
+    /// Interaction logic for FederSymbol.xaml
+    /// </summary>
+    public partial class FederSymbol : UserControl
+    {
+        public FederSymbol()
+        {
+            InitializeComponent();
+            UpdateScaleTransform();
+            ViewManager.Instance.PropertyChanged += ViewManager_PropertyChanged;
+        }
+        
+        
+        private void ViewManager_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if(e.PropertyName == "CurrentSystemZoomLevel")
+            {
+                UpdateScaleTransform();
+            }
+        }
+
+        /// <summary>
+        /// Counter-scales by the system zoom level so the spring stays the same size on screen. For
+        /// example, zoom 4.0 gives a scale of 0.25.
+        /// </summary>
+        private void UpdateScaleTransform()
+        {
+            ScaleTransform scale = new ScaleTransform(1.0 / ViewManager.Instance.CurrentSystemZoomLevel, 1.0 / ViewManager.Instance.CurrentSystemZoomLevel);
+            this.RenderTransform = scale;
+        }
+    }
+}

@@ -1,0 +1,79 @@
+using DataModel;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using Util;
+
+namespace Oblato.UserControls
+{
+    /// <summary>
+    /// Interaction logic for LagerSymbol.xaml
+    /// </summary>
+    public partial class LagerSymbol : UserControl
+    {
+        Lager mActiveLager;
+        public Lager ActiveLager { get { return mActiveLager; } set {
+
+                // Assigning the same instance does nothing. The old Lager is unsubscribed first,
+                // so it can no longer repaint this symbol. Value must not be null, because it is
+                // subscribed and read right away.
+                if(mActiveLager != value)
+                {
+                    if (mActiveLager != null)
+                    {
+                        mActiveLager.PropertyChanged -= mActiveLager_PropertyChanged;
+                    }
+
+                    mActiveLager = value;
+                    mActiveLager.PropertyChanged += mActiveLager_PropertyChanged;
+
+                    UpdateLayout();
+                }
+            } }
+
+        private void mActiveLager_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            UpdateLayout();
+        }
+
+        public LagerSymbol()
+        {
+            InitializeComponent();
+            UpdateScaleTransform();
+            ViewManager.Instance.PropertyChanged += ViewManager_PropertyChanged;
+        }
+
+
+        private void ViewManager_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if(e.PropertyName == "CurrentSystemZoomLevel")
+            {
+                UpdateScaleTransform();
+            }
+        }
+
+        /// <summary>
+        /// Inverse of the system zoom, for example zoom 0.5 gives a scale of 2.0, so the support
+        /// symbol keeps a constant size on screen.
+        /// </summary>
+        private void UpdateScaleTransform()
+        {
+            ScaleTransform scale = new ScaleTransform(1.0 / ViewManager.Instance.CurrentSystemZoomLevel, 1.0 / ViewManager.Instance.CurrentSystemZoomLevel);
+            this.RenderTransform = scale;
+        }
+
+        /// <summary>
+        /// Dx and Dz each drive one circle. A true value is drawn filled black. A false value is
+        /// drawn white with a gray outline. This only runs once ActiveLager has been set.
+        /// </summary>
+        private void UpdateLayout()
+        {
+            LagerDx.Fill = mActiveLager.Dx ? Brushes.Black : Brushes.White;
+            LagerDz.Fill = mActiveLager.Dz ? Brushes.Black : Brushes.White;
+
+            LagerDx.Stroke = mActiveLager.Dx ? Brushes.Black : Brushes.Gray;
+            LagerDz.Stroke = mActiveLager.Dz ? Brushes.Black : Brushes.Gray;
+        }
+    }
+}
