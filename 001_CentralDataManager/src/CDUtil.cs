@@ -63,7 +63,7 @@ namespace CentralDataManager
                 double val1 = currentValue.As_main;
                 // Compressed bars are stored with a positive area, so the sign is flipped to draw
                 // them below the axis in the chart.
-                if (currentValue.Type == DataModel.BeamCrossSectionProperties.Beambars.gedrueckt)
+                if (currentValue.Type == BeamValueType.OBEN_ZUG)
                 {
                     val1 = -1 * val1;
                 }

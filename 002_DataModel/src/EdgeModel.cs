@@ -9,6 +9,7 @@ using Util;
 using Util.PropertyChanged;
 using NLog;
 using static Util.ExtensionMethods;
+using Point = System.Windows.Point;
 
 namespace DataModel
 {

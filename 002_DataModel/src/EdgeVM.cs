@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
 using Util;
-using Util.Geometry;
 using Util.PropertyChanged;
 
 namespace DataModel
@@ -475,7 +474,7 @@ namespace DataModel
         {
             // Zoom or scale changes only affect positions and sizes; colors and dash patterns are
             // left untouched.
-            if (e.PropertyName == "TotalScaleFactor" || e.PropertyName == "CurrentSystemZoomLevel")
+            if (e.PropertyName == "ScaleFactor" || e.PropertyName == "CurrentSystemZoomLevel")
             {
                 UpdateLayout();
             }

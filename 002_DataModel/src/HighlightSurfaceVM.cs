@@ -2,7 +2,6 @@ using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Media;
 using Util.PropertyChanged;
-using Util.Geometry;
 using Util;
 
 namespace DataModel

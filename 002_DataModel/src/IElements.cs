@@ -20,6 +20,13 @@ namespace DataModel
     }
 
     /// <summary>
+    /// Marker for the elements of the plate model (nodes, edges, surfaces, holes, springs, beams).
+    /// </summary>
+    public interface IPBElement
+    {
+    }
+
+    /// <summary>
     /// interface for an element that is possible to export for OOFEM.
     /// </summary>
     public interface IOOFEMElement

@@ -108,7 +108,7 @@ namespace DataModel
         /// EdgeID.
         /// </summary>
         internal void Delete() {
-            EdgeID = 32;
+            EdgeID = -1;
             Edge = null;
            
         }

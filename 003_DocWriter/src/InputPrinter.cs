@@ -3,10 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using CentralDataManager;
 using DataModel;
-using MigraDoc.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel.Tables;
 using Util;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes;
 
 namespace DocWriter
 {
@@ -284,7 +285,7 @@ namespace DocWriter
                 double dicke = data.Thickness;
                 // The E-modulus comes from the concrete class table by name, not from the surface
                 // itself.
-                BetonKlasse klasse = Betonfestigkeiten.GetConcreteclassByName(data.ConcreteClass);
+                Betonklasse klasse = Betonfestigkeiten.GetConcreteclassByName(data.ConcreteClass);
                 
                 double eModul = klasse.Ecm;
                 TableFactory.AddDataRow(table,
@@ -311,8 +312,8 @@ namespace DocWriter
             TocHelper.AddTocElement(document.LastSection, "Bilder", "GeometrieBilder", HeadingLevel.Heading2);
             foreach (DocImage image in geometryImages)
             {
-                string imagestring = "base64:" + Convert.ToBase64String(image.ImageByteArray);
-                MigraDoc.DocumentObjectModel.Shapes.Image img = document.LastSection.AddImage(imagestring);
+                // Each image needs a name of its own, because the PDF caches images by name.
+                Image img = document.LastSection.AddImage(ImageSource.FromBinary(Guid.NewGuid().ToString(), () => image.ImageByteArray));
 
                 // 0.7272… is 16/22 (for example 15cm/20.625cm): wider images are fixed to 15cm
                 // width, taller ones to 20cm height, so either fits the page text area.

@@ -30,6 +30,9 @@ namespace FELibrary {
                 MessageBox.Show("Leider gab es einen Fehler bei der Netzgenerierung. Bitte versuchen Sie es mit anderen Parametern erneut oder ändern Sie die Eingabegeometrie.", "Fehler bei Netzgenerierung", MessageBoxButton.OK, MessageBoxImage.Error);
                 return false;
             }
+            // Results of an earlier run are dropped only once the new mesh exists.
+            dataManager.Output.LastfallErgebnisse.Clear();
+            dataManager.Output.LFKErgebnisse.Clear();
 
             // run analysis for lastfälle
             foreach (Lastfall lastfall in dataManager.Input.Lastfälle) {
@@ -89,12 +92,9 @@ namespace FELibrary {
             OOFEMResultNew oofemResult = FEConnector.LaunchFEProgram(input, lastfall);
             LastfallResult lastfallErgebnis = new LastfallResult(lastfall);
             lastfallErgebnis.OOFEMResult = oofemResult;
-            // Conversion to FE elements runs before the analyzer is called. The result is
-            // registered first, so the analyzer can find it for this case.
+            // A load case needs no design: its elements are converted here, once.
             lastfallErgebnis.OOFEMToFEElement();
             DataManager.Instance.Output.LastfallErgebnisse.Add(lastfall, lastfallErgebnis);
-            FEAnalyzer analyzer = new FEAnalyzer();
-            analyzer.Analyze(lastfall);
         }
 
         private void CalculateLFK(LastfallKombination lfk) {

@@ -183,7 +183,7 @@ namespace FELibrary
         {
             foreach (EdgeModel edge in DataManager.Instance.Input.UserEdges.ToList())
             {
-                LagerModel currentLager = edge.CurrentLager;
+                Lager currentLager = edge.CurrentLager;
 
                 // Inner vertices are cleared first so a fresh triangulation never keeps vertices
                 // from an earlier run.

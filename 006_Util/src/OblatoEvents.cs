@@ -1,5 +1,7 @@
 namespace Util
 {
+  public delegate void OblatoEventHandler(object sender, OblatoEventArgs e);
+
   /// <summary>
   /// The two corner points of a drag selection; there is no ordering between the first and second
   /// pair.

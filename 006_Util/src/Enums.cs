@@ -1,0 +1,32 @@
+namespace Util
+{
+  // Gleichbedeutende Namen tragen denselben Wert, damit Vergleiche mit beiden Schreibweisen übereinstimmen.
+  public enum NormType { EU, NAD, NAOE, SIA, EC2_0_86, EC2_0_87, EC2_0_88, DIN = NAD, ÖNORM = NAOE }
+
+  public enum LastfallArten { Eigengewicht, Schneelast, Temperatureinwirkung, Sonstige, EigenGewichtKonstant = Eigengewicht }
+
+  public enum LFResultDisplayUnit { nxx, nzz, nxz, n1, n2, fx, fz, ftot }
+
+  public enum LFKResultDisplayUnit
+  {
+    nxx, nzz, nxz, n1, n2, fx, fz, ftot, As_x, As_z, U_sigma,
+    Nxx = nxx, Nxy = nzz, Nxz = nxz, N1 = n1, N2 = n2, Fx = fx, Fz = fz, Ftot = ftot, As = As_x, AsTan = As_z, USigma = U_sigma,
+    SigmaC, fy, Mxy, Mxyz, M11, M22, NIPP, NOPP, V1, V2, Wx, Wy, Gelenkspannung, Auflagerkraefte
+  }
+
+  public enum AxisType { X, Z, z = Z }
+
+  public enum Richtungsbezug { INDIVIDUELL, HORIZONTAL, VERTIKAL }
+
+  public enum FontsizeLevel { Smallest, Small, Medium, Big, Bigger, Biggest, Tiny = Smallest, Normal = Medium }
+
+  public enum BearingVisualizationType { Style, Symbol, GreyDash = Style, Icon = Symbol }
+
+  public enum LoadVisualizationType { Color, Symbol, Vektorpfeile, RedEdge = Color, Lastsymbol = Symbol }
+
+  public enum ResultVisualizationType { Colors, ColorsAndNumbers }
+
+  public enum SupportImageValueDisplayType { Normal }
+
+  public enum OblatoLicenseType { Student, Demo }
+}
