@@ -1,9 +1,7 @@
 using System.Windows;
 using CentralDataManager;
 using DataModel;
-using ImageCreator;
 using Util;
-using Util.ImageCreatorUtil;
 
 namespace DocWriter
 {

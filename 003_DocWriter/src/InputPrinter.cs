@@ -24,7 +24,8 @@ namespace DocWriter
         /// </summary>
         /// <param name="document"></param>
         /// <param name="printElements"></param>
-        public void PrintInput(Document document, bool printElements)
+        /// <param name="printImages">Gibt an, ob die Bilder der Geometrie gedruckt werden</param>
+        public void PrintInput(Document document, bool printElements, bool printImages)
         {
             // The heading is added before the data tables, so every subsection below ends up under
             // this Heading1.
@@ -45,7 +46,10 @@ namespace DocWriter
 
             PrintBalken(document, dataInput);
 
-            PrintImages(document);
+            if (printImages)
+            {
+                PrintImages(document);
+            }
 
             if (printElements)
             {

@@ -3,9 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using CentralDataManager;
 using DataModel;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes;
 using Util;
 
 namespace DocWriter
@@ -230,8 +231,7 @@ namespace DocWriter
             DocImage image = images.Where(img => img.SelectedLastfallLFK == lastfallOrLfk).FirstOrDefault();
             if (image != null)
             {
-                string imagestring = "base64:" + Convert.ToBase64String(image.ImageByteArray);
-                MigraDoc.DocumentObjectModel.Shapes.Image img = document.LastSection.AddImage(imagestring);
+                Image img = document.LastSection.AddImage(ImageSource.FromBinary(Guid.NewGuid().ToString(), () => image.ImageByteArray));
 
                 // Same 16/22 width-to-height cutoff as the geometry images: 15cm wide or 20cm
                 // high.

@@ -1,17 +1,19 @@
 using System;
 using System.Linq;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.Rendering;
-using PdfSharp.Pdf;
-using PdfSharp.Drawing;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.Rendering;
+using PdfSharpCore.Pdf;
+using PdfSharpCore.Drawing;
 using DataModel;
 using CentralDataManager;
 using Util;
-using MigraDoc.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Shapes;
 using System.Reflection;
 using System.IO;
-using MigraDoc.DocumentObjectModel.Fields;
+using MigraDocCore.DocumentObjectModel.Fields;
+using MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes;
+using SixLabors.ImageSharp.PixelFormats;
 
 namespace DocWriter
 {
@@ -54,6 +56,11 @@ namespace DocWriter
 
             bool printTableOfContents = OblatoDocument.Current.PrintToc;
 
+            // MigraDocCore reads images from memory through this source, which has to be set
+            // before the first image is added.
+            if (ImageSource.ImageSourceImpl == null)
+                ImageSource.ImageSourceImpl = new PdfSharpCore.Utils.ImageSharpImageSource<Rgba32>();
+
             // The image counter and the TOC state are static or shared, so they must be reset
             // before each run, or numbering would carry over from the previous document.
             ImageCounter = 1;
@@ -69,7 +76,7 @@ namespace DocWriter
             if (printGeometry)
             {
                 InputPrinter inputPrinter = new InputPrinter();
-                inputPrinter.PrintInput(document, printTriangles);
+                inputPrinter.PrintInput(document, printTriangles, printInputImage);
             }
 
             if (printLoads)
@@ -99,7 +106,7 @@ namespace DocWriter
             // images are lost at render time.
             pdfRenderer.Document = document.Clone(); // ohne das zweite "Document" sind alle Bilder am Ende weg (offenbar Garbage Collection, wenn MemoryStrem am Ende des Scopes zerstört wird)
             pdfRenderer.DocumentRenderer.PrepareDocumentProgress +=
-                new MigraDoc.Rendering.DocumentRenderer.PrepareDocumentProgressEventHandler(DocumentRenderer_PrepareDocumentProgress);
+                new MigraDocCore.Rendering.DocumentRenderer.PrepareDocumentProgressEventHandler(DocumentRenderer_PrepareDocumentProgress);
             // Preparing the layout is needed before PageCount and GetPageInfo can be used.
             pdfRenderer.PrepareRenderPages();
 
@@ -113,7 +120,7 @@ namespace DocWriter
                 Parago.Windows.ProgressDialog.Current.Report(string.Format("Erzeuge Seite {0} von {1}", i, count));
 
                 // Set paper size
-                MigraDoc.Rendering.PageInfo info = pdfRenderer.DocumentRenderer.FormattedDocument.GetPageInfo(i);
+                MigraDocCore.Rendering.PageInfo info = pdfRenderer.DocumentRenderer.FormattedDocument.GetPageInfo(i);
                 pdfPage.Width = info.Width;
                 pdfPage.Height = info.Height;
                 pdfPage.Orientation = info.Orientation;
@@ -171,9 +178,9 @@ namespace DocWriter
                 if (PxLicense.LicenseHandler.LicenseType == OblatoLicenseType.Student ||
                     PxLicense.LicenseHandler.LicenseType == OblatoLicenseType.Demo)
                 {
-                    using (PdfSharp.Pdf.PdfDocument document2 = PdfSharp.Pdf.IO.PdfReader.Open(fileName))
+                    using (PdfSharpCore.Pdf.PdfDocument document2 = PdfSharpCore.Pdf.IO.PdfReader.Open(fileName))
                     {
-                        PdfSharp.Pdf.Security.PdfSecuritySettings securitySettings = document2.SecuritySettings;
+                        PdfSharpCore.Pdf.Security.PdfSecuritySettings securitySettings = document2.SecuritySettings;
                         securitySettings.OwnerPassword = "OWNER_PASSWORD_PLACEHOLDER";
                         securitySettings.PermitFormsFill = false;
                         securitySettings.PermitModifyDocument = false;
@@ -206,7 +213,7 @@ namespace DocWriter
         /// </summary>
         private int lastPercentHack = -1;
 
-        void DocumentRenderer_PrepareDocumentProgress(object sender, MigraDoc.Rendering.DocumentRenderer.PrepareDocumentProgressEventArgs e)
+        void DocumentRenderer_PrepareDocumentProgress(object sender, MigraDocCore.Rendering.DocumentRenderer.PrepareDocumentProgressEventArgs e)
         {
             // Integer division truncates, so 1 of 3 gives 33. A Maximum of 0 would throw a
             // DivideByZeroException.
@@ -293,7 +300,7 @@ namespace DocWriter
         private void DefineStyles(Document document)
         {
             // Get the predefined style Normal.
-            MigraDoc.DocumentObjectModel.Style style = document.Styles["Normal"];
+            MigraDocCore.DocumentObjectModel.Style style = document.Styles["Normal"];
             // Because all styles are derived from Normal, the next line changes the font of the whole document. Or, more exactly, it changes the font of all styles and paragraphs that do not redefine the font.
             style.Font.Name = "Arial";
             // All other styles derive from Normal and inherit this font unless they override it.
@@ -303,7 +310,7 @@ namespace DocWriter
             style.ParagraphFormat.LineSpacingRule = LineSpacingRule.OnePtFive;
 
             // Heading1 to Heading6 are predefined styles with an outline level. Here we modify Heading1.
-            MigraDoc.DocumentObjectModel.Style style1 = document.Styles["Heading1"];
+            MigraDocCore.DocumentObjectModel.Style style1 = document.Styles["Heading1"];
             style1.Font.Name = "Tahoma";
             style1.Font.Size = 14;
             style1.Font.Bold = true;
@@ -312,7 +319,7 @@ namespace DocWriter
             style1.ParagraphFormat.SpaceBefore = 12;
             style1.ParagraphFormat.KeepWithNext = true;
 
-            MigraDoc.DocumentObjectModel.Style style2 = document.Styles["Heading2"];
+            MigraDocCore.DocumentObjectModel.Style style2 = document.Styles["Heading2"];
             style2.Font.Name = "Tahoma";
             style2.Font.Size = 12;
             style2.Font.Bold = true;
@@ -321,7 +328,7 @@ namespace DocWriter
             style2.ParagraphFormat.SpaceAfter = 6;
             style2.ParagraphFormat.KeepWithNext = true;
 
-            MigraDoc.DocumentObjectModel.Style style3 = document.Styles["Heading3"];
+            MigraDocCore.DocumentObjectModel.Style style3 = document.Styles["Heading3"];
             style3.Font.Name = "Tahoma";
             style3.Font.Size = 10;
             style3.Font.Bold = true;
@@ -329,7 +336,7 @@ namespace DocWriter
             style3.ParagraphFormat.SpaceAfter = 6;
             style3.ParagraphFormat.KeepWithNext = true;
 
-            MigraDoc.DocumentObjectModel.Style style4 = document.Styles["Heading4"];
+            MigraDocCore.DocumentObjectModel.Style style4 = document.Styles["Heading4"];
             style4.Font.Name = "Tahoma";
             style4.Font.Size = 10;
             style4.Font.Italic = true;
@@ -343,14 +350,14 @@ namespace DocWriter
             document.Styles["Footer"].ParagraphFormat.AddTabStop("8cm", TabAlignment.Center);
 
             // Create a new style called TOC based on style Normal
-            MigraDoc.DocumentObjectModel.Style stylez = document.Styles.AddStyle("TOC", "Normal");
+            MigraDocCore.DocumentObjectModel.Style stylez = document.Styles.AddStyle("TOC", "Normal");
             // TOC lines use a tab at 20 mm after the heading number and a right tab at 16 cm with
             // dot leaders before the page number.
             stylez.ParagraphFormat.AddTabStop("20mm", TabAlignment.Left, TabLeader.Spaces);
             stylez.ParagraphFormat.AddTabStop("16cm", TabAlignment.Right, TabLeader.Dots);
 
             // Create a new style called Caption based on style Normal
-            MigraDoc.DocumentObjectModel.Style stylezz = document.Styles.AddStyle("Caption", "Normal");
+            MigraDocCore.DocumentObjectModel.Style stylezz = document.Styles.AddStyle("Caption", "Normal");
             stylezz.ParagraphFormat.SpaceBefore = 2;
             stylezz.ParagraphFormat.SpaceAfter = 6;
             stylezz.ParagraphFormat.KeepTogether = true;
@@ -358,7 +365,7 @@ namespace DocWriter
             stylezz.Font.Italic = true;
 
             // Create a new style called TableCenterAlign based on style Normal for the rest of the table content
-            MigraDoc.DocumentObjectModel.Style stylezzzz = document.Styles.AddStyle("TableCellCenterAlign", "Normal");
+            MigraDocCore.DocumentObjectModel.Style stylezzzz = document.Styles.AddStyle("TableCellCenterAlign", "Normal");
             stylezzzz.ParagraphFormat.SpaceBefore = "0.5mm";
             stylezzzz.ParagraphFormat.SpaceAfter = "0.5mm";
             stylezzzz.ParagraphFormat.Alignment = ParagraphAlignment.Center;
@@ -366,10 +373,10 @@ namespace DocWriter
 
             // The left- and right-aligned cell styles derive from the centred style and change
             // only the alignment.
-            MigraDoc.DocumentObjectModel.Style stylezzzzz = document.Styles.AddStyle("TableCellLeftAlign", "TableCellCenterAlign");
+            MigraDocCore.DocumentObjectModel.Style stylezzzzz = document.Styles.AddStyle("TableCellLeftAlign", "TableCellCenterAlign");
             stylezzzzz.ParagraphFormat.Alignment = ParagraphAlignment.Left;
 
-            MigraDoc.DocumentObjectModel.Style stylezzzzzz = document.Styles.AddStyle("TableCellRightAlign", "TableCellCenterAlign");
+            MigraDocCore.DocumentObjectModel.Style stylezzzzzz = document.Styles.AddStyle("TableCellRightAlign", "TableCellCenterAlign");
             stylezzzzzz.ParagraphFormat.Alignment = ParagraphAlignment.Right;
         }
 
@@ -379,9 +386,8 @@ namespace DocWriter
             // sections inherit.
             TOCSection = document.AddSection();
             TOCSection.PageSetup = document.DefaultPageSetup.Clone();
-            // With odd and even headers on, only Primary is filled here, which leaves the
-            // even-page header and footer empty.
-            TOCSection.PageSetup.OddAndEvenPagesHeaderFooter = true;
+            // Only Primary is filled here, so odd and even pages must share it.
+            TOCSection.PageSetup.OddAndEvenPagesHeaderFooter = false;
             TOCSection.PageSetup.StartingNumber = startPageNumber;
 
             // ----- Header -----
@@ -433,8 +439,8 @@ namespace DocWriter
             {
                 buffer = br.ReadBytes((int)stream.Length);
             }
-            // MigraDoc accepts images as a "base64:" string, so no temporary file is needed.
-            string image = "base64:" + Convert.ToBase64String(buffer);
+            // The image is read from memory, so no temporary file is needed.
+            ImageSource.IImageSource image = ImageSource.FromBinary("DocWriter.polly.png", () => buffer);
 
             Table table = TOCSection.Footers.Primary.AddTable();
             table.AddColumn("1cm");

@@ -1,10 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.DocumentObjectModel.Shapes.Charts;
-using MigraDoc.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel.Shapes.Charts;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes;
 using Util;
 
 namespace DocWriter
@@ -20,8 +21,8 @@ namespace DocWriter
 		Document currentDocument;
 
 		/// <summary>
-		/// Set only to true and never reset, so once a run finds a supported node or edge the flags
-		/// stay true for later PrintResults calls on the same instance.
+		/// Whether reaction tables are printed: set when a supported node or edge exists, cleared
+		/// again when printReactions is off.
 		/// </summary>
 		bool nodesWithReactionsExist, edgesWithReactionsExist;
 
@@ -39,6 +40,10 @@ namespace DocWriter
 			// flags to decide whether a heading is printed at all.
 			CheckIfNodereactionsExist();
 			CheckIfEdgereactionsExist();
+			if (!printReactions)
+			{
+				nodesWithReactionsExist = edgesWithReactionsExist = false;
+			}
 
 			TocHelper.AddTocElement(document.LastSection, "Ergebnisse der Bemessung", "Results", HeadingLevel.Heading1);
 			PrintResultsIntro();
@@ -46,8 +51,7 @@ namespace DocWriter
 			// Reactions for every Lastfall and Lastfallkombination
 			foreach (DataModel.Lastfall lf in input.Lastfälle)
 			{
-				// The printReactions and printBeamCharts flags are passed along but never read by
-				// the called methods.
+				// The printBeamCharts flag is passed along but never read by the called methods.
 				PrintLastfallReactions(lf, printEdgeCharts, printBeamCharts);
 			}
 			foreach (DataModel.LastfallKombination lfk in input.LastfallKombinationen)
@@ -138,13 +142,15 @@ namespace DocWriter
 			// Compares by reference against the stored SelectedLastfallLFK, so only images tied to
 			// this exact combination instance are counted.
 			int imgCounter = ImageHandler.DocumentImages.Where(img => (img.ImageType == DocImageType.Print || img.ImageType == DocImageType.Beam) && img.SelectedLastfallLFK == (object)lfk).Count();
-			// A combination gets a heading if it has images or if any support exists anywhere in
-			// the model. The sub-methods then print only the parts that apply.
+			// A combination gets a heading if it has images or if reaction tables are printed for a
+			// support anywhere in the model. The sub-methods then print only the parts that apply.
 			if (imgCounter > 0 || nodesWithReactionsExist || edgesWithReactionsExist)
 			{
 				TocHelper.AddTocElement(currentDocument.LastSection, "Lastfallkombination " + lfk.Name, $"Results LFK {lfk.ID}", HeadingLevel.Heading2);
-				PrintNodeReactions(lfk);
-				PrintEdgeReactions(lfk, printReactionCharts);
+				if (nodesWithReactionsExist)
+					PrintNodeReactions(lfk);
+				if (edgesWithReactionsExist)
+					PrintEdgeReactions(lfk, printReactionCharts);
 				PrintLastfallImages(lfk);
 			}
 		}
@@ -155,8 +161,10 @@ namespace DocWriter
 			if (imgCounter > 0 || nodesWithReactionsExist || edgesWithReactionsExist)
 			{
 				TocHelper.AddTocElement(currentDocument.LastSection, "Lastfall " + lastfall.Name, $"Results Lastfall {lastfall.ID}", HeadingLevel.Heading2);
-				PrintNodeReactions(lastfall);
-				PrintEdgeReactions(lastfall, printReactionCharts);
+				if (nodesWithReactionsExist)
+					PrintNodeReactions(lastfall);
+				if (edgesWithReactionsExist)
+					PrintEdgeReactions(lastfall, printReactionCharts);
 				PrintLastfallImages(lastfall);
 			}
 		}
@@ -191,8 +199,7 @@ namespace DocWriter
 			foreach (DocImage img in lfImages)
 			{
 				// Insert Image
-				string encodedImage = "base64:" + Convert.ToBase64String(img.ImageByteArray);
-				Image image = currentDocument.LastSection.AddImage(encodedImage);
+				Image image = currentDocument.LastSection.AddImage(ImageSource.FromBinary(Guid.NewGuid().ToString(), () => img.ImageByteArray));
 
 				// If the image has more width than heigt, scale by width, else by height
 				if (img.UserDefinedImageRegion.Width / img.UserDefinedImageRegion.Height >= (16.0 / 18))
@@ -208,8 +215,7 @@ namespace DocWriter
 				// Insert Legende
 				if (img.LegendByteArray != null)
 				{
-					string encodedLegend = "base64:" + Convert.ToBase64String(img.LegendByteArray);
-					Image legend = currentDocument.LastSection.AddImage(encodedLegend);
+					Image legend = currentDocument.LastSection.AddImage(ImageSource.FromBinary(Guid.NewGuid().ToString(), () => img.LegendByteArray));
 					// The legend sits below the image and is half its width.
 					legend.Top = ShapePosition.Bottom;
 					legend.Width = "8cm";
@@ -297,18 +303,16 @@ namespace DocWriter
 						V = node.CurrentLager.Dz;
 
 					} else if (node.HasSpring) {
-						// For nodes the spring axes are crossed relative to bearings and edge
-						// springs: H is taken from StiffnessFz and V from StiffnessFx.
-						H = node.Spring.StiffnessFz != 0.0;
-						V = node.Spring.StiffnessFx != 0.0;
+						H = node.Spring.StiffnessFx != 0.0;
+						V = node.Spring.StiffnessFz != 0.0;
 					}
 
 					
 
 					// Reactions are multiplied by 1000 before printing under a kN header. The H
-					// column shows Dof3 and the V column shows Dof4. An axis without support gets
-					// an empty cell.
-					TableFactory.AddDataRow(table, new string[] { node.ID.ToString(), H ? (nodeResult.Dof3.Reaction * 1000).ToString("N2") : "", V ? (nodeResult.Dof4.Reaction * 1000).ToString("N2") : ""});
+					// column shows Dof1 (x) and the V column shows Dof2 (z). An axis without support
+					// gets an empty cell.
+					TableFactory.AddDataRow(table, new string[] { node.ID.ToString(), H ? (nodeResult.Dof1.Reaction * 1000).ToString("N2") : "", V ? (nodeResult.Dof2.Reaction * 1000).ToString("N2") : ""});
 				}
 			}
 
