@@ -7,7 +7,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using Oblato.SelectionHandler;
 using Oblato.ViewModel;
-using Oblato.Util;
 using DataModel;
 using CentralDataManager;
 

@@ -10,7 +10,7 @@ namespace Oblato.UserControls
     /// <summary>
     /// Interaction logic for AddLoadToSelectionWindow.xaml
     /// </summary>
-    public partial class AddLoadToSelectionWindow : Window
+    public partial class AddLoadToSelectionWindow : Window, INotifyPropertyChanged
     {
         private double mDx;
         private double mDz;

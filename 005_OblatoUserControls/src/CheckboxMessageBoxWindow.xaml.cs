@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Controls;
-using Oblato.Util;
 
 
 namespace Oblato.UserControls

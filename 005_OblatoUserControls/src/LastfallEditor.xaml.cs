@@ -1,4 +1,5 @@
 using DataModel;
+using Oblato.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;

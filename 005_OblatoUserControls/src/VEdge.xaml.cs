@@ -72,7 +72,7 @@ namespace Oblato.UserControls
             if (SelectionHandler.SelectionHandler.SelectedObjects.Contains(mViewModel.ParentModel))
             {
                 // The wide transparent stroke is the hit area. Painting it red marks the edge as
-                // selected without changing the thin black VisualLine.
+                // selected without changing the thin VisualLine.
                 this.ClickLine.Stroke = new SolidColorBrush(Colors.Red);
             }
             else

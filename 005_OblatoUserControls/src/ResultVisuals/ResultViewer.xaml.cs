@@ -9,6 +9,7 @@ using CentralDataManager;
 using DataModel;
 using Oblato.Properties;
 using TriangleNet.Geometry;
+using Point = System.Windows.Point;
 using System.Windows.Shapes;
 using System.Windows.Input;
 using Oblato.UserControls.Auflager;
@@ -126,6 +127,12 @@ namespace Oblato.UserControls.ResultVisuals
             // radio button that is currently checked.
             if ((e.PropertyName == "LFKDisplayUnit" && LFKRadio.IsChecked.Value) || e.PropertyName == "LFDisplayUnit" && LFRadio.IsChecked.Value)
             {
+                if (e.PropertyName == "LFDisplayUnit")
+                {
+                    // Colours and legend read LFKDisplayUnit, so the load-case unit is mapped
+                    // onto it first.
+                    VManager.SetLFKDisplayUnit();
+                }
                 UpdateUnit();
                 UpdateHeatmapColors();
                 UpdateLegend();
