@@ -200,7 +200,7 @@ namespace CentralDataManager
                 // Throws if the solver produced no result for this point ID.
                 OOFEMNodeResult result = man.Output.LastfallErgebnisse[lastfall].OOFEMResult.NodeResults[pointID];
                 double value;
-                if (axis == AxisType.z)
+                if (axis == AxisType.X)
                 {
                     value = result.Dof1.Reaction;
                 }
@@ -256,7 +256,7 @@ namespace CentralDataManager
                 int pointID = pointIDs[i];
                 OOFEMNodeResult result = man.Output.LFKErgebnisse[lfk].OOFEMResult.NodeResults[pointID];
                 double value;
-                if (axis == AxisType.z)
+                if (axis == AxisType.X)
                 {
                     value = result.Dof1.Reaction;
                 }
@@ -340,7 +340,7 @@ namespace CentralDataManager
             OOFEMNodeResult result = man.Output.LastfallErgebnisse[lastfall].OOFEMResult.NodeResults[node.ID];
 
             double retval = 0;
-            if (axis == AxisType.z)
+            if (axis == AxisType.X)
             {
                 retval = result.Dof1.Reaction * 1000;
             }
@@ -362,7 +362,7 @@ namespace CentralDataManager
             OOFEMNodeResult result = man.Output.LFKErgebnisse[lfk].OOFEMResult.NodeResults[node.ID];
 
             double retval = 0;
-            if (axis == AxisType.z)
+            if (axis == AxisType.X)
             {
                 retval = result.Dof1.Reaction * 1000;
             }

@@ -39,9 +39,11 @@ namespace DataModel
             {
                 if (mID != value)
                 {
-                    // Changing the ID updates neither the registry nor nextID, and raises no
-                    // notification.
+                    // The registry follows the ID, and nextID stays above every ID in use.
+                    activeLfks.Remove(mID);
                     mID = value;
+                    activeLfks[mID] = this;
+                    if (nextID <= mID) nextID = mID + 1;
                 }
             }
         }
@@ -152,8 +154,6 @@ namespace DataModel
 
         public void DeserializeFromXML(XElement root)
         {
-            // After loading, the registry still holds this instance under the ID from
-            // construction, not under the loaded ID.
             ID = int.Parse(root.Element("ID").Value);
             // backwards compatibility
             if (root.Element("Name") == null)
@@ -192,7 +192,7 @@ namespace DataModel
         public LastfallKombination()
             : base()
         {
-            ID = nextID++;
+            mID = nextID++;
             activeLfks.Add(ID, this);
         }
     }
