@@ -143,6 +143,11 @@ namespace Oblato.UserControls.ResultVisuals
                 var FEResultMin = CurrentFEResult.MinFEElementResult;
 
                 // items changed: MinFilter,  MaxFilter and LFKDisplayUnit
+                // The maximum goes first if the new minimum lies above the old maximum, else the two clamp each other forever.
+                if (Math.Round(FEResultMin.GetValue(VManager.LFKDisplayUnit), 2) > VManager.MaximumFilterValue)
+                {
+                    VManager.MaximumFilterValue = Math.Round(FEResultMax.GetValue(VManager.LFKDisplayUnit), 2);
+                }
                 VManager.MinimumFilterValue = Math.Round(FEResultMin.GetValue(VManager.LFKDisplayUnit), 2);
                 VManager.MaximumFilterValue = Math.Round(FEResultMax.GetValue(VManager.LFKDisplayUnit), 2);
 
