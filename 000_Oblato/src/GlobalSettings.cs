@@ -1,5 +1,4 @@
 using Oblato.Properties;
-using System;
 using System.ComponentModel;
 
 namespace Oblato
@@ -32,17 +31,12 @@ namespace Oblato
         }
 
         [DisplayName("Hintergrundraster [m]")]
-        [Description("Abstand der Linien des Hintergrundrasters (größer als 0).")]
+        [Description("Abstand der Linien des Hintergrundrasters.")]
         public double BackgroundGridSize
         {
             get { return Settings.Default.BackgroundGridSize; }
             set
             {
-                // The property grid shows the exception as an invalid entry.
-                if (value <= 0)
-                {
-                    throw new ArgumentOutOfRangeException(nameof(BackgroundGridSize));
-                }
                 if (Settings.Default.BackgroundGridSize != value)
                 {
                     Settings.Default.BackgroundGridSize = value;

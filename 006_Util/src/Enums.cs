@@ -1,6 +1,6 @@
 namespace Util
 {
-  // Gleichbedeutende Namen tragen denselben Wert, damit Vergleiche mit beiden Schreibweisen übereinstimmen.
+  // Names that mean the same thing share one value, so comparisons with either spelling agree.
   public enum NormType { EU, NAD, NAOE, SIA, EC2_0_86, EC2_0_87, EC2_0_88, DIN = NAD, ÖNORM = NAOE }
 
   public enum LastfallArten { Eigengewicht, Schneelast, Temperatureinwirkung, Sonstige, EigenGewichtKonstant = Eigengewicht }
@@ -14,7 +14,7 @@ namespace Util
     SigmaC, fy, Mxy, Mxyz, M11, M22, NIPP, NOPP, V1, V2, Wx, Wy, Gelenkspannung, Auflagerkraefte
   }
 
-  public enum AxisType { X, Z, z = Z }
+  public enum AxisType { X, Z }
 
   public enum Richtungsbezug { INDIVIDUELL, HORIZONTAL, VERTIKAL }
 

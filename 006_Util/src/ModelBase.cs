@@ -3,7 +3,7 @@ using System.ComponentModel;
 namespace Util.PropertyChanged
 {
   /// <summary>
-  /// Basisklasse aller Modelle mit Änderungsbenachrichtigung.
+  /// Base class of all models that report property changes.
   /// </summary>
   public class ModelBase : INotifyPropertyChanged
   {

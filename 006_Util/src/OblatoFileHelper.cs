@@ -6,7 +6,7 @@ namespace Util.Helpers
   public static class OblatoFileHelper
   {
     /// <summary>
-    /// Eigener Arbeitsordner (Anwendungsdaten des Benutzers + "Oblato"); wird beim ersten Zugriff angelegt.
+    /// Own working folder (the user's application data + "Oblato"); created on first access.
     /// </summary>
     public static string OblatoBasePath
     {

@@ -5,7 +5,7 @@ using System.Collections.Specialized;
 namespace Util.Helpers
 {
   /// <summary>
-  /// Dictionary, das Änderungen über CollectionChanged meldet.
+  /// Dictionary that reports changes through CollectionChanged.
   /// </summary>
   public class ObservableDictionary<TKey, TValue> : IEnumerable<KeyValuePair<TKey, TValue>>, INotifyCollectionChanged
   {

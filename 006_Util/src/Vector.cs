@@ -1,7 +1,7 @@
 namespace Util
 {
   /// <summary>
-  /// Einfacher 2D-Vektor.
+  /// Simple 2D vector.
   /// </summary>
   public class Vector
   {
@@ -20,7 +20,7 @@ namespace Util
 
     public static Vector operator +(Vector a, Vector b) => new Vector(a.X + b.X, a.Y + b.Y);
 
-    // Skalarprodukt
+    // Dot product
     public static double operator *(Vector a, Vector b) => a.X * b.X + a.Y * b.Y;
 
     public static Vector operator *(double s, Vector a) => new Vector(s * a.X, s * a.Y);

@@ -4,7 +4,7 @@ using Util.PropertyChanged;
 namespace Util
 {
   /// <summary>
-  /// Singleton mit dem Anzeigezustand (Maßstab, Zoom, Cursor, Darstellungsarten, Ergebnisfilter).
+  /// Singleton holding the display state (scale, zoom, cursor, visualization types, result filter).
   /// </summary>
   public class ViewManager : ModelBase
   {
@@ -27,7 +27,7 @@ namespace Util
     }
 
     /// <summary>
-    /// Meter nach Pixel.
+    /// Metres to pixels.
     /// </summary>
     public double ScaleFactor { get; } = 50;
 
@@ -36,7 +36,7 @@ namespace Util
     public double MaxZoomLevel { get; } = 10;
 
     /// <summary>
-    /// Verschiebung der Darstellung, damit Koordinaten bis Globals.MinimumSupportedCoordinate sichtbar sind.
+    /// Shift of the drawing, so that coordinates down to Globals.MinimumSupportedCoordinate are visible.
     /// </summary>
     public double VisualTanslateX => -Globals.MinimumSupportedCoordinate * ScaleFactor;
 

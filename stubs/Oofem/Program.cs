@@ -1,5 +1,5 @@
 // Stand-in for the OOFEM 2.4 solver program (OOFEM is not served by any package registry).
-// Written from shared/oofem.md: reads the input FEInputCreator writes, solves the linear
+// It reads the input FEInputCreator writes, solves the linear
 // static problem (plane-stress triangles, springs, 3-D frame beams) and writes the output
 // FEParser reads. Usage: oofem -f <input file>; the first input line is the output path.
 using System;

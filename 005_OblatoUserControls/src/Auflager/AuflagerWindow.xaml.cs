@@ -98,7 +98,7 @@ namespace Oblato.UserControls.Auflager
             // Both dictionaries are keyed by the same point IDs; they are empty while the
             // combination has no results.
             Dictionary<int, double> rx = CDUtil.GetReactionsForEdge(mSelectedEdge, mSelectedLFK, AxisType.X);
-            Dictionary<int, double> rz = CDUtil.GetReactionsForEdge(mSelectedEdge, mSelectedLFK, AxisType.z);
+            Dictionary<int, double> rz = CDUtil.GetReactionsForEdge(mSelectedEdge, mSelectedLFK, AxisType.Z);
             ReactionGrid.ItemsSource = rx.Keys.Select(id => new { Punkt = id, Rx = Math.Round(rx[id], 2), Rz = Math.Round(rz[id], 2) }).ToList();
         }
     }
