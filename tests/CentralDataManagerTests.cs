@@ -108,6 +108,15 @@ namespace Tests
             return r;
         }
 
+        // Nodes at (0, 0) and (2, 0) on mesh vertices 0 and 1 (results 1, 2).
+        static NodeModel[] Ends()
+        {
+            NodeModel a = At(0, 0), b = At(2, 0);
+            a.TriVertex = new Vertex(0, 0) { ID = 0 };
+            b.TriVertex = new Vertex(2, 0) { ID = 1 };
+            return new[] { a, b };
+        }
+
         // Edge 1-2 (2 m) with two inner mesh vertices (IDs 2, 3 -> results 3, 4): interval 2/3 m.
         static EdgeModel Edge(NodeModel a, NodeModel b)
         {
@@ -120,7 +129,8 @@ namespace Tests
         [Fact]
         public void ReactionsAreScaledPerNodeAndPerEdgeLength()
         {
-            NodeModel a = At(0, 0), b = At(2, 0);
+            NodeModel[] ends = Ends();
+            NodeModel a = ends[0], b = ends[1];
             var lf = new Lastfall();
             ResultWithReactions(lf, 0.1, 0.1, 0.2, 0.2, 0.3, 0.3, 0.4, 0.4);
             Assert.Equal(200, CDUtil.GetReactionForNode(b, (object)lf, AxisType.X), 9);
@@ -138,7 +148,8 @@ namespace Tests
         [Fact]
         public void ReactionsFollowTheSupportAxis()
         {
-            NodeModel a = At(0, 0), b = At(2, 0);
+            NodeModel[] ends = Ends();
+            NodeModel a = ends[0], b = ends[1];
             var lf = new Lastfall();
             // Vertical reactions only (Dof2): Z reads them, X stays 0.
             ResultWithReactions(lf, 0, 0.05, 0, 0.05, 0, 0.1, 0, 0.1);

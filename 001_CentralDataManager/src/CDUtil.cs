@@ -208,7 +208,7 @@ namespace CentralDataManager
                 {
                     value = result.Dof2.Reaction;
                 }
-                NodeModel node = NodeModel.GetNodeWithID(pointID);
+                NodeModel node = i == 0 ? edge.StartNode : (i == pointIDs.Count - 1 ? edge.EndNode : null);
                 // Spring points report the reaction force directly, scaled by 1000 only.
                 if (node != null && node.HasSpring)
                 {
@@ -265,7 +265,7 @@ namespace CentralDataManager
                     value = result.Dof2.Reaction;
                 }
 
-                NodeModel node = NodeModel.GetNodeWithID(pointID);
+                NodeModel node = i == 0 ? edge.StartNode : (i == pointIDs.Count - 1 ? edge.EndNode : null);
                 if (node != null && node.HasSpring)
                 { /* Das ist eine Feder. */
                     reactions.Add(pointID, value * 1000);
@@ -296,14 +296,14 @@ namespace CentralDataManager
 
             if(edge != null)
             {
-                ids.Add(edge.StartNode.ID);
+                // Vertex IDs are shifted by one to match the node numbering used in the solver
+                // results.
+                ids.Add(edge.StartNode.TriVertex.ID + 1);
                 foreach (Vertex item in edge.SegmentInnerVertices)
                 {
-                    // Inner vertex IDs are shifted by one to match the node numbering used in the
-                    // solver results.
                     ids.Add(item.ID + 1);
                 }
-                ids.Add(edge.EndNode.ID);
+                ids.Add(edge.EndNode.TriVertex.ID + 1);
             }
 
             return ids;
@@ -335,9 +335,9 @@ namespace CentralDataManager
             {
                 return 0;
             }
-            // Throws if the node ID has no solver result; only nodes with bearing or spring are
-            // expected here.
-            OOFEMNodeResult result = man.Output.LastfallErgebnisse[lastfall].OOFEMResult.NodeResults[node.ID];
+            // Throws if the node's vertex has no solver result; only nodes with bearing or spring
+            // are expected here.
+            OOFEMNodeResult result = man.Output.LastfallErgebnisse[lastfall].OOFEMResult.NodeResults[node.TriVertex.ID + 1];
 
             double retval = 0;
             if (axis == AxisType.X)
@@ -359,7 +359,7 @@ namespace CentralDataManager
             {
                 return 0;
             }
-            OOFEMNodeResult result = man.Output.LFKErgebnisse[lfk].OOFEMResult.NodeResults[node.ID];
+            OOFEMNodeResult result = man.Output.LFKErgebnisse[lfk].OOFEMResult.NodeResults[node.TriVertex.ID + 1];
 
             double retval = 0;
             if (axis == AxisType.X)

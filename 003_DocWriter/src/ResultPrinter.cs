@@ -292,8 +292,8 @@ namespace DocWriter
 				if (node.HasBearing || node.HasSpring)
 				{
 					atLeastOneBearingOrSpringFound = true;
-					// Throws if the solver result has no entry for this node ID.
-					CentralDataManager.OOFEMNodeResult nodeResult = result.NodeResults[node.ID];
+					// Throws if the solver result has no entry for this node's vertex.
+					CentralDataManager.OOFEMNodeResult nodeResult = result.NodeResults[node.TriVertex.ID + 1];
 					bool H = false; // Horizontal Bearing
 					bool V = false; // Vertical Bearing
 
