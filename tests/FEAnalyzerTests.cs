@@ -16,8 +16,8 @@ namespace Tests
             {
                 case "EU": return NormHandler.Instance.GetNorm(NormType.EU, false);
                 case "EUacc": return NormHandler.Instance.GetNorm(NormType.EU, true);
-                case "EC86": return new Norm { Type = NormType.EC2_0_86, Gamma_c = 1.5, Gamma_s = 1.15, Alpha_cc = 1 };
-                default: return new Norm { Type = NormType.EC2_0_88, Gamma_c = 1.5, Gamma_s = 1.15, Alpha_cc = 1 };
+                case "NAOE": return NormHandler.Instance.GetNorm(NormType.NAOE, false);
+                default: return NormHandler.Instance.GetNorm(NormType.NAD, false);
             }
         }
 
@@ -32,9 +32,9 @@ namespace Tests
         [InlineData("EU", false, -2, -2, 0, 0, 0, 0.8, false, false)]
         [InlineData("EU", false, -3, -3, 0, 0, 0, 1.2, false, true)]
         [InlineData("EU", false, -0.005, -0.005, 0, 0, 0, 0, false, false)]
-        [InlineData("EC86", true, 0.02, 0, 0, 0.8, 4, 0, false, false)]
-        [InlineData("EC86", false, 0.02, 0, 0, 0.46, 0, 0, false, false)]
-        [InlineData("EC88", true, 0.02, 0, 0, 0.6, 3, 0, false, false)]
+        [InlineData("NAOE", true, 0.02, 0, 0, 0.8, 4, 0, false, false)]
+        [InlineData("NAOE", false, 0.02, 0, 0, 0.46, 0, 0, false, false)]
+        [InlineData("NAD", true, 0.02, 0, 0, 0.6, 3, 0, false, false)]
         public void DesignOfCombination(string norm, bool minimum, double nxx, double nzz, double nxz,
             double asx, double asz, double uSigma, bool asExceeded, bool sigmaExceeded)
         {

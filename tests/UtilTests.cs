@@ -9,10 +9,9 @@ namespace Tests
 {
     public class UtilTests
     {
-        // Norm values per type and load state; SIA and the EC2 types fall back to the standard (EU) set.
+        // Norm values per type and load state; SIA falls back to the standard (EU) set.
         [Theory]
         [InlineData(NormType.SIA, false, NormType.EU, 1.5, 1.15, 1.0, 0.7155)]
-        [InlineData(NormType.EC2_0_88, true, NormType.EU, 1.2, 1.0, 1.0, 0.7155)]
         [InlineData(NormType.DIN, true, NormType.NAD, 1.3, 1.0, 0.85, 0.7040)]
         [InlineData(NormType.NAOE, false, NormType.NAOE, 1.5, 1.15, 1.0, 0.7590)]
         [InlineData(NormType.ÖNORM, true, NormType.NAOE, 1.3, 1.0, 1.0, 0.6600)]

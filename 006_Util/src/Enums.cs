@@ -1,7 +1,7 @@
 namespace Util
 {
   // Names that mean the same thing share one value, so comparisons with either spelling agree.
-  public enum NormType { EU, NAD, NAOE, SIA, EC2_0_86, EC2_0_87, EC2_0_88, DIN = NAD, ÖNORM = NAOE }
+  public enum NormType { EU, NAD, NAOE, SIA, DIN = NAD, ÖNORM = NAOE, EC2_0_88 = NAD, EC2_0_86 = NAOE, EC2_0_87 = NAOE }
 
   public enum LastfallArten { Eigengewicht, Schneelast, Temperatureinwirkung, Sonstige, EigenGewichtKonstant = Eigengewicht }
 
