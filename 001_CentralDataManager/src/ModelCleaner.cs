@@ -1,5 +1,6 @@
 using DataModel;
 using System;
+using System.Collections.Generic;
 
 namespace CentralDataManager
 {
@@ -44,6 +45,7 @@ namespace CentralDataManager
             DataInput input = DataManager.Instance.Input;
             NodeModel node1 = null;
             NodeModel node2 = null;
+            var declinedPairs = new HashSet<Tuple<NodeModel, NodeModel>>();
 
             // Each merge changes UserNodes, which would break a running foreach, so after every
             // merge the scan starts again from the beginning; the cost is roughly quadratic per
@@ -58,7 +60,7 @@ namespace CentralDataManager
                     {
                         // The threshold is inclusive; with 0.03 two nodes at (0,0) and (0.03,0)
                         // are merged, at (0.031,0) they are not.
-                        if (n1 != n2 && DistanceBetweenPoints(n1.X, n1.Y, n2.X, n2.Y) <= pointDistanceThreshold)
+                        if (n1 != n2 && !declinedPairs.Contains(Tuple.Create(n1, n2)) && DistanceBetweenPoints(n1.X, n1.Y, n2.X, n2.Y) <= pointDistanceThreshold)
                         {
                             node1 = n1;
                             node2 = n2;
@@ -70,11 +72,12 @@ namespace CentralDataManager
                     if (restart) break;
                 }
 
-                // UnifyNodes may decline to merge (nodes joined by an edge), in which case the
-                // same pair is found again and the loop does not end.
+                // UnifyNodes declines to merge nodes joined by an edge; such a pair stays in
+                // UserNodes and is skipped by the following scans.
                 if (restart && node1 != null && node2 != null)
                 {
                     NodeCleaner.UnifyNodes(node1, node2);
+                    if (input.UserNodes.Contains(node1) && input.UserNodes.Contains(node2)) declinedPairs.Add(Tuple.Create(node1, node2));
                 }
             }
         }
