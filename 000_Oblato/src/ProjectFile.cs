@@ -75,22 +75,6 @@ namespace Oblato
             Load(root, "Surfaces", Input.UserSurfaces);
             Load(root, "Holes", Input.Holes);
             Load(root, "Lastfaelle", Input.Lastfälle);
-            // Loads read only the ID of their node, edge or surface; the reference is set here.
-            foreach (Lastfall lastfall in Input.Lastfälle)
-            {
-                foreach (Punktlast load in lastfall.PointLoads)
-                {
-                    load.Node = NodeModel.GetNodeWithID(load.NodeID);
-                }
-                foreach (Linienlast load in lastfall.EdgeLoads)
-                {
-                    load.Edge = EdgeModel.GetEdgeWithID(load.EdgeID);
-                }
-                foreach (Flächenlast load in lastfall.BodyLoads)
-                {
-                    load.Surface = SurfaceModel.GetSurfaceWithID(load.SurfaceID);
-                }
-            }
             Load(root, "Lastfallkombinationen", Input.LastfallKombinationen);
             OblatoDocument.Current.DeserializeFromXML(root.Element("PrintDocument"));
             Load(root, "Images", ImageHandler.DocumentImages);

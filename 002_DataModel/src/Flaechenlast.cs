@@ -21,10 +21,14 @@ namespace DataModel
             get { return mSurfaceID; }
             set 
             {
-                if (mSurfaceID != value)
+                // The ID of a registered surface moves the load onto that surface; any other
+                // number leaves the load as it was.
+                SurfaceModel surface = SurfaceModel.GetSurfaceWithID(value);
+                if (mSurfaceID != value && surface != null)
                 {
                     mSurfaceID = value;
                     OnPropertyChanged("SurfaceID", value);
+                    Surface = surface;
                 }
             }
         }
@@ -62,14 +66,12 @@ namespace DataModel
         public void DeserializeFromXML(XElement root)
         {
             SurfaceID = int.Parse(root.Element("SurfaceID").Value);
-            // An unknown ID leaves Surface null, while SurfaceID keeps the stored value.
-            Surface = SurfaceModel.GetSurfaceWithID(SurfaceID);
             base.DeserializeFromXML(root.Element("Last"));
         }
 
         internal void Delete()
         {
-            SurfaceID = -1;
+            mSurfaceID = -1;
             Surface = null;
         }
     }

@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Xml.Linq;
 using NLog;
@@ -16,8 +17,7 @@ namespace DataModel
     {
 
         /// <summary>
-        /// Id of the loaded edge, kept beside the reference so it can be restored from XML before
-        /// the edge object is resolved.
+        /// Id of the loaded edge, kept in step with the reference.
         /// </summary>
         private int mEdgeID;
         private EdgeModel mEdge;
@@ -28,10 +28,14 @@ namespace DataModel
             get { return mEdgeID; }
             set
             {
-                if (mEdgeID != value)
+                // The ID of a registered edge moves the load onto that edge; any other number
+                // leaves the load as it was.
+                EdgeModel edge = EdgeModel.GetEdgeWithID(value);
+                if (mEdgeID != value && edge != null)
                 {
                     mEdgeID = value;
                     OnPropertyChanged("EdgeID");
+                    Edge = edge;
                 }
             }
         }
@@ -87,19 +91,24 @@ namespace DataModel
         /// </summary>
         public XElement SerializeToXML() {
             XElement root = new XElement("Linienlast", base.SerializeToXML(),
-                new XElement("LinienID", mEdge.ID));
+                new XElement("LinienID", mEdge.ID),
+                new XElement("RichtungsbezugsTyp", _richtungsbezugsTyp.ToString()));
 
             return root;
         }   // end of SerializeToXML
 
         /// <summary>
-        /// Only EdgeID is restored here; the Edge reference stays at whatever the constructor
-        /// picked until something resolves the ID.
+        /// Setting EdgeID resolves the Edge reference, so the edges must be loaded first. A file
+        /// without RichtungsbezugsTyp keeps INDIVIDUELL.
         /// </summary>
         public void DeserializeFromXML(XElement root) {
             // Read edge id first before deserializing the base class. Otherwise the undo redo functionality doesn't work properly.
 
             EdgeID = int.Parse(root.Element("LinienID").Value);
+            if (root.Element("RichtungsbezugsTyp") != null)
+            {
+                RichtungsbezugsTyp = (Richtungsbezug)Enum.Parse(typeof(Richtungsbezug), root.Element("RichtungsbezugsTyp").Value);
+            }
             base.DeserializeFromXML(root.Element("Last"));
         }   // end of DeserializeFromXML
 
@@ -108,7 +117,7 @@ namespace DataModel
         /// EdgeID.
         /// </summary>
         internal void Delete() {
-            EdgeID = -1;
+            mEdgeID = -1;
             Edge = null;
            
         }

@@ -14,8 +14,7 @@ namespace DataModel
     {
 
         /// <summary>
-        /// Id of the loaded node, kept beside the reference so it can be restored from XML before
-        /// the node object is resolved.
+        /// Id of the loaded node, kept in step with the reference.
         /// </summary>
         private int mNodeID;
         private NodeModel mNode;
@@ -25,10 +24,14 @@ namespace DataModel
             get { return mNodeID; }
             set
             {
-                if (mNodeID != value)
+                // The ID of a registered node moves the load onto that node; any other number
+                // leaves the load as it was.
+                NodeModel node = NodeModel.GetNodeWithID(value);
+                if (mNodeID != value && node != null)
                 {
                     mNodeID = value;
                     OnPropertyChanged("NodeID");
+                    Node = node;
                 }
             }
         }
@@ -77,8 +80,7 @@ namespace DataModel
         }   // end of SerializeToXML
 
         /// <summary>
-        /// Only NodeID is restored; the Node reference stays as set by the constructor until
-        /// something resolves the ID.
+        /// Setting NodeID resolves the Node reference, so the nodes must be loaded first.
         /// </summary>
         public void DeserializeFromXML(XElement root) {
             // Read node id first before deserializing the base class. Otherwise the undo redo functionality doesn't work properly.
@@ -91,7 +93,7 @@ namespace DataModel
         /// -1 marks the load as having no node; Node = null alone would keep the old ID.
         /// </summary>
         internal void Delete() {
-            NodeID = -1;
+            mNodeID = -1;
             Node = null;
         }
     }   // end of Punktlast

@@ -286,6 +286,7 @@ namespace DocWriter
                             new XElement("IsFilterEnabled", this.IsFilterEnabled.ToString()),
                             new XElement("MinFilterValue", this.MinFilterValue.ToString(Globals.CurrentCulture)),
                             new XElement("MaxFilterValue", this.MaxFilterValue.ToString(Globals.CurrentCulture)),
+                            new XElement("Axis", this.Axis.ToString()),
                             new XElement("SelectedLastfallLfk", selectedLfkId));
         }
 
@@ -313,6 +314,9 @@ namespace DocWriter
             this.IsFilterEnabled = bool.Parse(root.Element("IsFilterEnabled").Value);
             this.MinFilterValue = double.Parse(root.Element("MinFilterValue").Value, Globals.CurrentCulture);
             this.MaxFilterValue = double.Parse(root.Element("MaxFilterValue").Value, Globals.CurrentCulture);
+            // Older files have no axis; the current value is kept.
+            if (root.Element("Axis") != null)
+                this.Axis = (AxisType)Enum.Parse(typeof(AxisType), root.Element("Axis").Value);
 
             string selectedLfkId = root.Element("SelectedLastfallLfk").Value;
 
