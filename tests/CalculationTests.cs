@@ -78,9 +78,9 @@ namespace Tests
         }
 
         // A 4 m x 2.5 m wall on its bottom edge, drawn after a node was created and deleted, so the
-        // node IDs (2..5) differ from the solver's node numbers (1..4).
-        [Fact]
-        public void WallReactionsAddUpToTheDeadWeightAndTheFactoredSum()
+        // node IDs (2..5) differ from the solver's node numbers (1..4); its dead weight is combined
+        // with the factor 1.35.
+        internal static NodeModel[] Wall()
         {
             ProjectFile.New();
             NodeModel.RemoveNode(new NodeModel().ID);
@@ -90,14 +90,22 @@ namespace Tests
                 input.UserNodes.Add(node);
             for (int i = 0; i < 4; i++)
                 input.UserEdges.Add(new EdgeModel { StartNode = nodes[i], EndNode = nodes[(i + 1) % 4] });
-            EdgeModel bottom = input.UserEdges[0];
-            bottom.CurrentLager = new Lager { Dx = true, Dz = true };
+            input.UserEdges[0].CurrentLager = new Lager { Dx = true, Dz = true };
 
-            Lastfall eigengewicht = input.Lastfälle[0];
             var lfk = new LastfallKombination { Name = "GZT" };
-            lfk.LastfälleMitFaktor.Add(new LastfallMitFaktor { CurrentLastfall = eigengewicht, Sicherheitsfaktor = 1.35 });
+            lfk.LastfälleMitFaktor.Add(new LastfallMitFaktor { CurrentLastfall = input.Lastfälle[0], Sicherheitsfaktor = 1.35 });
             input.LastfallKombinationen.Add(lfk);
+            return nodes;
+        }
 
+        [Fact]
+        public void WallReactionsAddUpToTheDeadWeightAndTheFactoredSum()
+        {
+            NodeModel[] nodes = Wall();
+            DataInput input = DataManager.Instance.Input;
+            EdgeModel bottom = input.UserEdges[0];
+            Lastfall eigengewicht = input.Lastfälle[0];
+            LastfallKombination lfk = input.LastfallKombinationen[0];
             Calculate(0.5);
 
             double deadWeight = 25 * SurfaceModel.MasterBetonDaten.ThicknessInM * 4 * 2.5;

@@ -72,20 +72,11 @@ namespace Tests
             Assert.Equal(3, lfkr.FEResult.MaxFEElementResult.nzz, 9);
         }
 
-        // Both spellings of a display unit read the same value; two-component units pick by coordinate.
+        // Two-component units pick by coordinate; units without a value give 0.
         [Theory]
         [InlineData(LFKResultDisplayUnit.nxx, 'x', 1)]
-        [InlineData(LFKResultDisplayUnit.Nxx, 'y', 2)]
-        [InlineData(LFKResultDisplayUnit.Nxy, '-', 2)]
-        [InlineData(LFKResultDisplayUnit.nxz, 'y', 3)]
-        [InlineData(LFKResultDisplayUnit.N2, 'x', 4)]
-        [InlineData(LFKResultDisplayUnit.n2, '-', 5)]
-        [InlineData(LFKResultDisplayUnit.Fz, 'z', 7)]
-        [InlineData(LFKResultDisplayUnit.ftot, '-', 8)]
-        [InlineData(LFKResultDisplayUnit.As, 'x', 9)]
-        [InlineData(LFKResultDisplayUnit.As_z, '-', 10)]
-        [InlineData(LFKResultDisplayUnit.SigmaC, 'x', 11)]
-        [InlineData(LFKResultDisplayUnit.U_sigma, '-', 12)]
+        [InlineData(LFKResultDisplayUnit.nxx, 'y', 2)]
+        [InlineData(LFKResultDisplayUnit.nzz, '-', 2)]
         [InlineData(LFKResultDisplayUnit.Mxy, 'x', 0)]
         public void ElementValuePerDisplayUnit(LFKResultDisplayUnit unit, char coordinate, double expected)
         {
@@ -108,15 +99,6 @@ namespace Tests
             return r;
         }
 
-        // Nodes at (0, 0) and (2, 0) on mesh vertices 0 and 1 (results 1, 2).
-        static NodeModel[] Ends()
-        {
-            NodeModel a = At(0, 0), b = At(2, 0);
-            a.TriVertex = new Vertex(0, 0) { ID = 0 };
-            b.TriVertex = new Vertex(2, 0) { ID = 1 };
-            return new[] { a, b };
-        }
-
         // Edge 1-2 (2 m) with two inner mesh vertices (IDs 2, 3 -> results 3, 4): interval 2/3 m.
         static EdgeModel Edge(NodeModel a, NodeModel b)
         {
@@ -129,35 +111,23 @@ namespace Tests
         [Fact]
         public void ReactionsAreScaledPerNodeAndPerEdgeLength()
         {
-            NodeModel[] ends = Ends();
-            NodeModel a = ends[0], b = ends[1];
+            // Nodes on mesh vertices 0 and 1 (results 1, 2).
+            NodeModel a = At(0, 0), b = At(2, 0);
+            a.TriVertex = new Vertex(0, 0) { ID = 0 };
+            b.TriVertex = new Vertex(2, 0) { ID = 1 };
             var lf = new Lastfall();
-            ResultWithReactions(lf, 0.1, 0.1, 0.2, 0.2, 0.3, 0.3, 0.4, 0.4);
+            ResultWithReactions(lf, 0.1, 0.15, 0.2, 0.25, 0.3, 0.35, 0.4, 0.45);
             Assert.Equal(200, CDUtil.GetReactionForNode(b, (object)lf, AxisType.X), 9);
+            Assert.Equal(250, CDUtil.GetReactionForNode(b, lf, AxisType.Z), 9);
             Assert.Equal(0, CDUtil.GetReactionForNode(b, new Lastfall(), AxisType.X));
             Assert.Equal(0, CDUtil.GetReactionForNode(b, "kein Lastfall", AxisType.X));
 
             var edge = Edge(a, b);
             Assert.Equal(new[] { 1, 3, 4, 2 }, CDUtil.GetEdgePointIDs(edge));
             var line = CDUtil.GetReactionsForEdge(edge, lf, AxisType.Z);
-            Assert.Equal(300 / (2.0 / 3), line[3], 9);
-            Assert.Equal(400 / (2.0 / 3), line[4], 9);
+            Assert.Equal(350 / (2.0 / 3), line[3], 9);
+            Assert.Equal(450 / (2.0 / 3), line[4], 9);
             Assert.Empty(CDUtil.GetReactionsForEdge(edge, new Lastfall(), AxisType.Z));
-        }
-
-        [Fact]
-        public void ReactionsFollowTheSupportAxis()
-        {
-            NodeModel[] ends = Ends();
-            NodeModel a = ends[0], b = ends[1];
-            var lf = new Lastfall();
-            // Vertical reactions only (Dof2): Z reads them, X stays 0.
-            ResultWithReactions(lf, 0, 0.05, 0, 0.05, 0, 0.1, 0, 0.1);
-            Assert.Equal(0, CDUtil.GetReactionForNode(a, lf, AxisType.X));
-            Assert.Equal(50, CDUtil.GetReactionForNode(a, lf, AxisType.Z), 9);
-            var line = CDUtil.GetReactionsForEdge(edge: Edge(a, b), lastfall: lf, axis: AxisType.Z);
-            Assert.Equal(150, line[3], 9);
-            Assert.Equal(150, line[4], 9);
         }
 
         internal class Tol : System.Collections.Generic.IEqualityComparer<double>

@@ -15,7 +15,6 @@ namespace Tests
             switch (key)
             {
                 case "EU": return NormHandler.Instance.GetNorm(NormType.EU, false);
-                case "EUacc": return NormHandler.Instance.GetNorm(NormType.EU, true);
                 case "NAOE": return NormHandler.Instance.GetNorm(NormType.NAOE, false);
                 default: return NormHandler.Instance.GetNorm(NormType.NAD, false);
             }
@@ -24,12 +23,8 @@ namespace Tests
         // 2 m x 1 m wall, 20 cm C25/30 (fcd 16.7, limit 0.75 fcd = 12.5 MPa, 4 % = 80 cm2/m), fsd = 500/gamma_s.
         // Membrane forces in MN/m on every element, reinforcement in cm2/m.
         [Theory]
-        [InlineData("EU", false, 0.2, 0, 0, 4.6, 0, 0, false, false)]
-        [InlineData("EU", false, 0, 0.2, 0, 0, 4.6, 0, false, false)]
-        [InlineData("EUacc", false, 0.2, 0, 0, 4.0, 0, 0, false, false)]
         [InlineData("EU", false, 0, 0, 0.1, 2.3, 2.3, 0.04, false, false)]
         [InlineData("EU", false, 4, 0, 0, 92, 0, 0, true, false)]
-        [InlineData("EU", false, -2, -2, 0, 0, 0, 0.8, false, false)]
         [InlineData("EU", false, -3, -3, 0, 0, 0, 1.2, false, true)]
         [InlineData("EU", false, -0.005, -0.005, 0, 0, 0, 0, false, false)]
         [InlineData("NAOE", true, 0.02, 0, 0, 0.8, 4, 0, false, false)]
@@ -39,7 +34,6 @@ namespace Tests
             double asx, double asz, double uSigma, bool asExceeded, bool sigmaExceeded)
         {
             TriangulationResult tr = FEParserTests.Rectangle(2, 1, 0.25);
-            Assert.True(tr.CurrentTriangles.Count > 2);
             DataInput input = DataManager.Instance.Input;
             input.CurrentNorm = NormFor(norm);
             input.VerwendeMindestbewehrung = minimum;

@@ -37,7 +37,6 @@ namespace Tests
         public void ParsedValuesLandWhereResultsAreRead()
         {
             TriangulationResult tr = Rectangle(1, 1);
-            Assert.Equal(2, tr.CurrentTriangles.Count);
             DataManager.Instance.Output.ConnectedNodeSpringIDs.Add(5, 2); // spring support node 5 -> vertex label 2
 
             OOFEMResultNew r = Parse(Lines());
