@@ -1,8 +1,15 @@
 using System.Globalization;
+using System.Linq;
+using System.Reflection;
 using System.Windows;
 using System.Xml.Linq;
 using DataModel;
 using DocWriter;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.Rendering;
+using SixLabors.ImageSharp.PixelFormats;
 using Util;
 using Xunit;
 
@@ -74,5 +81,39 @@ namespace Tests
             Assert.Same(lf, back.SelectedLastfallLFK);
             Assert.Equal("Übersicht der Lasten; Lastfall: Wind", back.ImageDescriptionString);
         }
+
+        // OblatoDocWriter.CreateDocument(string, bool) mentions MessageBox, so its steps run here:
+        // the document with styles, header and footer, the intro, the three printers, the rendering.
+        [Fact]
+        public void ReportOfACalculatedWallHasPagesAndItsSupportReactions()
+        {
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            CalculationTests.Wall();
+            CalculationTests.Calculate(0.5);
+            OblatoDocument.Current.Reset();
+            if (ImageSource.ImageSourceImpl == null)
+                ImageSource.ImageSourceImpl = new PdfSharpCore.Utils.ImageSharpImageSource<Rgba32>();
+            var writer = new OblatoDocWriter();
+            var document = (Document)typeof(OblatoDocWriter).GetMethod("CreateDocument", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(writer, new object[] { 1, "", true });
+            typeof(OblatoDocWriter).GetMethod("WriteIntro", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(writer, new object[] { document });
+            new InputPrinter().PrintInput(document, false, false);
+            new LoadPrinter(false).PrintLoads(document);
+            new ResultPrinter().PrintResults(document, true, false, false, false);
+
+            var renderer = new PdfDocumentRenderer(true) { Document = document };
+            renderer.RenderDocument();
+            Assert.True(renderer.PdfDocument.PageCount > 0);
+
+            // Line 1 (4 m) carries the dead weight of 50 kN, and 1.35 times that in the combination;
+            // the tables come per load case and combination, x before z.
+            var rows = document.Sections.Cast<Section>().SelectMany(section => section.Elements.OfType<Table>())
+                .Where(table => Text(table.Rows[0].Cells[0]) == "Linie Nummer").Select(table => table.Rows[1]).ToList();
+            Assert.Equal(4, rows.Count);
+            Assert.Equal(new[] { "1", "4.00", "-12.50" }, new[] { Text(rows[1].Cells[0]), Text(rows[1].Cells[1]), Text(rows[1].Cells[4]) });
+            Assert.Equal(-1.35 * 12.5, double.Parse(Text(rows[3].Cells[4]), CultureInfo.InvariantCulture), 1);
+        }
+
+        // MigraDoc keeps the blanks of a text as elements of their own.
+        static string Text(Cell cell) => string.Concat(((Paragraph)cell.Elements[0]).Elements.Cast<DocumentObject>().Select(e => (e as Text)?.Content ?? " "));
     }
 }
