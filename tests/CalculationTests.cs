@@ -28,6 +28,8 @@ namespace Tests
             Assert.True(Triangulator.Instance.Triangulate(meshSize, meshSize));
             foreach (object lastfallOrLfk in dataManager.Input.Lastfälle.Cast<object>().Concat(dataManager.Input.LastfallKombinationen))
             {
+                Lastfall lastfall = lastfallOrLfk as Lastfall;
+                LastfallKombination lfk = lastfallOrLfk as LastfallKombination;
                 foreach (TriangleElement triangle in dataManager.Output.TriangleResult.CurrentTriangles.Values)
                     triangle.LastDx = 0;
                 foreach (Vertex vertex in Triangulator.Instance.CurrentMesh.Vertices)
@@ -36,10 +38,10 @@ namespace Tests
                 stratifier.StratifyBearings();
                 stratifier.ApplySprings();
                 stratifier.ApplyBeams();
-                if (lastfallOrLfk is Lastfall lastfall)
+                if (lastfall != null)
                     stratifier.StratifyLoads(lastfall);
                 else
-                    stratifier.StratifyLoads((LastfallKombination)lastfallOrLfk);
+                    stratifier.StratifyLoads(lfk);
 
                 string input = Path.Combine(OblatoFileHelper.OblatoBasePath, "oofeminput_test.txt");
                 string output = Path.Combine(OblatoFileHelper.OblatoBasePath, "oofemoutput_test.txt");
@@ -55,15 +57,14 @@ namespace Tests
                 result.CalculateVerformung();
                 result.MultiplyWithThickness();
 
-                if (lastfallOrLfk is Lastfall lf)
+                if (lastfall != null)
                 {
-                    var lastfallResult = new LastfallResult(lf) { OOFEMResult = result };
+                    var lastfallResult = new LastfallResult(lastfall) { OOFEMResult = result };
                     lastfallResult.OOFEMToFEElement();
-                    dataManager.Output.LastfallErgebnisse.Add(lf, lastfallResult);
+                    dataManager.Output.LastfallErgebnisse.Add(lastfall, lastfallResult);
                 }
                 else
                 {
-                    var lfk = (LastfallKombination)lastfallOrLfk;
                     var lfkResult = new LFKResult(lfk);
                     dataManager.Output.LFKErgebnisse.Add(lfk, lfkResult);
                     lfkResult.OOFEMResult = result;
