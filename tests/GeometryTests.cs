@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading.Tasks;
 using CentralDataManager;
 using DataModel;
@@ -32,6 +33,31 @@ namespace Tests
             Assert.Equal(3, input.UserNodes.Count);
             Assert.Equal(new[] { edge }, input.UserEdges);
             Assert.Same(b, edge.EndNode);
+        }
+
+        // A second edge c-b over the surface's edge b-c, with a line load in two load cases, is
+        // kept in b-c's place, so the surface's edges stay in connected order.
+        [Fact]
+        public void MergingADoubleEdgeKeepsTheSurfaceEdgesInOrder()
+        {
+            DataInput input = DataManager.Instance.Input;
+            NodeModel a = At(0, 0), b = At(4, 0), c = At(4, 3), d = At(0, 3);
+            var surface = new SurfaceModel();
+            input.UserSurfaces.Add(surface);
+            foreach (var ends in new[] { new[] { a, b }, new[] { b, c }, new[] { c, d }, new[] { d, a }, new[] { c, b } })
+                input.UserEdges.Add(new EdgeModel { StartNode = ends[0], EndNode = ends[1] });
+            EdgeModel ab = input.UserEdges[0], cd = input.UserEdges[2], da = input.UserEdges[3], cb = input.UserEdges[4];
+            foreach (EdgeModel edge in input.UserEdges.Take(4))
+                surface.SurfaceEdges.Add(edge);
+            foreach (Lastfall lastfall in new[] { new Lastfall(), new Lastfall() })
+            {
+                lastfall.EdgeLoads.Add(new Linienlast { Edge = cb, Dz = 1 });
+                input.Lastfälle.Add(lastfall);
+            }
+
+            new ModelCleaner().CleanInputModel(false, true, false, false);
+
+            Assert.Equal(new[] { ab, cb, cd, da }, surface.SurfaceEdges);
         }
     }
 }

@@ -51,8 +51,8 @@ namespace Tests
             Assert.All(triangles, t => Assert.Equal(t.Centroid.X < 1 ? 5 : 0, t.LastDx));
         }
 
-        // A 4 m x 3 m triangle: its 5 m slope carries 2 kN/m per metre of its length, its corner a
-        // point load.
+        // A 4 m x 3 m triangle: its 5 m slope carries 1 kN/m in x and 2 kN/m in z per metre of its
+        // length, its corner a point load.
         [Fact]
         public void LineLoadOnAnInclinedEdgeAndPointLoadLandOnTheirVertices()
         {
@@ -65,7 +65,7 @@ namespace Tests
                 input.UserEdges.Add(new EdgeModel { StartNode = ends[0], EndNode = ends[1] });
             EdgeModel slope = input.UserEdges[1];
             var lastfall = new Lastfall();
-            lastfall.EdgeLoads.Add(new Linienlast { Edge = slope, Dz = 2 });
+            lastfall.EdgeLoads.Add(new Linienlast { Edge = slope, Dx = 1, Dz = 2 });
             lastfall.PointLoads.Add(new Punktlast { Node = a, Dx = 1, Dz = 3 });
             input.Lastfälle.Add(lastfall);
 
@@ -75,7 +75,7 @@ namespace Tests
             Assert.True(slope.SegmentInnerVertices.Count > 0);
             var onSlope = slope.SegmentInnerVertices.Concat(new[] { b.TriVertex, c.TriVertex });
             Assert.Equal(10, onSlope.Sum(v => v.LastDz), 9);
-            Assert.Equal(0, onSlope.Sum(v => v.LastDx), 9);
+            Assert.Equal(5, onSlope.Sum(v => v.LastDx), 9);
             Assert.Equal(new[] { 1.0, 3.0 }, new[] { a.TriVertex.LastDx, a.TriVertex.LastDz });
         }
     }

@@ -190,6 +190,7 @@ namespace CentralDataManager
                             newEdgeLoad.Edge = newEdge;
                             newEdgeLoad.Dx = edgeLoad.Dx;
                             newEdgeLoad.Dz = edgeLoad.Dz;
+                            newEdgeLoad.RichtungsbezugsTyp = edgeLoad.RichtungsbezugsTyp;
 
                             loadcase.EdgeLoads.Add(newEdgeLoad);
                         }

@@ -200,10 +200,8 @@ namespace CentralDataManager
             {
                 if (surf.SurfaceEdges.Contains(edgeToCopyFrom))
                 {
-                    surf.SurfaceEdges.Remove(edgeToCopyFrom);
-                    // Remove drops one occurrence and Add appends, so edge order in the surface is
-                    // not preserved.
-                    surf.SurfaceEdges.Add(edgeToCopyTo);
+                    // The kept edge takes the removed edge's place, so the edges stay in order.
+                    surf.SurfaceEdges[surf.SurfaceEdges.IndexOf(edgeToCopyFrom)] = edgeToCopyTo;
                 }
             }
 
@@ -281,14 +279,20 @@ namespace CentralDataManager
                         lf.EdgeLoads.Add(newLoad);
                         newLoad.Dx = ll.Dx;
                         newLoad.Dz = ll.Dz;
+                        newLoad.RichtungsbezugsTyp = ll.RichtungsbezugsTyp;
                     }
                 }
             }
 
             //Add edge to all surfaces containing this edge
+            // The new part goes beside the original part, on the side of the neighbour that
+            // shares its end node, so the edges stay in order.
             foreach (SurfaceModel surf in input.UserSurfaces.Where(s => s.SurfaceEdges.Contains(originalEdge)))
             {
-                surf.SurfaceEdges.Add(newEdge);
+                int index = surf.SurfaceEdges.IndexOf(originalEdge);
+                EdgeModel next = surf.SurfaceEdges[(index + 1) % surf.SurfaceEdges.Count];
+                bool nextSharesEndNode = next.StartNode == newEdge.EndNode || next.EndNode == newEdge.EndNode;
+                surf.SurfaceEdges.Insert(nextSharesEndNode ? index + 1 : index, newEdge);
             }
         }
 

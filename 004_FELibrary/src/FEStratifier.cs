@@ -189,10 +189,8 @@ namespace FELibrary
             switch (richtungsbezug)
                 {
                     case Richtungsbezug.INDIVIDUELL:
-                        // This branch divides by Cos or Sin of the angle, so angles near axis
-                        // directions that miss the exact test above give very large values.
                         newZLoad = originalZLoad * segmentXLength / Math.Cos(angle);
-                        newXLoad = originalXLoad * segmentXLength / Math.Sin(angle);
+                        newXLoad = originalXLoad * segmentXLength / Math.Cos(angle);
                         break;
                     case Richtungsbezug.HORIZONTAL:
                         newZLoad = originalZLoad * segmentXLength;
