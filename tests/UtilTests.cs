@@ -29,14 +29,14 @@ namespace Tests
             NormHandler.Instance.GetNorm(type, false);
         }
 
+        // A later call for the same type under normal loading leaves an accidental norm as it is.
         [Fact]
-        public void GetNormSharesOneInstancePerType()
+        public void EachNormKeepsTheLoadStateItWasGivenFor()
         {
-            Norm sia = NormHandler.Instance.GetNorm(NormType.SIA, false);
-            Assert.Same(sia, NormHandler.Instance.GetNorm(NormType.EU, true));
-            Assert.Equal(1.2, sia.Gamma_c);
-            NormHandler.Instance.GetNorm(NormType.EU, false);
-            Assert.NotSame(sia, NormHandler.Instance.GetNorm(NormType.NAD, false));
+            Norm accidental = NormHandler.Instance.GetNorm(NormType.NAD, true);
+            Norm normal = NormHandler.Instance.GetNorm(NormType.NAD, false);
+            Assert.Equal(new object[] { true, 1.3, 1.0 }, new object[] { accidental.IsAussergewoehnlicheBelastung, accidental.Gamma_c, accidental.Gamma_s });
+            Assert.Equal(1.5, normal.Gamma_c);
         }
 
         [Theory]

@@ -19,9 +19,8 @@ namespace Util
 
 
     /// <summary>
-    /// Opening with OpenOrCreate creates the file if it is missing, so a missing file is reported
-    /// as not locked and is left on disk. Only IOException is caught; access-denied or invalid-path
-    /// errors still throw.
+    /// A missing file cannot be opened and is reported as locked, like a file in use; nothing is
+    /// created. Only IOException is caught; access-denied or invalid-path errors still throw.
     /// </summary>
     public static bool IsFileLocked(string fileName)
     {
@@ -29,7 +28,7 @@ namespace Util
       FileStream stream = null;
       try
       {
-        stream = file.Open(FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read);
+        stream = file.Open(FileMode.Open, FileAccess.ReadWrite, FileShare.Read);
       }
       catch (IOException)
       {
@@ -107,8 +106,8 @@ namespace Util
 
 
     /// <summary>
-    /// The ratio of physical to logical vertical resolution, e.g. 1440 / 960 = 1.5. The Graphics
-    /// object and the HDC are never released here.
+    /// The ratio of physical to logical vertical resolution, e.g. 1440 / 960 = 1.5. The HDC and
+    /// the Graphics object are released before returning.
     /// </summary>
     public static float getScalingFactor()
     {
@@ -117,6 +116,8 @@ namespace Util
 
       int LogicalScreenWidth = GetDeviceCaps(desktop, (int)DeviceCap.VERTRES);
       int PhysicalScreenWidth = GetDeviceCaps(desktop, (int)DeviceCap.DESKTOPVERTRES);
+      g.ReleaseHdc(desktop);
+      g.Dispose();
 
       return (float)PhysicalScreenWidth / (float)LogicalScreenWidth;
     }

@@ -3,7 +3,7 @@ using System;
 namespace Util
 {
   /// <summary>
-  /// Lazily created singleton holding one shared Norm per type; creation is not synchronized.
+  /// Lazily created singleton handing out the Norm of a type; creation is not synchronized.
   /// </summary>
   public class NormHandler
   {
@@ -33,12 +33,13 @@ namespace Util
     }
 
     /// <summary>
-    /// Returns the shared instance and mutates its accidental-load state, so a later call with a
-    /// different flag changes Gamma values and tables seen by every earlier caller holding the same
-    /// Norm. Any type other than NAD and NAOE falls back to the standard set.
+    /// Every call sets up the norms anew and returns a Norm of its own, so a later call with a
+    /// different flag leaves the Gamma values and tables of an earlier caller's Norm unchanged.
+    /// Any type other than NAD and NAOE falls back to the standard set.
     /// </summary>
     public Norm GetNorm(NormType type, bool IsAussergwoehnlicheBelastung)
     {
+      SetupNorms();
       Norm n = Standard;
       if (type == NormType.NAD)
       {
