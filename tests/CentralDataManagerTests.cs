@@ -125,9 +125,29 @@ namespace Tests
             var edge = Edge(a, b);
             Assert.Equal(new[] { 1, 3, 4, 2 }, CDUtil.GetEdgePointIDs(edge));
             var line = CDUtil.GetReactionsForEdge(edge, lf, AxisType.Z);
+            Assert.Equal(150 / (1.0 / 3), line[1], 9);
             Assert.Equal(350 / (2.0 / 3), line[3], 9);
             Assert.Equal(450 / (2.0 / 3), line[4], 9);
             Assert.Empty(CDUtil.GetReactionsForEdge(edge, new Lastfall(), AxisType.Z));
+        }
+
+        // Two solver elements of five entries each on a 4 m beam: one chart value and one label
+        // per element, and the last at the beam's end.
+        [Fact]
+        public void BeamChartHasOneLabelPerValueUpToTheBeamLength()
+        {
+            var edge = new EdgeModel { StartNode = At(0, 0), EndNode = At(4, 0) };
+            var lfk = new LastfallKombination();
+            var result = new LFKResult(lfk);
+            var beam = new FEBeamResult();
+            for (int i = 0; i < 10; i++)
+                beam.Results.Add(new FEBeamValue { As_main = i });
+            result.FEResult.FEBeamResults.Add(edge.ID, beam);
+            DataManager.Instance.Output.LFKErgebnisse.Add(lfk, result);
+
+            ParsedBeamResult chart = CDUtil.GetBeamResultForBeam(edge, lfk);
+            Assert.Equal(new[] { 0.0, 5, 8 }, chart.AsmainBeamChartValues);
+            Assert.Equal(new[] { 0, 2, 4 }.Select(x => x.ToString()), chart.XAxisLabels);
         }
 
         internal class Tol : System.Collections.Generic.IEqualityComparer<double>

@@ -35,6 +35,23 @@ namespace Tests
             Assert.Same(b, edge.EndNode);
         }
 
+        // A node 1 m beside the middle of a 1000 m edge is not on it, so the edge stays whole.
+        [Fact]
+        public void ANodeBesideALongEdgeDoesNotSplitIt()
+        {
+            DataInput input = DataManager.Instance.Input;
+            NodeModel a = At(0, 0), b = At(1000, 0), c = At(500, 1);
+            foreach (NodeModel node in new[] { a, b, c })
+                input.UserNodes.Add(node);
+            var edge = new EdgeModel { StartNode = a, EndNode = b };
+            input.UserEdges.Add(edge);
+
+            new ModelCleaner().CleanInputModel(false, false, true, false);
+
+            Assert.Equal(new[] { edge }, input.UserEdges);
+            Assert.Same(b, edge.EndNode);
+        }
+
         // A second edge c-b over the surface's edge b-c, with a line load in two load cases, is
         // kept in b-c's place, so the surface's edges stay in connected order.
         [Fact]

@@ -78,9 +78,8 @@ namespace CentralDataManager
                 }
                 else
                 {
-                    // Only the first entry of each group of five feeds the chart; the fifth is
-                    // skipped entirely, and entries two to four fall through without adding
-                    // values.
+                    // Only the first entry of each group of five feeds the chart; the other
+                    // entries are skipped.
                     if (i%5 == 0)
                     {
                         continue;
@@ -92,9 +91,13 @@ namespace CentralDataManager
                         parsedBeamResult.V1BeamChartValues.Add(currentValue.V1 * 1000);
                         parsedBeamResult.MyBeamChartValues.Add(currentValue.My * 1000);
                     }
+                    else
+                    {
+                        continue;
+                    }
                 }
-                // A label is added for every entry except the skipped fifth ones, so label count
-                // and value count differ; xPos advances only on those same entries.
+                // One label per charted value; xPos advances by one element each time, so the
+                // last label is the beam length.
                 parsedBeamResult.XAxisLabels.Add(Math.Round(xPos, 2).ToString());
 
 
@@ -218,10 +221,10 @@ namespace CentralDataManager
                 {
                     // End points have only half an interval of tributary length, so their nodal
                     // reaction is divided by half the interval. Example: 5 kN raw at an end with
-                    // 0.5 m spacing gives 5*1000/0.5/2 = 5000.
+                    // 0.5 m spacing gives 5*1000/(0.5/2) = 20000.
                     if (i == 0 || i == pointIDs.Count - 1)
                     {
-                        reactions.Add(pointID, value * 1000 / intervalSize / 2);
+                        reactions.Add(pointID, value * 1000 / (intervalSize / 2));
                     }
                     else
                     {
@@ -274,7 +277,7 @@ namespace CentralDataManager
                 {
                     if (i == 0 || i == pointIDs.Count - 1)
                     {
-                        reactions.Add(pointID, value * 1000 / intervalSize / 2);
+                        reactions.Add(pointID, value * 1000 / (intervalSize / 2));
                     }
                     else
                     {

@@ -225,11 +225,13 @@ namespace CentralDataManager
                 }                      
             }
           
-            // FHG1 is not checked for NaN, so one NaN node value makes both node extremes NaN.
             foreach (var item in FENodeResults.Values)
             {
-                this.MinFENodeResult.FHG1 = Math.Min(this.MinFENodeResult.FHG1, item.FHG1);
-                this.MaxFENodeResult.FHG1 = Math.Max(this.MaxFENodeResult.FHG1, item.FHG1);
+                if (!Double.IsNaN(item.FHG1))
+                {
+                    this.MinFENodeResult.FHG1 = Math.Min(this.MinFENodeResult.FHG1, item.FHG1);
+                    this.MaxFENodeResult.FHG1 = Math.Max(this.MaxFENodeResult.FHG1, item.FHG1);
+                }
             }
         }
 

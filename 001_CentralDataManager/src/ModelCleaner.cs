@@ -166,14 +166,13 @@ namespace CentralDataManager
                             double l2 = DistanceBetweenPoints(node.X, node.Y, edge.StartNode.X, edge.StartNode.Y);
                             double l3 = DistanceBetweenPoints(node.X, node.Y, edge.EndNode.X, edge.EndNode.Y);
 
-                            // A node on the segment gives l2 + l3 == l1; off the segment the sum
-                            // is larger. Example: edge (0,0)-(4,0), node (2,0.1): l2 = l3 ≈
-                            // 2.0025, diff ≈ 0.005, within 0.03, so the edge is split. Nodes
-                            // beyond the ends give a diff of at least twice their distance past
-                            // the end.
-                            var diff = Math.Abs(l1 - l2 - l3);
+                            // The node's distance from the line of the edge, and the node lies
+                            // between the ends when it is nearer to each end than the edge is
+                            // long. Example: edge (0,0)-(4,0), node (2,0.02): distance 0.02,
+                            // within 0.03, so the edge is split; node (2,0.1) is not on it.
+                            var distance = Math.Abs((edge.EndNode.X - edge.StartNode.X) * (node.Y - edge.StartNode.Y) - (edge.EndNode.Y - edge.StartNode.Y) * (node.X - edge.StartNode.X)) / l1;
 
-                            if (diff <= pointOnEdgeThreshold)
+                            if (distance <= pointOnEdgeThreshold && l2 < l1 && l3 < l1)
                             {
                                 EdgeCleaner.SplitEdgeAtNode(node, edge);
                                 restart = true;

@@ -456,7 +456,7 @@ namespace DocWriter
 		}
 
 		/// <summary>
-		/// Returns the average value of a list of reactions along a line. Thereby the first and last value are weighted double.
+		/// Returns the average value of a list of reactions along a line. Thereby the first and last value are weighted half, as each stands for half an interval.
 		/// Returns 0 if there are not found any reactions along the line.
 		/// </summary>
 		/// <returns></returns>
@@ -468,7 +468,7 @@ namespace DocWriter
 			{
 				if (counter == 0 || counter == values.Count - 1)
 				{
-					Ax += value * 2;
+					Ax += value / 2;
 				}
 				else
 				{
@@ -476,7 +476,7 @@ namespace DocWriter
 				}
 				counter++;
 			}
-			// Divides by the number of intervals, not by the number of values.
+			// Divides by the number of intervals, which the weights add up to.
 			return Math.Round(Ax / (values.Count - 1), 2);
 		}
 
