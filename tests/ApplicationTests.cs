@@ -32,9 +32,11 @@ namespace Tests
             Assert.Equal(new object[] { other }, SelectedObjects);
         }
 
+        // Saved under a culture with a decimal comma, read under one with a decimal point.
         [Fact]
         public void ProjectValuesLoadCasesAndCombinationsReadBackFromTheProjectFile()
         {
+            CultureInfo.CurrentCulture = Globals.CurrentCulture = new CultureInfo("de-DE");
             ProjectFile.Reset();
             DataInput input = DataManager.Instance.Input;
             input.ProjectName = "Wand";
@@ -51,8 +53,14 @@ namespace Tests
             var lfk = new LastfallKombination { Name = "GZT" };
             lfk.LastfälleMitFaktor.Add(new LastfallMitFaktor { CurrentLastfall = schnee, Sicherheitsfaktor = 1.5 });
             input.LastfallKombinationen.Add(lfk);
+            schnee.BodyLoads.Add(new Flächenlast { Dx = 1.5 });
+            input.EdgeSprings.Add(new SpringModel { StiffnessFx = 250.5 });
+            var beam = new BeamModel { BeamWidth = 25, BeamHeight = 60, A = 0.15 };
+            beam.Name = "Unterzug";
+            input.Beams.Add(beam);
 
             var file = ProjectFile.ToXML();
+            CultureInfo.CurrentCulture = Globals.CurrentCulture = CultureInfo.InvariantCulture;
             ProjectFile.New();
             ProjectFile.FromXML(file);
 
@@ -66,6 +74,10 @@ namespace Tests
             Assert.Same(loaded, entry.CurrentLastfall);
             Assert.Equal(1.5, entry.Sicherheitsfaktor);
             Assert.Equal(3, new Lastfall().ID);
+            Assert.Equal(1.5, Assert.Single(loaded.BodyLoads).Dx);
+            Assert.Equal(250.5, Assert.Single(input.EdgeSprings).StiffnessFx);
+            BeamModel beamBack = Assert.Single(input.Beams);
+            Assert.Equal(new object[] { "Unterzug", 0.15, 60.0 }, new object[] { beamBack.Name, beamBack.A, beamBack.BeamHeight });
         }
     }
 }

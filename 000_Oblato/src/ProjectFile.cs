@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using Util;
+using System.Globalization;
 
 namespace Oblato
 {
@@ -106,9 +107,9 @@ namespace Oblato
                 new XElement("Norm", Input.CurrentNorm.Type.ToString()),
                 new XElement("IsAussergewoehnlicheBelastung", Input.IsAussergewoehnlicheBelastung.ToString()),
                 new XElement("VerwendeMindestbewehrung", Input.VerwendeMindestbewehrung.ToString()),
-                new XElement("SigmaRdMaxFaktor", Input.SigmaRdMaxFaktor.ToString(Globals.CurrentCulture)),
-                new XElement("AsMinXFaktor", Input.AsMinXFaktor.ToString(Globals.CurrentCulture)),
-                new XElement("TriangleMaxEdgeLength", Input.TriangleMaxEdgeLength.ToString(Globals.CurrentCulture)));
+                new XElement("SigmaRdMaxFaktor", Input.SigmaRdMaxFaktor.ToString(CultureInfo.InvariantCulture)),
+                new XElement("AsMinXFaktor", Input.AsMinXFaktor.ToString(CultureInfo.InvariantCulture)),
+                new XElement("TriangleMaxEdgeLength", Input.TriangleMaxEdgeLength.ToString(CultureInfo.InvariantCulture)));
         }
 
         internal static void LoadProjectValues(XElement project)
@@ -119,9 +120,9 @@ namespace Oblato
             Input.CurrentNorm = NormHandler.Instance.GetNorm((NormType)Enum.Parse(typeof(NormType), project.Element("Norm").Value), aussergewoehnlich);
             Input.IsAussergewoehnlicheBelastung = aussergewoehnlich;
             Input.VerwendeMindestbewehrung = bool.Parse(project.Element("VerwendeMindestbewehrung").Value);
-            Input.SigmaRdMaxFaktor = double.Parse(project.Element("SigmaRdMaxFaktor").Value, Globals.CurrentCulture);
-            Input.AsMinXFaktor = double.Parse(project.Element("AsMinXFaktor").Value, Globals.CurrentCulture);
-            Input.TriangleMaxEdgeLength = double.Parse(project.Element("TriangleMaxEdgeLength").Value, Globals.CurrentCulture);
+            Input.SigmaRdMaxFaktor = double.Parse(project.Element("SigmaRdMaxFaktor").Value, CultureInfo.InvariantCulture);
+            Input.AsMinXFaktor = double.Parse(project.Element("AsMinXFaktor").Value, CultureInfo.InvariantCulture);
+            Input.TriangleMaxEdgeLength = double.Parse(project.Element("TriangleMaxEdgeLength").Value, CultureInfo.InvariantCulture);
         }
 
         private static XElement Save(string name, IEnumerable<IOblatoSaveElement> elements)

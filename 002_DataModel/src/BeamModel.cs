@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using Util;
+using System.Globalization;
 
 namespace DataModel
 {
@@ -114,6 +115,7 @@ namespace DataModel
                 {
                     mBeamInputMode = value;
                     OnPropertyChanged("BeamInputMode", null);
+                    UpdateName();
                 }
             }
         }
@@ -321,21 +323,21 @@ namespace DataModel
 
         public XElement SerializeToXML()
         {
-            // Numbers are written with the current thread culture, and DeserializeFromXML parses
-            // them the same way, so a file only reads back correctly under a matching culture.
+            // Numbers are written with the invariant culture, and DeserializeFromXML parses them
+            // the same way, so a file reads back under any culture.
             var element = new XElement("Beam",
                 new XElement("ID", ID),
                 new XElement("Name", Name),
                 new XElement("BeamType", BeamType.ToString()),
                 new XElement("BeamInputMode", BeamInputMode.ToString()),
-                new XElement("A", A.ToString()),
-                new XElement("Iy", Iy.ToString()),
-                new XElement("BeamWidth", BeamWidth.ToString()),
-                new XElement("BeamHeight", BeamHeight.ToString()),
-                new XElement("BewehrungsabstandOben", BewehrungsabstandOben.ToString()),
-                new XElement("BewehrungsabstandUnten", BewehrungsabstandUnten.ToString()),
-                new XElement("PlateWidth", PlateWidth.ToString()),
-                new XElement("PlateHeight", PlateHeight.ToString()),
+                new XElement("A", A.ToString(CultureInfo.InvariantCulture)),
+                new XElement("Iy", Iy.ToString(CultureInfo.InvariantCulture)),
+                new XElement("BeamWidth", BeamWidth.ToString(CultureInfo.InvariantCulture)),
+                new XElement("BeamHeight", BeamHeight.ToString(CultureInfo.InvariantCulture)),
+                new XElement("BewehrungsabstandOben", BewehrungsabstandOben.ToString(CultureInfo.InvariantCulture)),
+                new XElement("BewehrungsabstandUnten", BewehrungsabstandUnten.ToString(CultureInfo.InvariantCulture)),
+                new XElement("PlateWidth", PlateWidth.ToString(CultureInfo.InvariantCulture)),
+                new XElement("PlateHeight", PlateHeight.ToString(CultureInfo.InvariantCulture)),
                 new XElement("ConcreteClass", BeamConcreteClass.Name.ToString())
                 );
 
@@ -347,30 +349,30 @@ namespace DataModel
             // The ID is assigned first, which re-keys this instance in the registry; a loaded ID
             // already held by another beam throws here.
             ID = int.Parse(root.Element("ID").Value);
-            // Name is set before the type and dimension setters, whose UpdateName calls can then
-            // overwrite the stored name with a generated one.
-            this.Name = root.Element("Name").Value;
             BeamType = (BeamType)Enum.Parse(typeof(BeamType), root.Element("BeamType").Value);
             BeamInputMode = (BeamInputMode)Enum.Parse(typeof(BeamInputMode), root.Element("BeamInputMode").Value);
             // Looks the stored name up in ConcreteClassDictionary; an unknown name throws
             // KeyNotFoundException.
             BeamConcreteClass = Betonfestigkeiten.GetConcreteclassByName(Betonfestigkeiten.ConcreteClassDictionary[root.Element("ConcreteClass").Value]);
-            A = double.Parse(root.Element("A").Value);
-            Iy = double.Parse(root.Element("Iy").Value);
-            BeamWidth = double.Parse(root.Element("BeamWidth").Value);
-            BeamHeight = double.Parse(root.Element("BeamHeight").Value);
-            PlateWidth = double.Parse(root.Element("PlateWidth").Value);
-            PlateHeight = double.Parse(root.Element("PlateHeight").Value);
+            A = double.Parse(root.Element("A").Value, CultureInfo.InvariantCulture);
+            Iy = double.Parse(root.Element("Iy").Value, CultureInfo.InvariantCulture);
+            BeamWidth = double.Parse(root.Element("BeamWidth").Value, CultureInfo.InvariantCulture);
+            BeamHeight = double.Parse(root.Element("BeamHeight").Value, CultureInfo.InvariantCulture);
+            PlateWidth = double.Parse(root.Element("PlateWidth").Value, CultureInfo.InvariantCulture);
+            PlateHeight = double.Parse(root.Element("PlateHeight").Value, CultureInfo.InvariantCulture);
             
             // rückwärts kompatibilität
             if (root.Element("BewehrungsabstandOben") != null)
             {
-                BewehrungsabstandOben = double.Parse(root.Element("BewehrungsabstandOben").Value);
+                BewehrungsabstandOben = double.Parse(root.Element("BewehrungsabstandOben").Value, CultureInfo.InvariantCulture);
             }
             if (root.Element("BewehrungsabstandUnten") != null)
             {
-                BewehrungsabstandUnten = double.Parse(root.Element("BewehrungsabstandUnten").Value);
+                BewehrungsabstandUnten = double.Parse(root.Element("BewehrungsabstandUnten").Value, CultureInfo.InvariantCulture);
             }
+            // Name is set after the type and dimension setters, so their UpdateName calls do not
+            // overwrite the stored name with a generated one.
+            this.Name = root.Element("Name").Value;
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Xml.Linq;
 using Util;
+using System.Globalization;
 
 namespace DataModel
 {
@@ -126,25 +127,25 @@ namespace DataModel
         #region Methods
         public XElement SerializeToXML()
         {
-            // Every number goes through Globals.CurrentCulture on both write and read, so files
-            // are only portable as long as that culture stays fixed.
+            // Every number goes through the invariant culture on both write and read, so files
+            // read back under any program culture.
             return new XElement("Betondaten",
-                new XElement("Thickness", Thickness.ToString(Globals.CurrentCulture)),
-                new XElement("dxu", d_x_u.ToString(Globals.CurrentCulture)),
-                new XElement("dyu", d_y_u.ToString(Globals.CurrentCulture)),
-                new XElement("dxo", d_x_o.ToString(Globals.CurrentCulture)),
-                new XElement("dyo", d_y_o.ToString(Globals.CurrentCulture)),
+                new XElement("Thickness", Thickness.ToString(CultureInfo.InvariantCulture)),
+                new XElement("dxu", d_x_u.ToString(CultureInfo.InvariantCulture)),
+                new XElement("dyu", d_y_u.ToString(CultureInfo.InvariantCulture)),
+                new XElement("dxo", d_x_o.ToString(CultureInfo.InvariantCulture)),
+                new XElement("dyo", d_y_o.ToString(CultureInfo.InvariantCulture)),
                 new XElement("Klasse", ConcreteClass.ToString())
                 );
         }
 
         public void DeserializeFromXML(XElement root)
         {
-            Thickness = double.Parse(root.Element("Thickness").Value, Globals.CurrentCulture);
-            d_x_u = double.Parse(root.Element("dxu").Value, Globals.CurrentCulture);
-            d_y_u = double.Parse(root.Element("dyu").Value, Globals.CurrentCulture);
-            d_x_o = double.Parse(root.Element("dxo").Value, Globals.CurrentCulture);
-            d_y_o = double.Parse(root.Element("dyo").Value, Globals.CurrentCulture);
+            Thickness = double.Parse(root.Element("Thickness").Value, CultureInfo.InvariantCulture);
+            d_x_u = double.Parse(root.Element("dxu").Value, CultureInfo.InvariantCulture);
+            d_y_u = double.Parse(root.Element("dyu").Value, CultureInfo.InvariantCulture);
+            d_x_o = double.Parse(root.Element("dxo").Value, CultureInfo.InvariantCulture);
+            d_y_o = double.Parse(root.Element("dyo").Value, CultureInfo.InvariantCulture);
             // The class name is stored as plain text and is not checked against the dictionary on
             // load.
             ConcreteClass = root.Element("Klasse").Value;

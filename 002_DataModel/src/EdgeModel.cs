@@ -473,8 +473,8 @@ namespace DataModel
 
             XElement root = new XElement("Edge",
                 new XElement("ID", ID),
-                new XElement("StartNodeID", StartNode.ID),
-                new XElement("EndNodeID", EndNode.ID),
+                new XElement("StartNodeID", StartNode?.ID ?? -1),
+                new XElement("EndNodeID", EndNode?.ID ?? -1),
                 new XElement("Spring", springValue.ToString()),
                 new XElement("Beam", beamValue.ToString()),
                 base.SerializeToXML());

@@ -455,9 +455,8 @@ namespace DataModel
             // them read from it.
             ParentModel = edgeModel;
             ParentModel.PropertyChanged += parentModel_PropertyChanged;
-            // Subscribes to the singleton ViewManager; the singleton keeps a reference to this
-            // instance for as long as the handler stays attached.
-            viewManager.PropertyChanged += ViewManager_PropertyChanged;
+            // Subscribes weakly to the singleton ViewManager, so a removed edge can be collected.
+            PropertyChangedEventManager.AddHandler(viewManager, ViewManager_PropertyChanged, string.Empty);
 
             // Initial setup
             UpdateLayout();

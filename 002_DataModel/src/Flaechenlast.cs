@@ -58,7 +58,7 @@ namespace DataModel
         {
             return new XElement("Flaechenlast",
                 base.SerializeToXML(),
-                new XElement("SurfaceID", mSurface.ID)
+                new XElement("SurfaceID", mSurface?.ID ?? mSurfaceID)
                 );
         }
 

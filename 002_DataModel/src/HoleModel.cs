@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using Util;
+using System.Globalization;
 
 namespace DataModel
 {
@@ -124,8 +125,8 @@ namespace DataModel
         {
             return new XElement("Hole",
                 new XElement("ID", this.ID),
-                new XElement("X", this.X.ToString(Globals.CurrentCulture)),
-                new XElement("Y", this.Y.ToString(Globals.CurrentCulture)));
+                new XElement("X", this.X.ToString(CultureInfo.InvariantCulture)),
+                new XElement("Y", this.Y.ToString(CultureInfo.InvariantCulture)));
         }
 
         /// <summary>
@@ -133,8 +134,8 @@ namespace DataModel
         /// </summary>
         public void DeserializeFromXML(XElement root)
         {
-            this.X = double.Parse(root.Element("X").Value, Globals.CurrentCulture);
-            this.Y = double.Parse(root.Element("Y").Value, Globals.CurrentCulture);
+            this.X = double.Parse(root.Element("X").Value, CultureInfo.InvariantCulture);
+            this.Y = double.Parse(root.Element("Y").Value, CultureInfo.InvariantCulture);
             if (root.Element("ID") != null)
             {
                 this.ID = int.Parse(root.Element("ID").Value);

@@ -92,8 +92,9 @@ namespace DataModel
             ParentModel = model;
             ParentModel.PropertyChanged += parentModel_PropertyChanged;
             // Reacts to every ViewManager property without filtering, so unrelated changes also
-            // recompute the coordinates, which is harmless because they are idempotent.
-            ViewManager.Instance.PropertyChanged += ZoomManager_PropertyChanged;
+            // recompute the coordinates, which is harmless because they are idempotent. The
+            // subscription is weak, so a removed hole can be collected.
+            PropertyChangedEventManager.AddHandler(ViewManager.Instance, ZoomManager_PropertyChanged, string.Empty);
 
             // Initial setup
             CalculateCoordinates();

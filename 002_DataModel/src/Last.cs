@@ -1,6 +1,7 @@
 using System.Xml.Linq;
 using Util;
 using System.Windows;
+using System.Globalization;
 
 namespace DataModel
 {
@@ -77,16 +78,16 @@ namespace DataModel
         /// </summary>
         public XElement SerializeToXML() {
             XElement root = new XElement("Last",
-                new XElement("Dw", (mDx).ToString(Globals.CurrentCulture)),
-                new XElement("Ru", (mDz).ToString(Globals.CurrentCulture)));
+                new XElement("Dw", (mDx).ToString(CultureInfo.InvariantCulture)),
+                new XElement("Ru", (mDz).ToString(CultureInfo.InvariantCulture)));
             return root;
         }   // end of SerializeToXML
 
         public void DeserializeFromXML(XElement root) {
-            // Parsing uses the same culture as writing; a file written under a different decimal
-            // separator will not parse or parses wrongly.
-            Dx = double.Parse(root.Element("Dw").Value, Globals.CurrentCulture);
-            Dz = double.Parse(root.Element("Ru").Value, Globals.CurrentCulture);
+            // Written and parsed with the invariant culture, so a file reads back under any
+            // program culture.
+            Dx = double.Parse(root.Element("Dw").Value, CultureInfo.InvariantCulture);
+            Dz = double.Parse(root.Element("Ru").Value, CultureInfo.InvariantCulture);
         }    // end of DeserializeFromXML
     }   // end of Last
 

@@ -1,5 +1,6 @@
 using System.Xml.Linq;
 using Util;
+using System.Globalization;
 
 namespace DataModel
 {
@@ -61,7 +62,7 @@ namespace DataModel
         {
             return new XElement("LastfallMitFaktor",
                 new XElement("LastfallID", mLastfall.ID),
-                new XElement("Faktor", mSicherheitsfaktor.ToString(Globals.CurrentCulture))
+                new XElement("Faktor", mSicherheitsfaktor.ToString(CultureInfo.InvariantCulture))
                 );
         }
 
@@ -71,7 +72,7 @@ namespace DataModel
             // An unknown ID leaves the case null; the factor is read afterwards, so it overrides
             // the default set on assignment.
             CurrentLastfall = Lastfall.GetLastfallWithID(lastfallID);
-            Sicherheitsfaktor = double.Parse(root.Element("Faktor").Value, Globals.CurrentCulture);
+            Sicherheitsfaktor = double.Parse(root.Element("Faktor").Value, CultureInfo.InvariantCulture);
         }
     }
 }

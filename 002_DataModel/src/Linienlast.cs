@@ -86,12 +86,11 @@ namespace DataModel
         }
 
         /// <summary>
-        /// Writes the ID of the referenced edge rather than EdgeID, so Edge must be set here; a
-        /// load with a null Edge cannot be serialized.
+        /// Writes the ID of the referenced edge, or the stored EdgeID for a load without an edge.
         /// </summary>
         public XElement SerializeToXML() {
             XElement root = new XElement("Linienlast", base.SerializeToXML(),
-                new XElement("LinienID", mEdge.ID),
+                new XElement("LinienID", mEdge?.ID ?? mEdgeID),
                 new XElement("RichtungsbezugsTyp", _richtungsbezugsTyp.ToString()));
 
             return root;

@@ -7,6 +7,7 @@ using System.Xml.Serialization;
 
 using TriangleNet.Geometry;
 using Util;
+using System.Globalization;
 
 namespace DataModel
 {
@@ -366,8 +367,8 @@ namespace DataModel
 
             return new XElement("Node",
                 new XElement("ID", ID),
-                new XElement("X", X.ToString(Globals.CurrentCulture)),
-                new XElement("Y", Y.ToString(Globals.CurrentCulture)),
+                new XElement("X", X.ToString(CultureInfo.InvariantCulture)),
+                new XElement("Y", Y.ToString(CultureInfo.InvariantCulture)),
                 new XElement("Spring", springID.ToString()),
                 base.SerializeToXML());
         }
@@ -377,8 +378,8 @@ namespace DataModel
             // Setting ID throws if another node already holds it, so the registry must be cleared
             // first. The node first gets a fresh ID from the constructor, which is then released.
             this.ID = int.Parse(root.Element("ID").Value);
-            this.X = double.Parse(root.Element("X").Value,Globals.CurrentCulture);
-            this.Y = double.Parse(root.Element("Y").Value,Globals.CurrentCulture);
+            this.X = double.Parse(root.Element("X").Value,CultureInfo.InvariantCulture);
+            this.Y = double.Parse(root.Element("Y").Value,CultureInfo.InvariantCulture);
 
             // Older files may have no Spring element, and that is read as no spring.
             int springID = -1;

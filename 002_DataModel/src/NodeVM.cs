@@ -510,8 +510,8 @@ namespace DataModel
             this.ParentModel.PropertyChanged += new
                 System.ComponentModel.PropertyChangedEventHandler(this.parentModel_PropertyChanged);
             //subscribing to property changed to update the model if changes have been made element
-            this.viewManager.PropertyChanged += new
-                System.ComponentModel.PropertyChangedEventHandler(this.ViewManager_PropertyChanged);
+            //the weak subscription lets a removed node be collected
+            System.ComponentModel.PropertyChangedEventManager.AddHandler(this.viewManager, this.ViewManager_PropertyChanged, string.Empty);
             //updating the layout of the Node
             UpdateLayout();
             //updating the visual appereance of bearings of the Node
@@ -620,10 +620,9 @@ namespace DataModel
             ClickareaX = (ParentModel.X * VManager.ScaleFactor) - (mClickareaDiameter / 2);
             ClickareaY = (ParentModel.Y * VManager.ScaleFactor) -(mClickareaDiameter / 2);
             FontSize = currentBaseFontSize / scale;
-            // UpdateLoadVisualization runs after this in both the constructor and
-            // parentModel_PropertyChanged and overwrites this value. The setting it leaves
-            // therefore decides.
-            IsLoadsymbolVisible = ParentModel.HasLoad;
+            // The symbol shows a load only in Symbol mode, as in UpdateLoadVisualization, which
+            // does not run on a zoom change.
+            IsLoadsymbolVisible = ParentModel.HasLoad && viewManager.LoadVisualization == Util.LoadVisualizationType.Symbol;
             // The selection setter writes back to ParentModel only when the value differs, so
             // copying it back here does not loop.
             IsSelected = ParentModel.IsSelected;

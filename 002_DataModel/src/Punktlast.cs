@@ -68,13 +68,12 @@ namespace DataModel
         }
 
         /// <summary>
-        /// Writes the ID of the referenced node, so Node must be set; a null Node cannot be
-        /// serialized.
+        /// Writes the ID of the referenced node, or the stored NodeID for a load without a node.
         /// </summary>
         public XElement SerializeToXML() {
             XElement root = new XElement("Punktlast",
                 base.SerializeToXML(),
-                new XElement("PunktID", mNode.ID));
+                new XElement("PunktID", mNode?.ID ?? mNodeID));
 
             return root;
         }   // end of SerializeToXML

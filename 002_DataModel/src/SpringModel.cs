@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using Util;
+using System.Globalization;
 
 namespace DataModel
 {
@@ -137,8 +138,8 @@ namespace DataModel
             XElement element = new XElement("Spring",
                 new XElement("ID", ID),
                 new XElement("Name", Name),
-                new XElement("Fz", StiffnessFz.ToString()),
-                new XElement("Fx", StiffnessFx.ToString())
+                new XElement("Fz", StiffnessFz.ToString(CultureInfo.InvariantCulture)),
+                new XElement("Fx", StiffnessFx.ToString(CultureInfo.InvariantCulture))
                 );
             return element;
         }
@@ -148,8 +149,8 @@ namespace DataModel
             // Re-keys this instance under the stored ID; an ID already taken throws.
             ID = int.Parse(root.Element("ID").Value);
             Name = root.Element("Name").Value;
-            StiffnessFz = double.Parse(root.Element("Fz").Value);
-            StiffnessFx = double.Parse(root.Element("Fx").Value);
+            StiffnessFz = double.Parse(root.Element("Fz").Value, CultureInfo.InvariantCulture);
+            StiffnessFx = double.Parse(root.Element("Fx").Value, CultureInfo.InvariantCulture);
         }
     }
 }
