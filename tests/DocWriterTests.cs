@@ -80,6 +80,12 @@ namespace Tests
             back.DeserializeFromXML(image.SerializeToXML());
             Assert.Same(lf, back.SelectedLastfallLFK);
             Assert.Equal("Übersicht der Lasten; Lastfall: Wind", back.ImageDescriptionString);
+
+            // An overview without a load case is saved and read back without one.
+            image.SelectedLastfallLFK = null;
+            back = new DocImage();
+            back.DeserializeFromXML(image.SerializeToXML());
+            Assert.Null(back.SelectedLastfallLFK);
         }
 
         // OblatoDocWriter.CreateDocument(string, bool) mentions MessageBox, so its steps run here:

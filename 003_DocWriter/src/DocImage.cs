@@ -7,6 +7,7 @@ using CentralDataManager;
 using ImageLibrary;
 using System.Windows;
 using System.Xml.Linq;
+using System.Globalization;
 
 namespace DocWriter
 {
@@ -225,8 +226,9 @@ namespace DocWriter
         /// </summary>
         private void UpdateImageRegion()
         {
-            // When this is false the saved or user-set region stays as it is.
-            if (this.RenderFullImage)
+            // When this is false, or there is no node to frame, the saved or user-set region stays
+            // as it is.
+            if (this.RenderFullImage && DataManager.Instance.Input.UserNodes.Count > 0)
             {
                 // The bounds start at the opposite extremes, so the first node sets them all.
                 double minX = double.MaxValue;
@@ -245,9 +247,7 @@ namespace DocWriter
                     maxY = Math.Max(maxY, node.Y);
                 }
 
-                // With no user nodes, width becomes double.MinValue - double.MaxValue, which Rect
-                // rejects with an exception. A single node, or nodes in a line, gives a zero width
-                // or height.
+                // A single node, or nodes in a line, gives a zero width or height.
                 UserDefinedImageRegion = new Rect(minX, minY, maxX - minX, maxY - minY);
             }
         }
@@ -259,11 +259,11 @@ namespace DocWriter
         public XElement SerializeToXML()
         {
             // The id is a one-character kind prefix followed by the numeric ID: "0" for input
-            // images, "1" plus the ID for a Lastfall (ID 7 gives "17"), and "2" plus the ID for a
-            // combination (gives "27").
+            // images and images without a load case, "1" plus the ID for a Lastfall (ID 7 gives
+            // "17"), and "2" plus the ID for a combination (gives "27").
             string selectedLfkId = "";
 
-            if (ImageType == DocImageType.InputImage)
+            if (ImageType == DocImageType.InputImage || this.SelectedLastfallLFK == null)
                 selectedLfkId = "0";
             else
                 if (this.SelectedLastfallLFK is Lastfall)
@@ -271,22 +271,23 @@ namespace DocWriter
                 else
                     selectedLfkId = string.Format("2{0}", (this.SelectedLastfallLFK as LastfallKombination).ID);
 
-            // Numbers are written with Globals.CurrentCulture, and DeserializeFromXML must parse
-            // them with the same culture or the values will be misread.
+            // Numbers are written with the invariant culture, and DeserializeFromXML parses them
+            // the same way.
             return new XElement("Image",
                             new XElement("RenderFullImage", this.RenderFullImage.ToString()),
                             new XElement("Region",
-                                            new XElement("X", this.UserDefinedImageRegion.X.ToString(Globals.CurrentCulture)),
-                                            new XElement("Y", this.UserDefinedImageRegion.Y.ToString(Globals.CurrentCulture)),
-                                            new XElement("Width", this.UserDefinedImageRegion.Width.ToString(Globals.CurrentCulture)),
-                                            new XElement("Height", this.UserDefinedImageRegion.Height.ToString(Globals.CurrentCulture))),
+                                            new XElement("X", this.UserDefinedImageRegion.X.ToString(CultureInfo.InvariantCulture)),
+                                            new XElement("Y", this.UserDefinedImageRegion.Y.ToString(CultureInfo.InvariantCulture)),
+                                            new XElement("Width", this.UserDefinedImageRegion.Width.ToString(CultureInfo.InvariantCulture)),
+                                            new XElement("Height", this.UserDefinedImageRegion.Height.ToString(CultureInfo.InvariantCulture))),
                             new XElement("ImageType", this.ImageType.ToString()),
                             new XElement("DisplayUnit", this.DisplayUnit.ToString()),
                             new XElement("ResultVisualizationType", this.ResultVisualizationType.ToString()),
                             new XElement("IsFilterEnabled", this.IsFilterEnabled.ToString()),
-                            new XElement("MinFilterValue", this.MinFilterValue.ToString(Globals.CurrentCulture)),
-                            new XElement("MaxFilterValue", this.MaxFilterValue.ToString(Globals.CurrentCulture)),
+                            new XElement("MinFilterValue", this.MinFilterValue.ToString(CultureInfo.InvariantCulture)),
+                            new XElement("MaxFilterValue", this.MaxFilterValue.ToString(CultureInfo.InvariantCulture)),
                             new XElement("Axis", this.Axis.ToString()),
+                            new XElement("SupportImageType", this.SupportImageType.ToString()),
                             new XElement("SelectedLastfallLfk", selectedLfkId));
         }
 
@@ -312,11 +313,13 @@ namespace DocWriter
                 this.ResultVisualizationType = (ResultVisualizationType)Enum.Parse(typeof(ResultVisualizationType), root.Element("VisualizationType").Value);
 
             this.IsFilterEnabled = bool.Parse(root.Element("IsFilterEnabled").Value);
-            this.MinFilterValue = double.Parse(root.Element("MinFilterValue").Value, Globals.CurrentCulture);
-            this.MaxFilterValue = double.Parse(root.Element("MaxFilterValue").Value, Globals.CurrentCulture);
-            // Older files have no axis; the current value is kept.
+            this.MinFilterValue = double.Parse(root.Element("MinFilterValue").Value, CultureInfo.InvariantCulture);
+            this.MaxFilterValue = double.Parse(root.Element("MaxFilterValue").Value, CultureInfo.InvariantCulture);
+            // Older files have no axis or support value type; the current value is kept.
             if (root.Element("Axis") != null)
                 this.Axis = (AxisType)Enum.Parse(typeof(AxisType), root.Element("Axis").Value);
+            if (root.Element("SupportImageType") != null)
+                this.SupportImageType = (SupportImageValueDisplayType)Enum.Parse(typeof(SupportImageValueDisplayType), root.Element("SupportImageType").Value);
 
             string selectedLfkId = root.Element("SelectedLastfallLfk").Value;
 
@@ -338,10 +341,10 @@ namespace DocWriter
 
             // The region is restored last and is recomputed again at render time whenever
             // RenderFullImage is set.
-            double x = double.Parse(root.Element("Region").Element("X").Value, Globals.CurrentCulture);
-            double y = double.Parse(root.Element("Region").Element("Y").Value, Globals.CurrentCulture);
-            double width = double.Parse(root.Element("Region").Element("Width").Value, Globals.CurrentCulture);
-            double height = double.Parse(root.Element("Region").Element("Height").Value, Globals.CurrentCulture);
+            double x = double.Parse(root.Element("Region").Element("X").Value, CultureInfo.InvariantCulture);
+            double y = double.Parse(root.Element("Region").Element("Y").Value, CultureInfo.InvariantCulture);
+            double width = double.Parse(root.Element("Region").Element("Width").Value, CultureInfo.InvariantCulture);
+            double height = double.Parse(root.Element("Region").Element("Height").Value, CultureInfo.InvariantCulture);
             this.UserDefinedImageRegion = new Rect(x, y, width, height);
         }
     }
