@@ -30,6 +30,7 @@ namespace Tests
         [InlineData("NAOE", true, 0.02, 0, 0, 0.8, 4, 0, false, false)]
         [InlineData("NAOE", false, 0.02, 0, 0, 0.46, 0, 0, false, false)]
         [InlineData("NAD", true, 0.02, 0, 0, 0.6, 3, 0, false, false)]
+        [InlineData("NAD", true, -3, -3, 0, 2.07, 10.35, 1.412, false, true)]
         public void DesignOfCombination(string norm, bool minimum, double nxx, double nzz, double nxz,
             double asx, double asz, double uSigma, bool asExceeded, bool sigmaExceeded)
         {

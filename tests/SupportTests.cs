@@ -56,5 +56,37 @@ namespace Tests
                 Assert.Contains("dofidmask 6 1 2 3 4 5 6 bc 6 ", Record(v));
             Assert.Equal(top.SegmentInnerVertices.Count + 1, lines.Count(l => l.StartsWith("Beam3d ")));
         }
+
+        // A mesh coarser than the wall leaves its edges without inner vertices: the spring edges
+        // at the bottom and on the right share corner b, which takes half of each in every load
+        // case, and the beam on top is a single element.
+        [Fact]
+        public void SpringsAndABeamOnEdgesWithoutInnerVertices()
+        {
+            Oblato.ProjectFile.New();
+            DataInput input = DataManager.Instance.Input;
+            NodeModel[] n = { At(0, 0), At(1, 0), At(1, 1), At(0, 1) };
+            foreach (NodeModel node in n)
+                input.UserNodes.Add(node);
+            for (int i = 0; i < 4; i++)
+                input.UserEdges.Add(new EdgeModel { StartNode = n[i], EndNode = n[(i + 1) % 4] });
+            input.UserEdges[3].CurrentLager = new Lager { Dx = true, Dz = true };
+            SetField(input.UserEdges[0], "mBeamOrSpring", new SpringModel { StiffnessFz = 100 });
+            SetField(input.UserEdges[1], "mBeamOrSpring", new SpringModel { StiffnessFz = 300 });
+            SetField(input.UserEdges[2], "mBeamOrSpring", new BeamModel { A = 1500, Iy = 450000, BeamConcreteClass = Betonfestigkeiten.C3037 });
+
+            Assert.True(Triangulator.Instance.Triangulate(2, 2));
+            Assert.All(input.UserEdges, edge => Assert.Empty(edge.SegmentInnerVertices));
+            var stratifier = new FEStratifier();
+            for (int loadCase = 0; loadCase < 2; loadCase++)
+            {
+                stratifier.StratifyBearings();
+                stratifier.ApplySprings();
+                stratifier.ApplyBeams();
+                stratifier.StratifyLoads(input.Lastfälle[0]);
+            }
+            Assert.Equal(200, n[1].TriVertex.StiffnessFz);
+            Assert.Single(FEInputCreator.CreateInput().Split('\n'), l => l.StartsWith("Beam3d "));
+        }
     }
 }

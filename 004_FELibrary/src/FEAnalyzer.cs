@@ -310,10 +310,10 @@ namespace FELibrary {
 
             // check the compressive stress
             if(n2 < 0) {
-                // nxy is overwritten here with n2, and that value is also what the EC2_0_88
-                // minimum reinforcement uses further down.
-                nxy = n2;
-                sigma_cd = -nxy / t;
+                // nxy is overwritten here with the compressive force -n2, and that value is also
+                // what the EC2_0_88 minimum reinforcement uses further down.
+                nxy = -n2;
+                sigma_cd = nxy / t;
                 // Compressive stresses below 0.05 are treated as zero.
                 if(sigma_cd < 0.05) {
                     sigma_cd = 0;

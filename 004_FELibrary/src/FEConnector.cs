@@ -116,9 +116,9 @@ namespace FELibrary {
             // Open the external OOFEM process
             String output = "";
             OofemProcess.Start();
-            // Only standard output is read asynchronously; standard error is redirected but only
-            // read with ReadToEnd after a failed exit.
+            // Both streams are read asynchronously, so a full pipe never blocks the solver.
             OofemProcess.BeginOutputReadLine();
+            OofemProcess.BeginErrorReadLine();
 
             try {
                 OofemProcess.WaitForExit();
@@ -142,10 +142,10 @@ namespace FELibrary {
                     logger.Info("Could not find OOFEM output file");
                 }
             } else {
-                string eff = OofemProcess.StandardError.ReadToEnd();
-                logger.Error($"OOFEM finished with exit code {OofemProcess.ExitCode}.\nError message: {eff}\nError output: {oofemErrorOutput}");
+                logger.Error($"OOFEM finished with exit code {OofemProcess.ExitCode}.\nError output: {oofemErrorOutput}");
                 MessageBox.Show($"Leider ist bei der Berechnung ein Fehler aufgetreten", "Fehler");
             }
+            OofemProcess.Dispose();
             // On any failure an empty string is returned and is passed on to the parser.
             return output;
         }

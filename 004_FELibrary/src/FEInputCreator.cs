@@ -319,9 +319,9 @@ namespace FELibrary
         beamMaterialTempIdDictionary.Add(beamholder, beamMatId);
         maxTriId++;
 
-        // The closing element joins the last inner vertex to the end vertex. Last() throws if the
-        // edge has no inner vertices.
-        feFileInput.AppendLine("Beam3d " + maxTriId + " nodes 2 " + springNodeIdDict[edge.SegmentInnerVertices.Last().ID + 1]
+        // The closing element joins the last inner vertex, or the start vertex of an edge without
+        // inner vertices, to the end vertex.
+        feFileInput.AppendLine("Beam3d " + maxTriId + " nodes 2 " + springNodeIdDict[(edge.SegmentInnerVertices.Count > 0 ? edge.SegmentInnerVertices.Last().ID : edge.StartNode.TriVertex.ID) + 1]
             + " " + springNodeIdDict[edge.EndNode.TriVertex.ID + 1] + " refnode " + beamNodeRefs[edge] 
             + " mat " + beamMatId + " crossSect " + beamCsId);
         beamToElementmap.BeamElementIds.Add(maxTriId);

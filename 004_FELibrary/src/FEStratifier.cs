@@ -48,6 +48,12 @@ namespace FELibrary
                     regularNode.StiffnessFz = node.Spring.StiffnessFz;
                     regularNode.StiffnessFx = node.Spring.StiffnessFx;
                 }
+                else
+                {
+                    // Edge springs add their shares below, afresh for every load case.
+                    regularNode.StiffnessFz = 0;
+                    regularNode.StiffnessFx = 0;
+                }
             }
             foreach (EdgeModel edge in DataManager.Instance.Input.UserEdges)
             {
@@ -57,9 +63,8 @@ namespace FELibrary
                 {
                     SpringModel spring = edge.BeamOrSpring as SpringModel;
                     Vertex startNode = edge.StartNode.TriVertex;
-                    // Indexing the first inner vertex throws when the edge has no inner vertices,
-                    // so every spring edge needs at least one split point.
-                    Vertex innerNode = edge.SegmentInnerVertices[0];
+                    // An edge without inner vertices has no first inner vertex.
+                    Vertex innerNode = edge.SegmentInnerVertices.FirstOrDefault();
                     // With an edge of 3.0 and two inner vertices, each segment is 1.0 long; each
                     // inner vertex gets stiffness times 1.0 and each end gets half of that.
                     double segmentLength = edge.Length / (edge.SegmentInnerVertices.Count + 1);
@@ -67,16 +72,16 @@ namespace FELibrary
                     {
                         startNode.HasSpring = true;
                         // End vertices carry only half a segment's worth of spring, as each end
-                        // touches a single segment.
-                        startNode.StiffnessFz = spring.StiffnessFz * segmentLength / 2;
-                        startNode.StiffnessFx = spring.StiffnessFx * segmentLength / 2;
+                        // touches a single segment; a corner of two spring edges gets both.
+                        startNode.StiffnessFz += spring.StiffnessFz * segmentLength / 2;
+                        startNode.StiffnessFx += spring.StiffnessFx * segmentLength / 2;
                     }
                     if (edge.EndNode.HasSpring == false)
                     {
                         Vertex endNode = edge.EndNode.TriVertex;
                         endNode.HasSpring = true;
-                        endNode.StiffnessFz = spring.StiffnessFz * segmentLength / 2;
-                        endNode.StiffnessFx = spring.StiffnessFx * segmentLength / 2;
+                        endNode.StiffnessFz += spring.StiffnessFz * segmentLength / 2;
+                        endNode.StiffnessFx += spring.StiffnessFx * segmentLength / 2;
                     }
                     foreach (Vertex springNode in edge.SegmentInnerVertices)
                     {
