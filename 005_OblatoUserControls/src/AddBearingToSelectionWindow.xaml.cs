@@ -271,16 +271,15 @@ namespace Oblato.UserControls
         private void btnAddBearing_Click(object sender, RoutedEventArgs e)
         {
             
-            // A checkbox in the null (mixed) state counts as unchecked. Confirming without
-            // touching it therefore removes that bearing from every selected object. The chosen
-            // spring is always written, including the empty entry, which replaces any existing
-            // spring.
+            // A checkbox in the null (mixed) state leaves that bearing of every selected object as
+            // it is. The chosen spring is always written, including the empty entry, which
+            // replaces any existing spring.
             if(radioNodes.IsChecked == true)
             {
                 foreach (var node in SelectionHandler.SelectionHandler.SelectedObjects.Where(n => n is NodeModel))
                 {
-                    ((NodeModel)node).CurrentLager.Dx = chkDx.IsChecked == true;
-                    ((NodeModel)node).CurrentLager.Dz = chkDz.IsChecked == true;
+                    if (chkDx.IsChecked != null) ((NodeModel)node).CurrentLager.Dx = chkDx.IsChecked == true;
+                    if (chkDz.IsChecked != null) ((NodeModel)node).CurrentLager.Dz = chkDz.IsChecked == true;
                     ((NodeModel)node).Spring = (SpringModel)comboNodeSpring.SelectedItem;
                 }
             }
@@ -288,8 +287,8 @@ namespace Oblato.UserControls
             {
                 foreach (var edge in SelectionHandler.SelectionHandler.SelectedObjects.Where(ed => ed is EdgeModel))
                 {
-                    ((EdgeModel)edge).CurrentLager.Dx = chkDx.IsChecked == true;
-                    ((EdgeModel)edge).CurrentLager.Dz = chkDz.IsChecked == true;
+                    if (chkDx.IsChecked != null) ((EdgeModel)edge).CurrentLager.Dx = chkDx.IsChecked == true;
+                    if (chkDz.IsChecked != null) ((EdgeModel)edge).CurrentLager.Dz = chkDz.IsChecked == true;
                     ((EdgeModel)edge).BeamOrSpring = (BeamOrSpring)comboEdgeSpring.SelectedItem;
                 }
             }
@@ -305,9 +304,9 @@ namespace Oblato.UserControls
         private void comboEdgeSpring_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Both spring combos share this handler, which is why it reads the sender. A spring
-            // cannot be combined with x or z bearings, so picking one clears both checkboxes after
-            // the notice.
-            if ((sender as ComboBox).SelectedIndex != 0 && (chkDx.IsChecked == true || chkDz.IsChecked == true))
+            // cannot be combined with x or z bearings, so picking one clears both checkboxes, also
+            // mixed ones, after the notice.
+            if ((sender as ComboBox).SelectedIndex != 0 && (chkDx.IsChecked != false || chkDz.IsChecked != false))
             {
                 MessageBox.Show("Die gleichzeitige Verwendung einer Feder mit anderen Lagerbedingungen ist nicht möglich. Die aktivierten Lager werden daher nun deaktiviert.", "Feder hinzufügen", MessageBoxButton.OK);
                 this.chkDx.IsChecked = false;
@@ -319,7 +318,7 @@ namespace Oblato.UserControls
         /// <summary>
         /// This replaces the CheckBox's own mouse toggle, and e.Handled stops the default toggle,
         /// so a click never produces the mixed state. A checked box becomes unchecked. An unchecked
-        /// or mixed box becomes checked, unless the edge spring combo is off index 0.
+        /// or mixed box becomes checked, unless the spring combo of the current mode is off index 0.
         /// </summary>
         private void chkDw_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
@@ -328,7 +327,7 @@ namespace Oblato.UserControls
             {
                 chkBox.IsChecked = false;
             } 
-            else if(comboEdgeSpring.SelectedIndex != 0)
+            else if((radioNodes.IsChecked == true ? comboNodeSpring : comboEdgeSpring).SelectedIndex != 0)
             {
                 MessageBox.Show("Die gleichzeitige Verwendung einer Feder mit anderen Lagerbedingungen ist nicht möglich.", "Hinweis");
             }

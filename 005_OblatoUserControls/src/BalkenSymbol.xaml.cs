@@ -15,7 +15,8 @@ namespace Oblato.UserControls
         {
             InitializeComponent();
             UpdateScaleTransform();
-            ViewManager.Instance.PropertyChanged += ViewManager_PropertyChanged;
+            // Weak, so a removed symbol can be collected.
+            PropertyChangedEventManager.AddHandler(ViewManager.Instance, ViewManager_PropertyChanged, string.Empty);
         }
 
 

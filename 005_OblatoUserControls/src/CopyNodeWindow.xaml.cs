@@ -166,25 +166,30 @@ namespace Oblato.UserControls
         }
 
         /// <summary>
-        /// Reads the text boxes, not the properties. double.Parse uses the current culture and
-        /// throws FormatException on empty or non-numeric text. In relative mode the read-only
+        /// Reads the text boxes, not the properties, with the current culture; empty or
+        /// non-numeric text leaves the window open with a notice. In relative mode the read-only
         /// result boxes are parsed, so the copy lands where the preview shows.
         /// </summary>
         private void btnDialogCopyNode_Click(object sender, RoutedEventArgs e)
         {
             bool copyLoads = chkCopyLoads.IsChecked == true;
             bool copyBearings = chkCopyBearings.IsChecked == true;
-            Point point = new Point();
+            double x = 0, y = 0;
+            bool valid;
             if (radioCopyTypeAbsolute.IsChecked == true)
             {
-                point.X = double.Parse(txtXPos.Text);
-                point.Y = double.Parse(txtYPos.Text);
+                valid = double.TryParse(txtXPos.Text, out x) && double.TryParse(txtYPos.Text, out y);
             }
             else
             {
-                point.X = double.Parse(txtResultingXPos.Text);
-                point.Y = double.Parse(txtResultingYPos.Text);
+                valid = double.TryParse(txtResultingXPos.Text, out x) && double.TryParse(txtResultingYPos.Text, out y);
             }
+            if (!valid)
+            {
+                MessageBox.Show("Bitte gültige Koordinaten eingeben.", "Punkt kopieren");
+                return;
+            }
+            Point point = new Point(x, y);
 
             CentralDataManager.DataManager.Instance.CloneNode(OriginalNode, point, copyBearings, copyLoads);
             Close();

@@ -92,8 +92,9 @@ namespace Oblato.UserControls
             this.LayoutTransform = mCanvasScaleTransform;
 
             
-            GlobalSettings.Instance.PropertyChanged += GlobalSettings_PropertyChanged;
-            ViewManager.Instance.PropertyChanged += Instance_PropertyChanged;
+            // Weak, so a removed canvas can be collected.
+            System.ComponentModel.PropertyChangedEventManager.AddHandler(GlobalSettings.Instance, GlobalSettings_PropertyChanged, string.Empty);
+            System.ComponentModel.PropertyChangedEventManager.AddHandler(ViewManager.Instance, Instance_PropertyChanged, string.Empty);
             MouseMove += MyZoomCanvas_MouseMove;
             SetupBackground();
         }

@@ -21,8 +21,9 @@ namespace Oblato.UserControls
             InitializeComponent();
             this.lastSymbol.LinienlastSymbol.Visibility = Visibility.Visible;
             // The handler dereferences mViewModel, so the data context must be an EdgeVM before
-            // the selection first changes.
-            SelectionHandler.SelectionHandler.SelectedObjects.CollectionChanged += SelectedObjects_CollectionChanged;
+            // the selection first changes. The subscription is weak, so a removed control can be
+            // collected.
+            CollectionChangedEventManager.AddHandler(SelectionHandler.SelectionHandler.SelectedObjects, SelectedObjects_CollectionChanged);
 
             this.ContextMenuOpening += VEdge_ContextMenuOpening;
         }

@@ -20,8 +20,9 @@ namespace Oblato.UserControls
 			InitializeComponent();
             this.lastSymbol.PunktlastSymbol.Visibility = Visibility.Visible;
             // The handler dereferences mViewModel, so the data context must be a NodeVM before the
-            // selection first changes.
-            SelectionHandler.SelectionHandler.SelectedObjects.CollectionChanged += SelectedObjects_CollectionChanged;
+            // selection first changes. The subscription is weak, so a removed control can be
+            // collected.
+            CollectionChangedEventManager.AddHandler(SelectionHandler.SelectionHandler.SelectedObjects, SelectedObjects_CollectionChanged);
 
             this.ContextMenuOpening += VNode_ContextMenuOpening;
         }
