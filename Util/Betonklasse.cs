@@ -13,11 +13,11 @@ namespace Util
     public double fck_cube { get; private set; }
     public double fcm { get; private set; }
     public double fctm { get; private set; }
-    public double fctk1 { get; private set; }
-    public double fctk2 { get; private set; }
+    public double fctk_005 { get; private set; }
+    public double fctk_095 { get; private set; }
     public double Ecm { get; private set; }
 
-    public Betonklasse(string name, double vfck, double vfckcube, double vfcm, double vfctm, double vfctk1, double vfctk2, double vecm)
+    public Betonklasse(string name, double vfck, double vfckcube, double vfcm, double vfctm, double vfctk005, double vfctk095, double vecm)
     {
       Name = name;
       // Strips the slash so "C30/37" yields "C3037", the form GetConcreteclassByName expects.
@@ -27,8 +27,8 @@ namespace Util
       fck_cube = vfckcube;
       fcm = vfcm;
       fctm = vfctm;
-      fctk1 = vfctk1;
-      fctk2 = vfctk2;
+      fctk_005 = vfctk005;
+      fctk_095 = vfctk095;
       Ecm = vecm;
     }
   }

@@ -114,12 +114,12 @@ namespace Util
       System.Drawing.Graphics g = System.Drawing.Graphics.FromHwnd(IntPtr.Zero);
       IntPtr desktop = g.GetHdc();
 
-      int LogicalScreenWidth = GetDeviceCaps(desktop, (int)DeviceCap.VERTRES);
-      int PhysicalScreenWidth = GetDeviceCaps(desktop, (int)DeviceCap.DESKTOPVERTRES);
+      int logicalScreenHeight = GetDeviceCaps(desktop, (int)DeviceCap.VERTRES);
+      int physicalScreenHeight = GetDeviceCaps(desktop, (int)DeviceCap.DESKTOPVERTRES);
       g.ReleaseHdc(desktop);
       g.Dispose();
 
-      return (float)PhysicalScreenWidth / (float)LogicalScreenWidth;
+      return (float)physicalScreenHeight / (float)logicalScreenHeight;
     }
 
     /// <summary>

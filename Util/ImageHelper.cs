@@ -12,13 +12,13 @@ namespace Util
     /// </summary>
     public static double GetNormalizedValue(double value, double min, double max)
     {
-      var b = max - min;
-      var a = (value - min) / b;
-      if(b == 0)
+      var range = max - min;
+      var normalized = (value - min) / range;
+      if(range == 0)
       {
-        a = 0;
+        normalized = 0;
       }
-      return a;
+      return normalized;
     }
 
     public static SolidColorBrush GetHeatmapColorBrush(double value, double min, double max)

@@ -37,7 +37,7 @@ namespace Util
     /// different flag leaves the Gamma values and tables of an earlier caller's Norm unchanged.
     /// Any type other than NAD and NAOE falls back to the standard set.
     /// </summary>
-    public Norm GetNorm(NormType type, bool IsAussergwoehnlicheBelastung)
+    public Norm GetNorm(NormType type, bool isAussergewoehnlicheBelastung)
     {
       SetupNorms();
       Norm n = Standard;
@@ -49,7 +49,7 @@ namespace Util
       {
         n = NAOE;
       }
-      n.IsAussergewoehnlicheBelastung = IsAussergwoehnlicheBelastung;
+      n.IsAussergewoehnlicheBelastung = isAussergewoehnlicheBelastung;
       return n;
     }
 

@@ -80,8 +80,7 @@ namespace Util
       // another thread could cause a NullReferenceException.
       if (OnDragSelectionFinished != null)
       {
-        OblatoEventArgs args = new OblatoEventArgs(x1, y1, x2, y2);
-        OnDragSelectionFinished(sender, args);
+        OnDragSelectionFinished(sender, new OblatoEventArgs(x1, y1, x2, y2));
       }
     }
 

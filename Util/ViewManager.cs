@@ -38,9 +38,9 @@ namespace Util
     /// <summary>
     /// Shift of the drawing, so that coordinates down to Globals.MinimumSupportedCoordinate are visible.
     /// </summary>
-    public double VisualTanslateX => -Globals.MinimumSupportedCoordinate * ScaleFactor;
+    public double VisualTranslateX => -Globals.MinimumSupportedCoordinate * ScaleFactor;
 
-    public double VisualTanslateY => -Globals.MinimumSupportedCoordinate * ScaleFactor;
+    public double VisualTranslateY => -Globals.MinimumSupportedCoordinate * ScaleFactor;
 
     private double mCurrentSystemZoomLevel = 1;
     public double CurrentSystemZoomLevel

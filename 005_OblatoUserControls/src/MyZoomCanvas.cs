@@ -109,8 +109,8 @@ namespace Oblato.UserControls
             double x = p.X;
             double y = p.Y;
 
-            x -= ViewManager.Instance.VisualTanslateX;
-            y -= ViewManager.Instance.VisualTanslateY;
+            x -= ViewManager.Instance.VisualTranslateX;
+            y -= ViewManager.Instance.VisualTranslateY;
 
             x /= ViewManager.Instance.ScaleFactor;
             y /= ViewManager.Instance.ScaleFactor;

@@ -11,7 +11,7 @@ namespace Oblato.UserControls
         {
             // The offset is read once at construction. Later changes to the ViewManager
             // translation do not move controls that already exist.
-            RenderTransform = new TranslateTransform(ViewManager.Instance.VisualTanslateX, ViewManager.Instance.VisualTanslateY);
+            RenderTransform = new TranslateTransform(ViewManager.Instance.VisualTranslateX, ViewManager.Instance.VisualTranslateY);
         }
     }
 }

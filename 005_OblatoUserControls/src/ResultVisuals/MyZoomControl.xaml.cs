@@ -15,17 +15,17 @@ namespace Oblato.UserControls.ResultVisuals
         public MyZoomControl()
         {
             InitializeComponent();
-            // The drawing is shifted by VisualTanslateX/Y, so the canvas spans twice that to show
+            // The drawing is shifted by VisualTranslateX/Y, so the canvas spans twice that to show
             // coordinates from Globals.MinimumSupportedCoordinate up to its mirror value.
-            ZCanvas.Width = 2 * ViewManager.Instance.VisualTanslateX;
-            ZCanvas.Height = 2 * ViewManager.Instance.VisualTanslateY;
+            ZCanvas.Width = 2 * ViewManager.Instance.VisualTranslateX;
+            ZCanvas.Height = 2 * ViewManager.Instance.VisualTranslateY;
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             // Starts with the origin of the system near the top left corner.
-            ZScrollViewer.ScrollToHorizontalOffset((ViewManager.Instance.VisualTanslateX - 50) * ViewManager.Instance.CurrentResultZoomLevel);
-            ZScrollViewer.ScrollToVerticalOffset((ViewManager.Instance.VisualTanslateY - 50) * ViewManager.Instance.CurrentResultZoomLevel);
+            ZScrollViewer.ScrollToHorizontalOffset((ViewManager.Instance.VisualTranslateX - 50) * ViewManager.Instance.CurrentResultZoomLevel);
+            ZScrollViewer.ScrollToVerticalOffset((ViewManager.Instance.VisualTranslateY - 50) * ViewManager.Instance.CurrentResultZoomLevel);
         }
 
         private void ZScrollViewer_PreviewMouseWheel(object sender, MouseWheelEventArgs e)

@@ -273,7 +273,7 @@ namespace Oblato.UserControls.ResultVisuals
                 Canvas.SetLeft(el, node.X * ViewManager.Instance.ScaleFactor - 3);
                 Canvas.SetTop(el, node.Y * ViewManager.Instance.ScaleFactor - 3);
 
-                el.RenderTransform = new TranslateTransform(ViewManager.Instance.VisualTanslateX, ViewManager.Instance.VisualTanslateY);
+                el.RenderTransform = new TranslateTransform(ViewManager.Instance.VisualTranslateX, ViewManager.Instance.VisualTranslateY);
             }
 
             // Kanten - nur im Output anzeigen
@@ -287,7 +287,7 @@ namespace Oblato.UserControls.ResultVisuals
                 l.Stroke = Brushes.DodgerBlue;
                 l.StrokeThickness = 1;
                 l.Opacity = 1;
-                l.RenderTransform = new TranslateTransform(ViewManager.Instance.VisualTanslateX, ViewManager.Instance.VisualTanslateY);
+                l.RenderTransform = new TranslateTransform(ViewManager.Instance.VisualTranslateX, ViewManager.Instance.VisualTranslateY);
                 ResultZoomControl.ZCanvas.Children.Add(l);
 
                 // Edges are clickable only with a bearing, or with a beam or spring when load
@@ -315,7 +315,7 @@ namespace Oblato.UserControls.ResultVisuals
 
                     // The handler reads the edge back from Tag.
                     dblClickLine.Tag = edge;
-                    dblClickLine.RenderTransform = new TranslateTransform(ViewManager.Instance.VisualTanslateX, ViewManager.Instance.VisualTanslateY);
+                    dblClickLine.RenderTransform = new TranslateTransform(ViewManager.Instance.VisualTranslateX, ViewManager.Instance.VisualTranslateY);
                     // It is added after the visible line and the triangles, so it sits on top and
                     // receives the clicks.
                     ResultZoomControl.ZCanvas.Children.Add(dblClickLine);
