@@ -40,38 +40,37 @@ namespace CentralDataManager
         /// Throws if the combination has no results or the edge ID has no beam result; the caller
         /// must ensure results exist for this pair.
         /// </summary>
-        public static ParsedBeamResult GetBeamResultForBeam(EdgeModel SelectedEdge, LastfallKombination SelectedLFK)
+        public static ParsedBeamResult GetBeamResultForBeam(EdgeModel edge, LastfallKombination lfk)
         {
             ParsedBeamResult parsedBeamResult = new ParsedBeamResult();
 
             FEBeamResult result;
 
-            result = DataManager.Instance.Output.LFKErgebnisse[SelectedLFK].FEResult.FEBeamResults[SelectedEdge.ID];
+            result = DataManager.Instance.Output.LFKErgebnisse[lfk].FEResult.FEBeamResults[edge.ID];
 
-            double length = SelectedEdge.Length;
             double xPos = 0;
             // The results list holds five entries per solver element, so count/5 is the element
             // count. Example: 20 entries on a 4 m edge gives 4 elements and an interval of 1 m.
             // Integer division means fewer than five entries divides by zero.
-            double invervalSize = (length / (result.Results.Count/5)); // es kommt pro OOFEM Element an Endknoten, Mitte, Startknoten
+            double intervalSize = (edge.Length / (result.Results.Count/5)); // es kommt pro OOFEM Element an Endknoten, Mitte, Startknoten
 
             // The index runs from 1 so that i%5 and i-(i/5)*5 address the position inside each
             // group of five.
             for (int i = 1; i < result.Results.Count + 1; i++)
             {
                 FEBeamValue currentValue = result.Results[i-1];
-                double val1 = currentValue.As_main;
+                double asMain = currentValue.As_main;
                 // Compressed bars are stored with a positive area, so the sign is flipped to draw
                 // them below the axis in the chart.
                 if (currentValue.Type == BeamValueType.OBEN_ZUG)
                 {
-                    val1 = -1 * val1;
+                    asMain = -1 * asMain;
                 }
                 // The next-to-last entry is always taken so the series gets a value at the end of
                 // the beam.
                 if(i == result.Results.Count -1)
                 {
-                    parsedBeamResult.AsmainBeamChartValues.Add(val1);
+                    parsedBeamResult.AsmainBeamChartValues.Add(asMain);
                     parsedBeamResult.AswBeamChartValues.Add(currentValue.Asw);
                     parsedBeamResult.V1BeamChartValues.Add(currentValue.V1 * 1000);
                     parsedBeamResult.MyBeamChartValues.Add(currentValue.My * 1000);
@@ -86,7 +85,7 @@ namespace CentralDataManager
                     }
                     else if(i-(i/5)*5==1)
                     {
-                        parsedBeamResult.AsmainBeamChartValues.Add(val1);
+                        parsedBeamResult.AsmainBeamChartValues.Add(asMain);
                         parsedBeamResult.AswBeamChartValues.Add(currentValue.Asw);
                         parsedBeamResult.V1BeamChartValues.Add(currentValue.V1 * 1000);
                         parsedBeamResult.MyBeamChartValues.Add(currentValue.My * 1000);
@@ -101,7 +100,7 @@ namespace CentralDataManager
                 parsedBeamResult.XAxisLabels.Add(Math.Round(xPos, 2).ToString());
 
 
-                xPos += invervalSize;
+                xPos += intervalSize;
             }
 
             return parsedBeamResult;
@@ -115,25 +114,24 @@ namespace CentralDataManager
         /// Das muss man separat betrachten
         /// </summary>
         /// <returns></returns>
-        public static Dictionary<EdgeModel, List<double>> GetVerformungenperEdge(object mSelectedLastfallLFK, AxisType axis)
+        public static Dictionary<EdgeModel, List<double>> GetAllEdgeReactions(object lastfallOrLfk, AxisType axis)
         {
             // Keys are the supported edges; values are the reactions in the order of
             // GetEdgePointIDs, start node first.
-            Dictionary<EdgeModel, List<double>> verformungsDict = new Dictionary<EdgeModel, List<double>>();
+            Dictionary<EdgeModel, List<double>> edgeReactionDict = new Dictionary<EdgeModel, List<double>>();
             // Only edges with a bearing or a spring (not a beam) are included, because only those
             // carry reactions.
-            List<EdgeModel> lagerdEdges = DataManager.Instance.Input.UserEdges.Where(e => e.HasBearing || (e.HasBeamOrSpring && e.BeamOrSpring is SpringModel)).ToList();
+            List<EdgeModel> supportedEdges = DataManager.Instance.Input.UserEdges.Where(e => e.HasBearing || (e.HasBeamOrSpring && e.BeamOrSpring is SpringModel)).ToList();
 
-            if (lagerdEdges.Count > 0)
+            if (supportedEdges.Count > 0)
             {
-                foreach (EdgeModel edge in lagerdEdges)
+                foreach (EdgeModel edge in supportedEdges)
                 {
-                    List<double> verfomungsValues = GetReactionsForEdge(edge, mSelectedLastfallLFK, axis).Values.ToList();
-                    verformungsDict.Add(edge, verfomungsValues);
+                    edgeReactionDict.Add(edge, GetReactionsForEdge(edge, lastfallOrLfk, axis).Values.ToList());
                 }
             }
 
-            return verformungsDict;
+            return edgeReactionDict;
         }
 
         /// <summary>
@@ -141,19 +139,18 @@ namespace CentralDataManager
         /// </summary>
         /// <param name="axis"></param>
         /// <returns></returns>
-        public static Dictionary<NodeModel, double> GetAllNodeReactions(object mSelectedLastfallLFK, AxisType axis)
+        public static Dictionary<NodeModel, double> GetAllNodeReactions(object lastfallOrLfk, AxisType axis)
         {
             Dictionary<NodeModel, double> nodeReactionDict = new Dictionary<NodeModel, double>();
             // Nodes without bearing or spring are left out, so lookups for them must handle a
             // missing key.
-            List<NodeModel> bearedNodes = DataManager.Instance.Input.UserNodes.Where(n => n.HasBearing || n.HasSpring).ToList();
+            List<NodeModel> supportedNodes = DataManager.Instance.Input.UserNodes.Where(n => n.HasBearing || n.HasSpring).ToList();
 
-            if (bearedNodes.Count > 0)
+            if (supportedNodes.Count > 0)
             {
-                foreach (NodeModel node in bearedNodes)
+                foreach (NodeModel node in supportedNodes)
                 {
-                    double reaction = GetReactionForNode(node, mSelectedLastfallLFK, axis);
-                    nodeReactionDict.Add(node, reaction);
+                    nodeReactionDict.Add(node, GetReactionForNode(node, lastfallOrLfk, axis));
                 }
             }
 
@@ -168,16 +165,14 @@ namespace CentralDataManager
         {
             if(lastfallOrLfk is Lastfall)
             {
-                Lastfall lf = (Lastfall)lastfallOrLfk;
-                return GetReactionsForEdge(edge, lf, axis);
+                return GetReactionsForEdge(edge, (Lastfall)lastfallOrLfk, axis);
             }
             else if(lastfallOrLfk is LastfallKombination)
             {
-                LastfallKombination lfk = (LastfallKombination)lastfallOrLfk;
-                return GetReactionsForEdge(edge, lfk, axis);
+                return GetReactionsForEdge(edge, (LastfallKombination)lastfallOrLfk, axis);
             }
 
-            // Callers such as GetVerformungenperEdge call .Values on the result, so an unknown
+            // Callers such as GetAllEdgeReactions call .Values on the result, so an unknown
             // type there throws.
             return null;
         }
@@ -319,13 +314,11 @@ namespace CentralDataManager
         {
             if (lastfallOrLfk is Lastfall)
             {
-                Lastfall lf = (Lastfall)lastfallOrLfk;
-                return GetReactionForNode(node, lf, axis);
+                return GetReactionForNode(node, (Lastfall)lastfallOrLfk, axis);
             }
             else if (lastfallOrLfk is LastfallKombination)
             {
-                LastfallKombination lfk = (LastfallKombination)lastfallOrLfk;
-                return GetReactionForNode(node, lfk, axis);
+                return GetReactionForNode(node, (LastfallKombination)lastfallOrLfk, axis);
             }
 
             return 0;

@@ -298,9 +298,9 @@ namespace CentralDataManager
         private static double initialTriangleMaxEdgeLength = 0.8;
         private double mTriangleMaxEdgeLength = initialTriangleMaxEdgeLength;
         private Norm mCurrentNorm = NormHandler.Instance.GetNorm(NormType.SIA, false);
-        private static double initialSigmaRd = 0.75;
+        private static double initialSigmaRdMaxFaktor = 0.75;
         private static double initialAsMinXFaktor = 0.2;
-        private double mSigmaRdMaxFaktor = initialSigmaRd;
+        private double mSigmaRdMaxFaktor = initialSigmaRdMaxFaktor;
         private double mAsMinXFaktor = initialAsMinXFaktor;
         #endregion private Fields
 
@@ -318,30 +318,30 @@ namespace CentralDataManager
                 }
                 else
                 {
-                    List<Point> tmp = new List<Point>();
+                    List<Point> distinctPoints = new List<Point>();
                     foreach (NodeModel node in UserNodes)
                     {
-                        bool found = true;
-                        foreach (Point point in tmp)
+                        bool isNew = true;
+                        foreach (Point point in distinctPoints)
                         {
                             // Exact coordinate comparison, so nodes differing by rounding noise
                             // count as distinct.
                             if (point.X == node.X && point.Y == node.Y)
                             {
-                                found = false;
+                                isNew = false;
                             }
                         }
-                        if (found)
+                        if (isNew)
                         {
-                            tmp.Add(new Point(node.X, node.Y));
+                            distinctPoints.Add(new Point(node.X, node.Y));
                         }
                         // Stops early once three distinct points are known.
-                        if (tmp.Count >= 3)
+                        if (distinctPoints.Count >= 3)
                         {
                             break;
                         }
                     }
-                    if (tmp.Count >= 3)
+                    if (distinctPoints.Count >= 3)
                     {
                         return true;
                     }
@@ -454,7 +454,7 @@ namespace CentralDataManager
             VerwendeMindestbewehrung = false;
 
             TriangleMaxEdgeLength = initialTriangleMaxEdgeLength;
-            SigmaRdMaxFaktor = initialSigmaRd;
+            SigmaRdMaxFaktor = initialSigmaRdMaxFaktor;
             AsMinXFaktor = initialAsMinXFaktor;
         }
     }

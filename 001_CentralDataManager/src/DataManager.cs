@@ -10,7 +10,7 @@ namespace CentralDataManager
     /// </summary>
     public class DataManager : ModelBase
     {
-        #region Sigleton
+        #region Singleton
 
         private static DataManager mInstance;
         private DataInput mInput;
@@ -133,15 +133,15 @@ namespace CentralDataManager
                     // Iterates backwards so loads appended during the loop are not visited again.
                     for (int i = loadcase.PointLoads.Count - 1; i >= 0; i--)
                     {
-                        Punktlast point = loadcase.PointLoads[i];
-                        if (point.Node == original)
+                        Punktlast pointLoad = loadcase.PointLoads[i];
+                        if (pointLoad.Node == original)
                         {
-                            Punktlast newPoint = new Punktlast();
-                            newPoint.Node = newNode;
-                            newPoint.Dx = point.Dx;
-                            newPoint.Dz = point.Dz;
+                            Punktlast newPointLoad = new Punktlast();
+                            newPointLoad.Node = newNode;
+                            newPointLoad.Dx = pointLoad.Dx;
+                            newPointLoad.Dz = pointLoad.Dz;
 
-                            loadcase.PointLoads.Add(newPoint);
+                            loadcase.PointLoads.Add(newPointLoad);
                         }
                     }
                 }

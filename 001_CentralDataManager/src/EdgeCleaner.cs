@@ -46,7 +46,7 @@ namespace CentralDataManager
         /// Repeats a full scan after each split because splitting changes UserEdges, which would
         /// break the running enumerations; ends when no crossing pair remains.
         /// </summary>
-        internal static void FindEdgeCrosssections()
+        internal static void FindEdgeIntersections()
         {
             DataInput input = DataManager.Instance.Input;
             bool foundIntersections = true;
@@ -62,24 +62,24 @@ namespace CentralDataManager
                 foundIntersections = false;
                 foreach (EdgeModel edge in input.UserEdges)
                 {
-                    foreach (EdgeModel secondedge in input.UserEdges)
+                    foreach (EdgeModel otherEdge in input.UserEdges)
                     {
                         // Edges sharing an end node meet there by construction and are not
                         // crossings.
-                        if (edge != secondedge && !edge.SharesStartOrEndpointWithEdge(secondedge))
+                        if (edge != otherEdge && !edge.SharesStartOrEndpointWithEdge(otherEdge))
                         {
 
                             Vector p1 = new Vector(edge.StartNode.X, edge.StartNode.Y);
                             Vector p2 = new Vector(edge.EndNode.X, edge.EndNode.Y);
 
-                            Vector q1 = new Vector(secondedge.StartNode.X, secondedge.StartNode.Y);
-                            Vector q2 = new Vector(secondedge.EndNode.X, secondedge.EndNode.Y);
+                            Vector q1 = new Vector(otherEdge.StartNode.X, otherEdge.StartNode.Y);
+                            Vector q2 = new Vector(otherEdge.EndNode.X, otherEdge.EndNode.Y);
 
-                            if (LineSegementsIntersect(p1, p2, q1, q2, out intersection))
+                            if (LineSegmentsIntersect(p1, p2, q1, q2, out intersection))
                             {
                                 foundIntersections = true;
                                 firstEdge = edge;
-                                secondEdge = secondedge;
+                                secondEdge = otherEdge;
                                 break;
                             }
                         }
@@ -94,12 +94,12 @@ namespace CentralDataManager
                 {
                     // Splitting both edges at the crossing gives them a shared node, so this pair
                     // is skipped on later passes.
-                    InsertNodeIntoCrosssection(firstEdge, secondEdge, intersection);
+                    InsertNodeAtIntersection(firstEdge, secondEdge, intersection);
                 }
             }
         }
 
-        private static void InsertNodeIntoCrosssection(EdgeModel firstEdge, EdgeModel secondEdge, Vector intersection)
+        private static void InsertNodeAtIntersection(EdgeModel firstEdge, EdgeModel secondEdge, Vector intersection)
         {
             NodeModel newNode = new NodeModel();
             newNode.X = intersection.X;
@@ -122,7 +122,7 @@ namespace CentralDataManager
         /// <param name="intersection"></param>
         /// <param name="considerCollinearOverlapAsIntersect"></param>
         /// <returns></returns>
-        internal static bool LineSegementsIntersect(Vector p, Vector p2, Vector q, Vector q2, out Vector intersection,
+        internal static bool LineSegmentsIntersect(Vector p, Vector p2, Vector q, Vector q2, out Vector intersection,
             bool considerCollinearOverlapAsIntersect = false)
         {
             intersection = new Vector();

@@ -42,14 +42,14 @@ namespace CentralDataManager
                 // NodeID is one-based while mesh vertex IDs are zero-based. First() throws if no
                 // vertex matches, e.g. for the -1 placeholders in FEResult or after the mesh has
                 // changed.
-                return DataManager.Instance.Output.TriangleResult.CurrentMesh.Vertices.Where(x => ((Point)x).ID == mNodeID - 1).First().X;
+                return DataManager.Instance.Output.TriangleResult.CurrentMesh.Vertices.Where(x => x.ID == mNodeID - 1).First().X;
             }
         }
         public double Y
         {
             get
             {
-                return DataManager.Instance.Output.TriangleResult.CurrentMesh.Vertices.Where(x => ((Point)x).ID == mNodeID - 1).First().Y;
+                return DataManager.Instance.Output.TriangleResult.CurrentMesh.Vertices.Where(x => x.ID == mNodeID - 1).First().Y;
             }
         }
 

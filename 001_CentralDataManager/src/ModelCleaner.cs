@@ -27,14 +27,14 @@ namespace CentralDataManager
         /// <param name="removeDoubleNodes">Knoten vereinigen</param>
         /// <param name="removeDoubleEdges">Doppelte Kanten vereinigen</param>
         /// <param name="findNodesOnEdges">Prüfen nach Knoten die auf Kanten liegen</param>
-        public void CleanInputModel(bool removeDoubleNodes, bool removeDoubleEdges, bool findNodesOnEdges, bool findEdgeCrossections)
+        public void CleanInputModel(bool removeDoubleNodes, bool removeDoubleEdges, bool findNodesOnEdges, bool findEdgeIntersections)
         {
             // Order matters: nodes are merged first so that edges that become identical afterwards
             // are caught by the duplicate-edge step, and splitting runs last on the reduced set.
             if (removeDoubleNodes) RemoveDoubleNodes();
             if (removeDoubleEdges) RemoveDoubleEdges();
             if (findNodesOnEdges) FindNodesOnEdges();
-            if (findEdgeCrossections) EdgeCleaner.FindEdgeCrosssections();
+            if (findEdgeIntersections) EdgeCleaner.FindEdgeIntersections();
         }
 
         /// <summary>
@@ -194,9 +194,7 @@ namespace CentralDataManager
         {
             var a = Math.Pow(x2 - x1, 2);
             var b = Math.Pow(y2 - y1, 2);
-            var result = Math.Sqrt(a + b);
-
-            return result;
+            return Math.Sqrt(a + b);
         }
 
     }

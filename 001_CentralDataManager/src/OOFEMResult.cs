@@ -360,8 +360,7 @@ namespace CentralDataManager
             }
             foreach (var item in mElementResults.Values)
             {
-                int ID = item.ID;
-                TriangleElement element = DataManager.Instance.Output.TriangleResult.CurrentTriangles[ID - 1];
+                TriangleElement element = DataManager.Instance.Output.TriangleResult.CurrentTriangles[item.ID - 1];
                 int i0 = element.BaseTriangle.P0;
                 int i1 = element.BaseTriangle.P1;
                 int i2 = element.BaseTriangle.P2;
