@@ -57,9 +57,8 @@ namespace FELibrary {
             // loop through node results
             foreach (OOFEMNodeResult oNode in oofemResult.NodeResults.Values) {
                 int ID = oNode.ID;
-                OOFEMNodeDof dof1 = oNode.Dof1;
                 FENodeResult feNode = new FENodeResult(ID);
-                feNode.FHG1 = dof1.Value;
+                feNode.FHG1 = oNode.Dof1.Value;
                 // Reactions holds six entries in Dof1 to Dof6 order.
                 feNode.Reactions[0] = oNode.Dof1.Reaction;
                 feNode.Reactions[1] = oNode.Dof2.Reaction;
@@ -83,9 +82,6 @@ namespace FELibrary {
                 double nxz = oElem.nxz;
                 double n1 = oElem.n1;
                 double n2 = oElem.n2;
-                double fx = oElem.fx;
-                double fz = oElem.fz;
-                double gamma = oElem.gamma;
 
 
                 // add feElementResult for this element with this load case
@@ -110,7 +106,6 @@ namespace FELibrary {
             bool verwendeMindestbewehrung = DataManager.Instance.Input.VerwendeMindestbewehrung;
 
             double fck = betonklasse.fck;
-            double fctm = betonklasse.fctm;
             double t = betondaten.ThicknessInM;
             double FsRd = 500;
 

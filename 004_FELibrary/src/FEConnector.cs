@@ -66,9 +66,8 @@ namespace FELibrary {
                     (lastfallOrLfk as DataModel.LastfallKombination).RawResultData = rawResult;
                 }
                 // result is set to a result struct
-                FEParser p = new FEParser();
                 logger.Info("Parsing OOFEM result");
-                OOFEMResultNew result = p.Parse(rawResult);
+                OOFEMResultNew result = new FEParser().Parse(rawResult);
                 logger.Info("Calculating Verformung");
                 result.CalculateVerformung();
                 // CalculateVerformung runs before MultiplyWithThickness.

@@ -29,68 +29,68 @@ namespace FELibrary
       conditionIDCounter = 0;
       // A value of -1 means no boundary condition has been created yet. The first support, spring
       // or beam vertex allocates one ID, and every fixed degree of freedom then points at it.
-      int bearingIdCounter = -1;
+      int boundaryConditionId = -1;
       StringBuilder feFileInput = new StringBuilder(string.Format("%OUTPUTFILE%{0}Test einer Platte{0}LinearStatic nsteps 1 profileopt 1{0}domain 2dPlaneStress{0}OutputManager tstep_all dofman_all element_all{0}", Environment.NewLine));
       StringBuilder loadedNodesStrBuilder = new StringBuilder();
 
       feFileInput.Append("%PLACEHOLDER%");
       Dictionary<string, int /* condId singleload */> loadIndexDictionary = new Dictionary<string, int>();
 
-      List<Vertex> bearings = new List<Vertex>();
-      List<Vertex> bearingsWithBeams = new List<Vertex>();
+      List<Vertex> springVertices = new List<Vertex>();
+      List<Vertex> beamVertices = new List<Vertex>();
 
-      int maxIndex = -1;      
+      int lastNodeId = -1;      
       foreach (Vertex v in mesh.Vertices)
       {
         // Nodes are numbered from vertex ID + 1. Extra nodes are numbered above the largest of
         // these, so for vertex IDs 0..9 the first extra node is 11.
-        maxIndex = Math.Max(v.ID + 1, maxIndex);
+        lastNodeId = Math.Max(v.ID + 1, lastNodeId);
         string vertexString = "node " + (v.ID + 1) + " coords 3 " + Math.Round(v.X, 3) + " " + Math.Round(v.Y, 3) + " 0.0 ";
         if (v.HasSpring && !v.HasBeam)
         {
-          if (bearingIdCounter == -1)
+          if (boundaryConditionId == -1)
           {
             conditionIDCounter++;
-            bearingIdCounter = conditionIDCounter;
+            boundaryConditionId = conditionIDCounter;
           }
-          bearings.Add(v);
+          springVertices.Add(v);
         }
         else if (v.HasSpring && v.HasBeam)
         {
-          if (bearingIdCounter == -1)
+          if (boundaryConditionId == -1)
           {
             conditionIDCounter++;
-            bearingIdCounter = conditionIDCounter;
+            boundaryConditionId = conditionIDCounter;
           }
           // A spring vertex carrying a beam gets six degrees of freedom. The first two and the
           // last are fixed, and the rest stay free so the beam node can couple to them.
           vertexString += "dofidmask 6 1 2 3 4 5 6 bc 6 " 
-            + bearingIdCounter + " " + bearingIdCounter + " 0 0 0 " + bearingIdCounter + " ";
-          bearingsWithBeams.Add(v);
-          bearings.Add(v);
+            + boundaryConditionId + " " + boundaryConditionId + " 0 0 0 " + boundaryConditionId + " ";
+          beamVertices.Add(v);
+          springVertices.Add(v);
         }
         else if (!v.HasSpring && v.HasBeam)
         {
-          if (bearingIdCounter == -1)
+          if (boundaryConditionId == -1)
           {
             conditionIDCounter++;
-            bearingIdCounter = conditionIDCounter;
+            boundaryConditionId = conditionIDCounter;
           }
           // Degrees 3 and 4 are fixed only when the matching LagerDx or LagerDz flag is set.
-          vertexString += "dofidmask 6 1 2 3 4 5 6 bc 6 " + bearingIdCounter + " " + bearingIdCounter + " "
-            + (v.LagerDx ? bearingIdCounter : 0) + " " + (v.LagerDz ? bearingIdCounter : 0) + " "
-            + bearingIdCounter + " " + bearingIdCounter + " ";
-          bearingsWithBeams.Add(v);
+          vertexString += "dofidmask 6 1 2 3 4 5 6 bc 6 " + boundaryConditionId + " " + boundaryConditionId + " "
+            + (v.LagerDx ? boundaryConditionId : 0) + " " + (v.LagerDz ? boundaryConditionId : 0) + " "
+            + boundaryConditionId + " " + boundaryConditionId + " ";
+          beamVertices.Add(v);
         }
         else if (v.HasBearing)
         {
-          if (bearingIdCounter == -1)
+          if (boundaryConditionId == -1)
           {
             conditionIDCounter++;
-            bearingIdCounter = conditionIDCounter;
+            boundaryConditionId = conditionIDCounter;
           }
           // A plain support fixes only the in-plane directions selected by LagerDx and LagerDz.
-          vertexString += "bc 2 " + (v.LagerDx ? bearingIdCounter : 0) + " " + (v.LagerDz ? bearingIdCounter : 0) + " ";
+          vertexString += "bc 2 " + (v.LagerDx ? boundaryConditionId : 0) + " " + (v.LagerDz ? boundaryConditionId : 0) + " ";
         }
 
         feFileInput.Append(vertexString);
@@ -128,50 +128,50 @@ namespace FELibrary
 
       // The key is the new support node ID, and the value is the mesh vertex it will be joined to
       // by springs.
-      Dictionary<int, Vertex> bearingVertexToNodeIdDict = new Dictionary<int, Vertex>();
+      Dictionary<int, Vertex> springVertexBySupportNodeId = new Dictionary<int, Vertex>();
       // Spring vertices without a beam never allocate the ID inside the vertex loop, so it is
       // allocated here before the support nodes use it.
-      if (bearings.Count > 0 && bearingIdCounter == -1)
+      if (springVertices.Count > 0 && boundaryConditionId == -1)
       {
         conditionIDCounter++;
-        bearingIdCounter = conditionIDCounter;
+        boundaryConditionId = conditionIDCounter;
       }
-      for (int i = 0; i < bearings.Count; i++)
+      for (int i = 0; i < springVertices.Count; i++)
       {
-        Vertex bearing = bearings[i];
-        int nodeID = maxIndex + 1;
-        maxIndex++;
-        string vertexString = "node " + nodeID + " coords 3 " + Math.Round(bearing.X, 3) + " " + Math.Round(bearing.Y, 3)
-          + " 0.0 bc 2 " + bearingIdCounter + " " + bearingIdCounter + "";
+        Vertex springVertex = springVertices[i];
+        int nodeID = lastNodeId + 1;
+        lastNodeId++;
+        string vertexString = "node " + nodeID + " coords 3 " + Math.Round(springVertex.X, 3) + " " + Math.Round(springVertex.Y, 3)
+          + " 0.0 bc 2 " + boundaryConditionId + " " + boundaryConditionId + "";
         feFileInput.Append(vertexString);
         feFileInput.AppendLine();
-        bearingVertexToNodeIdDict.Add(nodeID, bearing);
+        springVertexBySupportNodeId.Add(nodeID, springVertex);
       }
 
-      Dictionary<int /* spring point id */, int /* feNode id */> springNodeIdDict = new Dictionary<int, int>();
-      for (int i = 0; i < bearingsWithBeams.Count; i++)
+      Dictionary<int /* plate node id */, int /* beam node id */> beamNodeIdByPlateNodeId = new Dictionary<int, int>();
+      for (int i = 0; i < beamVertices.Count; i++)
       {
-        Vertex bearingVertex = bearingsWithBeams[i];
-        int nodeID = maxIndex + 1;
-        maxIndex++;
-        string firstDegreeOfFreedom = "0";
+        Vertex beamVertex = beamVertices[i];
+        int nodeID = lastNodeId + 1;
+        lastNodeId++;
+        string dof4Condition = "0";
         // Degree 4 is fixed only on the node flagged as the first inner node of a beam.
-        if (bearingVertex.IsFirstInnerNodeOfBeam)
+        if (beamVertex.IsFirstInnerNodeOfBeam)
         {
-          firstDegreeOfFreedom = "" + bearingIdCounter;
+          dof4Condition = "" + boundaryConditionId;
         }
         // This node follows vertex ID + 1 for degrees 3 to 5 through mastermask, which ties the
         // beam to the plate node.
-        string vertexString = "node " + nodeID + " coords 3 " + Math.Round(bearingVertex.X, 3) + " " + Math.Round(bearingVertex.Y, 3)
+        string vertexString = "node " + nodeID + " coords 3 " + Math.Round(beamVertex.X, 3) + " " + Math.Round(beamVertex.Y, 3)
           + " 0.0 ndofs 6 dofidmask 6 1 2 3 4 5 6 mastermask 6 0 0 "
-          + (bearingVertex.ID + 1) + " " + (bearingVertex.ID + 1) + " " + (bearingVertex.ID + 1)
-          + " 0 doftype 6 0 0 1 0 0 0 bc 6 " + bearingIdCounter + " " + bearingIdCounter
-          + " 0 " + firstDegreeOfFreedom + " 0 " + bearingIdCounter + " ";
+          + (beamVertex.ID + 1) + " " + (beamVertex.ID + 1) + " " + (beamVertex.ID + 1)
+          + " 0 doftype 6 0 0 1 0 0 0 bc 6 " + boundaryConditionId + " " + boundaryConditionId
+          + " 0 " + dof4Condition + " 0 " + boundaryConditionId + " ";
         feFileInput.Append(vertexString);
         feFileInput.AppendLine();
         // Beam elements below look up their end nodes here by vertex ID + 1. Any beam vertex
         // missing from this map makes the indexer throw.
-        springNodeIdDict.Add(bearingVertex.ID + 1, nodeID);
+        beamNodeIdByPlateNodeId.Add(beamVertex.ID + 1, nodeID);
       }
 
       var beamNodeRefs = new Dictionary<EdgeModel, int>();
@@ -179,8 +179,8 @@ namespace FELibrary
       {
         if (model.HasBeamOrSpring && model.BeamOrSpring is BeamModel)
         {
-          int refNodeId = maxIndex + 1;
-          maxIndex += 1;
+          int refNodeId = lastNodeId + 1;
+          lastNodeId += 1;
           feFileInput.Append(string.Format("node {0} coords 3 {1} {2} 0", refNodeId, model.GetRefNode().X, model.GetRefNode().Y));
           feFileInput.AppendLine();
           beamNodeRefs.Add(model, refNodeId);
@@ -191,13 +191,13 @@ namespace FELibrary
       var betonMatDict = new Dictionary<string, int>();
       var crossSectionIdCounter = 1;
 
-      var tempBetonMatToIdDic = new Dictionary<double, int>();
-      var tempBetonCsToIdDic = new Dictionary<int, string>();
+      var crossSectionIdByThickness = new Dictionary<double, int>();
+      var crossSectionLineById = new Dictionary<int, string>();
 
-      var materialTempIdDictionary = new Dictionary<int, int>();
+      var deadWeightIdByMaterialId = new Dictionary<int, int>();
       var deadWeightLines = new List<string>();
 
-      int maxTriId = -1;
+      int lastElementId = -1;
       foreach (TriangleElement tri in dataManager.Output.TriangleResult.CurrentTriangles.Values)
       {
         var betonDat = tri.Betondaten;
@@ -208,15 +208,15 @@ namespace FELibrary
         int csID;
         // Cross-sections are shared by exact thickness as a double key, so a thickness of 0.2 is
         // assigned a single SimpleCS ID.
-        if (tempBetonMatToIdDic.ContainsKey(betonDat.ThicknessInM))
+        if (crossSectionIdByThickness.ContainsKey(betonDat.ThicknessInM))
         {
-          csID = tempBetonMatToIdDic[betonDat.ThicknessInM];
+          csID = crossSectionIdByThickness[betonDat.ThicknessInM];
         }
         else
         {
           csID = crossSectionIdCounter++;
-          tempBetonMatToIdDic.Add(betonDat.ThicknessInM, csID);
-          tempBetonCsToIdDic.Add(csID, "SimpleCS " + csID + " thick " + betonDat.ThicknessInM);
+          crossSectionIdByThickness.Add(betonDat.ThicknessInM, csID);
+          crossSectionLineById.Add(csID, "SimpleCS " + csID + " thick " + betonDat.ThicknessInM);
         }
 
 
@@ -228,7 +228,7 @@ namespace FELibrary
         if (betonMatDict.ContainsKey(matString))
         {
           betonMatId = betonMatDict[matString];
-          betonBodyLoadId = materialTempIdDictionary[betonMatId];
+          betonBodyLoadId = deadWeightIdByMaterialId[betonMatId];
         }
         else
         {
@@ -237,9 +237,8 @@ namespace FELibrary
 
           //Isotropes Material
           betonBodyLoadId = ++conditionIDCounter;
-          materialTempIdDictionary.Add(betonMatId, betonBodyLoadId);
-          string loadTimeFunctionLine = "DeadWeight " + betonBodyLoadId + " loadTimeFunction 1 Components 2 0 1";
-          deadWeightLines.Add(loadTimeFunctionLine);          
+          deadWeightIdByMaterialId.Add(betonMatId, betonBodyLoadId);
+          deadWeightLines.Add("DeadWeight " + betonBodyLoadId + " loadTimeFunction 1 Components 2 0 1");
         }
 
         feFileInput.AppendLine("trPlaneStress2d"
@@ -248,12 +247,12 @@ namespace FELibrary
           + " mat " + betonMatId + " NIP 1 bodyLoads 1 " + betonBodyLoadId);
         // Spring and beam element numbers continue after the largest triangle number, which keeps
         // element IDs unique.
-        maxTriId = Math.Max(maxTriId, (tri.ID + 1));
+        lastElementId = Math.Max(lastElementId, (tri.ID + 1));
       }
 
       int numberOfSpringElements = 0;
       dataManager.Output.ConnectedNodeSpringIDs.Clear();
-      foreach (KeyValuePair<int, Vertex> pair in bearingVertexToNodeIdDict)
+      foreach (KeyValuePair<int, Vertex> pair in springVertexBySupportNodeId)
       {
         int springNodeId = pair.Key;
         Vertex v = pair.Value;
@@ -262,73 +261,73 @@ namespace FELibrary
         // (1,0).
         if (v.StiffnessFz != 0)
         {
-          maxTriId++;
+          lastElementId++;
           numberOfSpringElements++;
-          feFileInput.AppendLine("Spring " + maxTriId + " nodes 2 " + springNodeId + " "
+          feFileInput.AppendLine("Spring " + lastElementId + " nodes 2 " + springNodeId + " "
               + (v.ID + 1) + " mode 1 orientation 2 0 1 k " + v.StiffnessFz);
         }
         if (v.StiffnessFx != 0)
         {
-          maxTriId++;
+          lastElementId++;
           numberOfSpringElements++;
-          feFileInput.AppendLine("Spring " + maxTriId + " nodes 2 " + springNodeId + " "
+          feFileInput.AppendLine("Spring " + lastElementId + " nodes 2 " + springNodeId + " "
               + (v.ID + 1) + " mode 1 orientation 2 1 0 k " + v.StiffnessFx);
         }
       }
 
       var allBeams = BeamBuilder.GetBeams();
-      var beamCrossSectTempIdDictionary = new Dictionary<BeamInput, int>();
-      var beamMaterialTempIdDictionary = new Dictionary<BeamInput, int>();
+      var beamCrossSectionIds = new Dictionary<BeamInput, int>();
+      var beamMaterialIds = new Dictionary<BeamInput, int>();
 
       int numberOfBeamElements = 0;
-      foreach (BeamInput beamholder in allBeams)
+      foreach (BeamInput beamInput in allBeams)
       {
         int beamCsId = crossSectionIdCounter++;
         int beamMatId = materialIdCounter++;
 
-        EdgeModel edge = beamholder.Edge;
+        EdgeModel edge = beamInput.Edge;
         var beamToElementmap = new BeamToElementMap();
-        beamToElementmap.Beam = beamholder.Beam;
-        beamToElementmap.Edge = beamholder.Edge;
+        beamToElementmap.Beam = beamInput.Beam;
+        beamToElementmap.Edge = beamInput.Edge;
 
         // Each beam contributes one element per inner vertex plus one closing element. With 3
         // inner vertices it yields 4 elements.
         numberOfBeamElements += edge.SegmentInnerVertices.Count + 1;
         for (int i = 0; i < edge.SegmentInnerVertices.Count; i++)
         {
-          maxTriId += 1;
+          lastElementId += 1;
           if (i == 0)
           { // first segment
             // The first element runs from the edge's start vertex to the first inner vertex, and
             // each later one links consecutive inner vertices.
-            feFileInput.AppendLine("Beam3d " + maxTriId + " nodes 2 " + springNodeIdDict[edge.StartNode.TriVertex.ID + 1]
-            + " " + springNodeIdDict[edge.SegmentInnerVertices[i].ID + 1] + " refnode " + beamNodeRefs[edge] + " mat " + beamMatId + " crossSect " + beamCsId);
+            feFileInput.AppendLine("Beam3d " + lastElementId + " nodes 2 " + beamNodeIdByPlateNodeId[edge.StartNode.TriVertex.ID + 1]
+            + " " + beamNodeIdByPlateNodeId[edge.SegmentInnerVertices[i].ID + 1] + " refnode " + beamNodeRefs[edge] + " mat " + beamMatId + " crossSect " + beamCsId);
           }
           else
           {
-            Vertex startPoint = beamholder.Edge.SegmentInnerVertices[i - 1];
-            Vertex endPoint = beamholder.Edge.SegmentInnerVertices[i];
-            feFileInput.AppendLine("Beam3d " + maxTriId + " nodes 2 " + springNodeIdDict[startPoint.ID + 1]
-           + " " + springNodeIdDict[endPoint.ID + 1] + " refnode "
+            Vertex startPoint = beamInput.Edge.SegmentInnerVertices[i - 1];
+            Vertex endPoint = beamInput.Edge.SegmentInnerVertices[i];
+            feFileInput.AppendLine("Beam3d " + lastElementId + " nodes 2 " + beamNodeIdByPlateNodeId[startPoint.ID + 1]
+           + " " + beamNodeIdByPlateNodeId[endPoint.ID + 1] + " refnode "
             + beamNodeRefs[edge] + " mat " + beamMatId + " crossSect " + beamCsId);
           }
-          beamToElementmap.BeamElementIds.Add(maxTriId);
+          beamToElementmap.BeamElementIds.Add(lastElementId);
         }
 
-        beamCrossSectTempIdDictionary.Add(beamholder, beamCsId);
-        beamMaterialTempIdDictionary.Add(beamholder, beamMatId);
-        maxTriId++;
+        beamCrossSectionIds.Add(beamInput, beamCsId);
+        beamMaterialIds.Add(beamInput, beamMatId);
+        lastElementId++;
 
         // The closing element joins the last inner vertex, or the start vertex of an edge without
         // inner vertices, to the end vertex.
-        feFileInput.AppendLine("Beam3d " + maxTriId + " nodes 2 " + springNodeIdDict[(edge.SegmentInnerVertices.Count > 0 ? edge.SegmentInnerVertices.Last().ID : edge.StartNode.TriVertex.ID) + 1]
-            + " " + springNodeIdDict[edge.EndNode.TriVertex.ID + 1] + " refnode " + beamNodeRefs[edge] 
+        feFileInput.AppendLine("Beam3d " + lastElementId + " nodes 2 " + beamNodeIdByPlateNodeId[(edge.SegmentInnerVertices.Count > 0 ? edge.SegmentInnerVertices.Last().ID : edge.StartNode.TriVertex.ID) + 1]
+            + " " + beamNodeIdByPlateNodeId[edge.EndNode.TriVertex.ID + 1] + " refnode " + beamNodeRefs[edge] 
             + " mat " + beamMatId + " crossSect " + beamCsId);
-        beamToElementmap.BeamElementIds.Add(maxTriId);
+        beamToElementmap.BeamElementIds.Add(lastElementId);
         BeamMapper.BeamMap.Add(beamToElementmap);
       }
 
-      foreach (var pair in beamCrossSectTempIdDictionary)
+      foreach (var pair in beamCrossSectionIds)
       {
         var input = pair.Key.CrossSectString;
         // "%id%" in the beam's text is replaced by the cross-section number assigned to it.
@@ -336,7 +335,7 @@ namespace FELibrary
         feFileInput.AppendLine(input);
       }
 
-      foreach (KeyValuePair<int, string> pair in tempBetonCsToIdDic)
+      foreach (KeyValuePair<int, string> pair in crossSectionLineById)
       {
         feFileInput.AppendLine(pair.Value);
       }
@@ -358,7 +357,7 @@ namespace FELibrary
       
 
       //beams
-      foreach (var pair in beamMaterialTempIdDictionary)
+      foreach (var pair in beamMaterialIds)
       {
         string input = pair.Key.MaterialString;
         input = input.Replace("%id%", "" + pair.Value);
@@ -370,9 +369,9 @@ namespace FELibrary
         feFileInput.AppendLine(line);
       }
 
-      if (bearingIdCounter != -1)
+      if (boundaryConditionId != -1)
       {
-        feFileInput.AppendLine("BoundaryCondition " + bearingIdCounter + " loadTimeFunction 1 prescribedvalue 0.0");
+        feFileInput.AppendLine("BoundaryCondition " + boundaryConditionId + " loadTimeFunction 1 prescribedvalue 0.0");
       }
 
       feFileInput.Append(loadedNodesStrBuilder.ToString());
@@ -387,11 +386,11 @@ namespace FELibrary
       nelem += numberOfSpringElements;
       nelem += numberOfBeamElements;
 
-      // Each vertex yields one node, each bearing one extra support node, each beam-carrying
+      // Each vertex yields one node, each spring vertex one extra support node, each beam-carrying
       // vertex one slave node, and each user edge with a beam one reference node.
-      int ndofman = mesh.Vertices.Count + bearings.Count + bearingsWithBeams.Count + allBeams.Count;
-      int ncrosssect = tempBetonCsToIdDic.Count + beamCrossSectTempIdDictionary.Count;
-      int nmat = betonMatDict.Count + beamMaterialTempIdDictionary.Count;
+      int ndofman = mesh.Vertices.Count + springVertices.Count + beamVertices.Count + allBeams.Count;
+      int ncrosssect = crossSectionLineById.Count + beamCrossSectionIds.Count;
+      int nmat = betonMatDict.Count + beamMaterialIds.Count;
 
 
       string startLine = "ndofman " + ndofman + " nelem " + nelem + " ncrosssect "
@@ -414,8 +413,7 @@ namespace FELibrary
     private static double ConvertLoadUnit(double input)
     {
       // Loads are divided by 1000; for example, 2500 becomes 2.5.
-      double output = input / 1000.0;
-      return output;
+      return input / 1000.0;
     }
 
     #endregion PRIVATE METHODS

@@ -24,34 +24,33 @@ namespace FELibrary {
         /// Lines before this index are skipped unread. If the output ever has a header of another
         /// length, the first Node block is lost or header lines are misread.
         /// </summary>
-        private int oofemCodeStartLineIndex = 25;
+        private int oofemOutputStartLineIndex = 25;
 
-        public OOFEMResultNew Parse(string oofemCode) {
+        public OOFEMResultNew Parse(string oofemOutput) {
             OOFEMResultNew oofemResult = new OOFEMResultNew();
             // Splits on Environment.NewLine, so output with only "\n" line ends arrives as one
             // line and nothing past the start index is parsed.
-            string[] splitted = Regex.Split(oofemCode, Environment.NewLine);
+            string[] splitted = Regex.Split(oofemOutput, Environment.NewLine);
             OOFEMFilePart part = OOFEMFilePart.NODES;
             // Set by the first "element" line and never cleared. After that, "Node" lines no
             // longer open displacement blocks, and an "R" line can switch to the reaction section.
-            bool assigningElementLoads = false;
+            bool elementSectionReached = false;
             OOFEMNodeResult node = null;
             OOFEMElementResult element = null;
             OOFEMBeamResult beam = null;
             // Persists across lines so a "stresses" line is stored under the Gauss point named by
             // the last beam "GP" line. It stays 1 when no GP line came first.
             int gpNumber = 1;
-            int ti = CentralDataManager.DataManager.Instance.Output.TriangleResult.CurrentTriangles.Count;
-            int oofemElementCountIterator = 0;
-            Dictionary<int, int> oofemElemenIntInt = new Dictionary<int, int>();
+            int elementNumber = 0;
+            Dictionary<int, int> elementIdByNumber = new Dictionary<int, int>();
             // Lines are matched only on their first token, and each branch reads fixed token
             // positions. A line shorter than expected throws IndexOutOfRangeException and aborts
             // the whole parse.
-            for (int i = oofemCodeStartLineIndex; i < splitted.Length; i++) {
+            for (int i = oofemOutputStartLineIndex; i < splitted.Length; i++) {
                 string[] splittedLine = Regex.Split(splitted[i].Trim(), @"\s+");
                 // Only node blocks before the first element line are displacement blocks. Later
                 // "Node" lines are left to the reaction branch further down.
-                if (splittedLine[0].Equals("Node") && !assigningElementLoads) {
+                if (splittedLine[0].Equals("Node") && !elementSectionReached) {
                     int id = int.Parse(splittedLine[1]);
                     part = OOFEMFilePart.NODES;
                     element = null;
@@ -64,13 +63,13 @@ namespace FELibrary {
                     int id = int.Parse(splittedLine[1]);
                     // The fourth token carries a trailing ")" that must be cut off before
                     // int.Parse. For example "12)" becomes 12.
-                    oofemElementCountIterator = int.Parse(splittedLine[3].Remove(splittedLine[3].Length - 1)); // entferne abschließendes ")".
+                    elementNumber = int.Parse(splittedLine[3].Remove(splittedLine[3].Length - 1)); // entferne abschließendes ")".
                     // Maps the number in the fourth token to the element id. A repeated number
                     // throws on Add.
-                    oofemElemenIntInt.Add(oofemElementCountIterator, id);
+                    elementIdByNumber.Add(elementNumber, id);
                     part = OOFEMFilePart.ELEMENTS;
                     node = null;
-                    assigningElementLoads = true;
+                    elementSectionReached = true;
                     element = new OOFEMElementResult(id);
                     oofemResult.ElementResults.Add(id, element);
                 }
@@ -173,7 +172,7 @@ namespace FELibrary {
                         beam.Gp3Stresses[5] = double.Parse(splittedLine[6], NumberStyles.Float, CultureInfo.InvariantCulture);
                     }
                 }
-                else if (splittedLine[0].Equals("R") & assigningElementLoads) {
+                else if (splittedLine[0].Equals("R") & elementSectionReached) {
                     part = OOFEMFilePart.REACTIONS;
                 }
                 else if (splittedLine[0].Equals("dof") && part == OOFEMFilePart.NODES) {
@@ -218,8 +217,6 @@ namespace FELibrary {
                     double st4 = double.Parse(splittedLine[7], NumberStyles.Float, CultureInfo.InvariantCulture);
                     double st5 = double.Parse(splittedLine[8], NumberStyles.Float, CultureInfo.InvariantCulture);
                     double st6 = double.Parse(splittedLine[9], NumberStyles.Float, CultureInfo.InvariantCulture);
-                    double st7 = 0.0;
-                    double st8 = 0.0;
                     if (element != null) {
                         element.Strains[0] = st1;
                         element.Strains[1] = st2;
@@ -227,8 +224,8 @@ namespace FELibrary {
                         element.Strains[3] = st4;
                         element.Strains[4] = st5;
                         element.Strains[5] = st6;
-                        element.Strains[6] = st7;
-                        element.Strains[7] = st8;
+                        element.Strains[6] = 0.0;
+                        element.Strains[7] = 0.0;
                     }
                 }
                 else if (splittedLine[0].Equals("stresses") && part == OOFEMFilePart.ELEMENTS) {
@@ -238,8 +235,6 @@ namespace FELibrary {
                     double st4 = double.Parse(splittedLine[4], NumberStyles.Float, CultureInfo.InvariantCulture);
                     double st5 = double.Parse(splittedLine[5], NumberStyles.Float, CultureInfo.InvariantCulture);
                     double st6 = double.Parse(splittedLine[6], NumberStyles.Float, CultureInfo.InvariantCulture);
-                    double st7 = 0.0;
-                    double st8 = 0.0;
                     if (element != null) {
                         element.Stresses[0] = st1;
                         element.Stresses[1] = st2;
@@ -247,8 +242,8 @@ namespace FELibrary {
                         element.Stresses[3] = st4;
                         element.Stresses[4] = st5;
                         element.Stresses[5] = st6;
-                        element.Stresses[6] = st7;
-                        element.Stresses[7] = st8;
+                        element.Stresses[6] = 0.0;
+                        element.Stresses[7] = 0.0;
                     }
                 }
                 else if (splittedLine[0].Equals("Node") && part == OOFEMFilePart.REACTIONS) {

@@ -83,8 +83,7 @@ namespace FELibrary {
             stratifier.ApplySprings();
             stratifier.ApplyBeams();
             stratifier.StratifyLoads(lastfall);
-            String input = FEInputCreator.CreateInput();
-            RunOofem(lastfall, input);
+            RunOofem(lastfall, FEInputCreator.CreateInput());
         }
 
         private void RunOofem(Lastfall lastfall, String input) {
@@ -106,21 +105,20 @@ namespace FELibrary {
             stratifier.ApplySprings();
             stratifier.ApplyBeams();
             stratifier.StratifyLoads(lfk);
-            String input = FEInputCreator.CreateInput();
-            OOFEMResultNew oofemResult = FEConnector.LaunchFEProgram(input, lfk);
+            OOFEMResultNew oofemResult = FEConnector.LaunchFEProgram(FEInputCreator.CreateInput(), lfk);
             // Unlike load cases, the combination result is registered before its OOFEM result is
             // attached, and no element conversion is run for it.
-            LFKResult lkfErgebnis = new LFKResult(lfk);
-            DataManager.Instance.Output.LFKErgebnisse.Add(lfk, lkfErgebnis);
-            lkfErgebnis.OOFEMResult = oofemResult;
+            LFKResult lfkErgebnis = new LFKResult(lfk);
+            DataManager.Instance.Output.LFKErgebnisse.Add(lfk, lfkErgebnis);
+            lfkErgebnis.OOFEMResult = oofemResult;
             FEAnalyzer analyzer = new FEAnalyzer();
             analyzer.Analyze(lfk);
             // The warning flags are read only after Analyze has run. Each exceeded limit shows its
             // own modal box, which blocks the run until it is closed.
-            if (lkfErgebnis.BewehrungsgradÜberschritten) {
+            if (lfkErgebnis.BewehrungsgradÜberschritten) {
                 MessageBox.Show(@"Lastfallkombination """ + lfk.Name + @""":" + "\n" + @"Maximaler Bewehrungsgrad überschritten, siehe Ergebnisgrafik.", @"Bewehrungsgrad überschritten", MessageBoxButton.OK, MessageBoxImage.Warning);
             }
-            if (lkfErgebnis.DruckspannungÜberschritten) {
+            if (lfkErgebnis.DruckspannungÜberschritten) {
                 MessageBox.Show(@"Lastfallkombination """ + lfk.Name + @""":" + "\n" + @"Zulässige Druckspannung im Beton überschritten.", @"Druckspannung überschritten", MessageBoxButton.OK, MessageBoxImage.Warning);
             }
         }

@@ -63,8 +63,6 @@ namespace FELibrary
                 {
                     SpringModel spring = edge.BeamOrSpring as SpringModel;
                     Vertex startNode = edge.StartNode.TriVertex;
-                    // An edge without inner vertices has no first inner vertex.
-                    Vertex innerNode = edge.SegmentInnerVertices.FirstOrDefault();
                     // With an edge of 3.0 and two inner vertices, each segment is 1.0 long; each
                     // inner vertex gets stiffness times 1.0 and each end gets half of that.
                     double segmentLength = edge.Length / (edge.SegmentInnerVertices.Count + 1);
@@ -101,7 +99,6 @@ namespace FELibrary
                     continue;
                 if (edge.BeamOrSpring is BeamModel)
                 {
-                    BeamModel beam = edge.BeamOrSpring as BeamModel;
                     edge.StartNode.TriVertex.HasBeam = true;
                     edge.EndNode.TriVertex.HasBeam = true;
                     foreach (Vertex innerVertex in edge.SegmentInnerVertices)
@@ -181,10 +178,10 @@ namespace FELibrary
         {
             double newZLoad = 0;
             double newXLoad = 0;
-            // Despite its name this is the angle in degrees; for exactly 0, 90, 180 or 270 the
-            // load is taken along the full segment length with no projection.
-            var angleToRad = Math.Abs(angle * 180/Math.PI);
-            if(angleToRad == 0 || angleToRad == 90 || angleToRad ==180 || angleToRad==270)
+            // For exactly 0, 90, 180 or 270 degrees the load is taken along the full segment
+            // length with no projection.
+            var angleInDegrees = Math.Abs(angle * 180/Math.PI);
+            if(angleInDegrees == 0 || angleInDegrees == 90 || angleInDegrees ==180 || angleInDegrees==270)
             {
                 newZLoad = originalZLoad * segmentLength;
                 newXLoad = originalXLoad * segmentLength;
@@ -233,11 +230,11 @@ namespace FELibrary
                 var calcDz          = load.Dz * sicherheitsfaktor;
                 // This is the horizontal projection of one segment, so with no inner vertices it
                 // is the whole edge's X extent.
-                var edgeXLength     = Math.Abs((load.Edge.EndNode.X - load.Edge.StartNode.X) / (load.Edge.SegmentInnerVertices.Count + 1));
+                var segmentXLength     = Math.Abs((load.Edge.EndNode.X - load.Edge.StartNode.X) / (load.Edge.SegmentInnerVertices.Count + 1));
                 var segmentLength   = load.Edge.Length / (load.Edge.SegmentInnerVertices.Count + 1);
                 Tuple<double, double> newLoads = calculateLoad(
                     segmentLength   ,
-                    edgeXLength,
+                    segmentXLength,
                     load.Edge.Angle ,
                     calcDx, 
                     calcDz, 
@@ -247,7 +244,6 @@ namespace FELibrary
                 // amounts put on the vertices.
                 load.Edge.LinienLast.Dx += calcDx;
                 load.Edge.LinienLast.Dz += calcDz;
-                int nodeCount = load.Edge.SegmentInnerVertices.Count;
 
                 var stratifiedXLoadForNeighbors = newLoads.Item1;
                 // Each end vertex gets half a segment's load and each inner vertex a full

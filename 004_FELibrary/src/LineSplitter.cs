@@ -12,8 +12,6 @@ namespace FELibrary
         /// </summary>
         public static List<Point> SplitLine(Point startPoint, Point endPoint, int numberOfSegments)
         {
-            double length = Math.Sqrt(Math.Pow((endPoint.X - startPoint.X), 2) + Math.Pow((endPoint.Y - startPoint.Y), 2));
-
             double xDist = endPoint.X - startPoint.X;
             double yDist = endPoint.Y - startPoint.Y;
 

@@ -61,7 +61,7 @@ namespace FELibrary
             constraintOptions.SegmentSplitting = 0;
             try
             {
-                currentMesh = (IMesh)currentMesher.Triangulate(currentGeo, constraintOptions, qualityOptions);
+                currentMesh = currentMesher.Triangulate(currentGeo, constraintOptions, qualityOptions);
                 
                 //Netzverfeinerung
                 currentMesh.Refine(qualityOptions, false);
@@ -183,8 +183,6 @@ namespace FELibrary
         {
             foreach (EdgeModel edge in DataManager.Instance.Input.UserEdges.ToList())
             {
-                Lager currentLager = edge.CurrentLager;
-
                 // Inner vertices are cleared first so a fresh triangulation never keeps vertices
                 // from an earlier run.
                 edge.SegmentInnerVertices.Clear(); //refresh inner vertices
@@ -193,16 +191,16 @@ namespace FELibrary
                 // inner vertices; all other edges stay one segment.
                 if (edge.HasBearing || CDUtil.EdgeHasLoad(edge) || edge.HasBeamOrSpring)
                 {
-                    List<Point> edgeSplitted =
+                    List<Point> splitPoints =
                         LineSplitter.SplitLine(new System.Windows.Point(edge.StartNode.X, edge.StartNode.Y), new Point(edge.EndNode.X, edge.EndNode.Y), linesplitMaxLength);
                     Vertex previousVertex = edge.StartNode.TriVertex;
                     // The first and last split points are left out because they are the existing
                     // start and end vertices.
-                    for (int nodeCount = 1; nodeCount < (edgeSplitted.Count - 1); nodeCount++)
+                    for (int pointIndex = 1; pointIndex < (splitPoints.Count - 1); pointIndex++)
                     {
-                        Point currentPoint = edgeSplitted.ElementAt(nodeCount);
+                        Point currentPoint = splitPoints.ElementAt(pointIndex);
                         TriangleNet.Geometry.Vertex innerVertex = new TriangleNet.Geometry.Vertex(currentPoint.X, currentPoint.Y);
-                        if (nodeCount == 1)
+                        if (pointIndex == 1)
                         {
                             // The first inner vertex is marked so the start of each split edge can
                             // be found later.
