@@ -325,7 +325,7 @@ namespace DataModel
         {
             // Numbers are written with the invariant culture, and DeserializeFromXML parses them
             // the same way, so a file reads back under any culture.
-            var element = new XElement("Beam",
+            return new XElement("Beam",
                 new XElement("ID", ID),
                 new XElement("Name", Name),
                 new XElement("BeamType", BeamType.ToString()),
@@ -340,8 +340,6 @@ namespace DataModel
                 new XElement("PlateHeight", PlateHeight.ToString(CultureInfo.InvariantCulture)),
                 new XElement("ConcreteClass", BeamConcreteClass.Name.ToString())
                 );
-
-            return element;
         }
 
         public void DeserializeFromXML(XElement root)

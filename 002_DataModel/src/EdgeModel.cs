@@ -471,15 +471,13 @@ namespace DataModel
                 }
             }
 
-            XElement root = new XElement("Edge",
+            return new XElement("Edge",
                 new XElement("ID", ID),
                 new XElement("StartNodeID", StartNode?.ID ?? -1),
                 new XElement("EndNodeID", EndNode?.ID ?? -1),
                 new XElement("Spring", springValue.ToString()),
                 new XElement("Beam", beamValue.ToString()),
                 base.SerializeToXML());
-
-            return root;
         }   // end of SerializeToXML
 
         public void DeserializeFromXML(XElement root) {

@@ -380,7 +380,7 @@ namespace DataModel
         /// Static, so the chosen font level is shared by every edge; each instance still recomputes
         /// its own size from it.
         /// </summary>
-        private static double currentBaseFontSize = 14;
+        private static double currentBaseFontSize = initialFontSize;
 
         private double mLastsymbolPositionX;
         /// <summary>

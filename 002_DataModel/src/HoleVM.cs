@@ -94,16 +94,16 @@ namespace DataModel
             // Reacts to every ViewManager property without filtering, so unrelated changes also
             // recompute the coordinates, which is harmless because they are idempotent. The
             // subscription is weak, so a removed hole can be collected.
-            PropertyChangedEventManager.AddHandler(ViewManager.Instance, ZoomManager_PropertyChanged, string.Empty);
+            PropertyChangedEventManager.AddHandler(ViewManager.Instance, ViewManager_PropertyChanged, string.Empty);
 
             // Initial setup
             CalculateCoordinates();
         }
 
         /// <summary>
-        /// Handles PropertyChanged event of the ZoomManager.
+        /// Handles PropertyChanged event of the ViewManager.
         /// </summary>
-        private void ZoomManager_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        private void ViewManager_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             CalculateCoordinates();
         }
@@ -118,7 +118,7 @@ namespace DataModel
 
         /// <summary>
         /// Calculates the visual x and y coordinates based on
-        /// the parent model's coordinates and ZoomManager's scale factor
+        /// the parent model's coordinates and ViewManager's scale factor
         /// </summary>
         private void CalculateCoordinates()
         {

@@ -15,7 +15,7 @@ namespace DataModel
         /// <summary>
         /// Deserialize the element with the information stored in an XElement.
         /// </summary>
-        /// <param name="root">the Xelement to deserialized from</param>
+        /// <param name="root">the XElement to deserialize from</param>
         void DeserializeFromXML(XElement root);
     }
 

@@ -77,10 +77,9 @@ namespace DataModel
         /// existing files.
         /// </summary>
         public XElement SerializeToXML() {
-            XElement root = new XElement("Last",
+            return new XElement("Last",
                 new XElement("Dw", (mDx).ToString(CultureInfo.InvariantCulture)),
                 new XElement("Ru", (mDz).ToString(CultureInfo.InvariantCulture)));
-            return root;
         }   // end of SerializeToXML
 
         public void DeserializeFromXML(XElement root) {

@@ -309,7 +309,7 @@ namespace DataModel
         /// Stores the raw mHatEigenlast flag, not the type-filtered property.
         /// </summary>
         public XElement SerializeToXML() {
-            XElement root = new XElement("Lastfall",
+            return new XElement("Lastfall",
                 new XElement("ID", mID),
                 new XElement("Name", mName),
                 new XElement("Typ", LastfallArt.ToString()),
@@ -319,8 +319,6 @@ namespace DataModel
                 new XElement("Linienlasten", EdgeLoads.Select(el => el.SerializeToXML())),
                 new XElement("Flächenlasten", BodyLoads.Select(fl => fl.SerializeToXML()))
                 );
-
-            return root;
         }   // end of SerializeToXML
 
         public void DeserializeFromXML(XElement root) {

@@ -68,10 +68,9 @@ namespace DataModel
 
         public void DeserializeFromXML(XElement root)
         {
-            int lastfallID = int.Parse(root.Element("LastfallID").Value);
             // An unknown ID leaves the case null; the factor is read afterwards, so it overrides
             // the default set on assignment.
-            CurrentLastfall = Lastfall.GetLastfallWithID(lastfallID);
+            CurrentLastfall = Lastfall.GetLastfallWithID(int.Parse(root.Element("LastfallID").Value));
             Sicherheitsfaktor = double.Parse(root.Element("Faktor").Value, CultureInfo.InvariantCulture);
         }
     }

@@ -89,11 +89,9 @@ namespace DataModel
         /// Writes the ID of the referenced edge, or the stored EdgeID for a load without an edge.
         /// </summary>
         public XElement SerializeToXML() {
-            XElement root = new XElement("Linienlast", base.SerializeToXML(),
+            return new XElement("Linienlast", base.SerializeToXML(),
                 new XElement("LinienID", mEdge?.ID ?? mEdgeID),
                 new XElement("RichtungsbezugsTyp", _richtungsbezugsTyp.ToString()));
-
-            return root;
         }   // end of SerializeToXML
 
         /// <summary>

@@ -53,7 +53,7 @@ namespace DataModel
 
             if (activeNodes.Count > 0)
             {
-                return ((KeyValuePair<int, NodeModel>)activeNodes.First()).Value;
+                return activeNodes.First().Value;
             }
             else
             {

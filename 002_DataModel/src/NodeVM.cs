@@ -55,7 +55,7 @@ namespace DataModel
         /// <summary>
         /// This is the click area size in screen units before dividing by the zoom level.
         /// </summary>
-        private static double mInitialClickareaDiameter = 20;
+        private static double initialClickareaDiameter = 20;
         /// <summary>
         /// ClickareaDiameter
         /// </summary>
@@ -147,7 +147,7 @@ namespace DataModel
         /// This value is static, so a font-size level chosen in one node's handler applies to every
         /// node. Each node's own FontSize still changes only when its handler runs.
         /// </summary>
-        private static double currentBaseFontSize = 14;
+        private static double currentBaseFontSize = initialFontSize;
         private double mFontSize = initialFontSize;
         /// <summary>
         /// FontSize: edits the Textsize of its textblocks
@@ -526,7 +526,7 @@ namespace DataModel
         /// Updates the Model according to property changes of its dependent model classes
         /// </summary>
         /// <param name="sender">the dependent model class</param>
-        /// <param name="e">PropertyChangedEventsArgs</param>
+        /// <param name="e">PropertyChangedEventArgs</param>
         private void ViewManager_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         { 
             //update the layout if the scaling factor has changed
@@ -579,7 +579,7 @@ namespace DataModel
         /// Updates the model according to property changes of the dependent model class
         /// </summary>
         /// <param name="sender">the dependent model class</param>
-        /// <param name="e">PropertyChangedEventsArgs</param>
+        /// <param name="e">PropertyChangedEventArgs</param>
         private void parentModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             // Any change on the parent, whatever the property name, triggers a full refresh of
@@ -614,7 +614,7 @@ namespace DataModel
             // The load symbol sits 22 screen units above the node, so it stays clear of the circle
             // at any zoom.
             LastsymbolPositionY = ParentModel.Y * VManager.ScaleFactor - 22 / scale;
-            ClickareaDiameter = mInitialClickareaDiameter / scale;
+            ClickareaDiameter = initialClickareaDiameter / scale;
             // The click area is larger than the drawn node and centred on the same point, so small
             // nodes stay easy to hit.
             ClickareaX = (ParentModel.X * VManager.ScaleFactor) - (mClickareaDiameter / 2);

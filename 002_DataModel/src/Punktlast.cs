@@ -71,11 +71,9 @@ namespace DataModel
         /// Writes the ID of the referenced node, or the stored NodeID for a load without a node.
         /// </summary>
         public XElement SerializeToXML() {
-            XElement root = new XElement("Punktlast",
+            return new XElement("Punktlast",
                 base.SerializeToXML(),
                 new XElement("PunktID", mNode?.ID ?? mNodeID));
-
-            return root;
         }   // end of SerializeToXML
 
         /// <summary>

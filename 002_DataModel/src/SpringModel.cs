@@ -135,13 +135,12 @@ namespace DataModel
 
         public XElement SerializeToXML()
         {
-            XElement element = new XElement("Spring",
+            return new XElement("Spring",
                 new XElement("ID", ID),
                 new XElement("Name", Name),
                 new XElement("Fz", StiffnessFz.ToString(CultureInfo.InvariantCulture)),
                 new XElement("Fx", StiffnessFx.ToString(CultureInfo.InvariantCulture))
                 );
-            return element;
         }
 
         public void DeserializeFromXML(XElement root)

@@ -23,19 +23,19 @@ namespace DataModel
 
             SurfaceModel found = null;
 
-            foreach (SurfaceModel outerPolygon in polygons)
+            foreach (SurfaceModel candidate in polygons)
             {
                 bool isInner = true;
                 foreach (SurfaceModel otherPolygon in polygons)
                 {
-                    if (outerPolygon == otherPolygon) continue;
+                    if (candidate == otherPolygon) continue;
                     // Containment is tested by vertices only, via ContainsPoint on the other
                     // polygon.
-                    if (!outerPolygon.IsPolygonContainedIn(otherPolygon)) isInner = false;
+                    if (!candidate.IsPolygonContainedIn(otherPolygon)) isInner = false;
                 }
                 if (isInner)
                 {
-                    found = outerPolygon;
+                    found = candidate;
                     break;
                 }
             }

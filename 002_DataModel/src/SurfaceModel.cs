@@ -64,7 +64,7 @@ namespace DataModel
         {
             if (activeSurfaces.Count > 0)
             {
-                return ((KeyValuePair<int, SurfaceModel>)activeSurfaces.First()).Value;
+                return activeSurfaces.First().Value;
             }
             else
             {
@@ -151,25 +151,11 @@ namespace DataModel
         }
 
         /// <summary>
-        /// The loops only cast, so a non-EdgeModel entry throws here. Any change marks the project
-        /// as modified and rebuilds the label from the edges in list order.
+        /// Any change marks the project as modified and rebuilds the label from the edges in list
+        /// order.
         /// </summary>
         protected virtual void OnSurfaceEdgesCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
-            if (e.OldItems != null)
-            {
-                foreach (Object o in e.OldItems)
-                {
-                    EdgeModel edge = (EdgeModel)o;
-                }
-            }
-            if (e.NewItems != null)
-            {
-                foreach (Object o in e.NewItems)
-                {
-                    EdgeModel edge = (EdgeModel)o;
-                }
-            }
             // projekt als dirty markieren
             OnPropertyChanged("SurfaceEdges");
 
@@ -338,60 +324,60 @@ namespace DataModel
                 // teste pro Endknoten, wie viele Kanten (außer der aktuellen Kante) an diesem Endknoten hängen
                 // wenn es mehr als eine sind, ist das Netz verzweigt
 
-                int countStartNodes = 0;
+                int edgesAtStartNode = 0;
                 foreach (EdgeModel localedge in edge.StartNode.ConnectedEdges)
                 {
                     // Only edges of this surface count. Other surfaces sharing the node do not
                     // make this one a network.
                     if (localedge != edge && this.SurfaceEdges.Contains(localedge))
                     {
-                        countStartNodes++;
+                        edgesAtStartNode++;
                     }
                 }
-                int countEndNodes = 0;
+                int edgesAtEndNode = 0;
                 foreach (EdgeModel localedge in edge.EndNode.ConnectedEdges)
                 {
                     if (localedge != edge && this.SurfaceEdges.Contains(localedge))
                     {
-                        countEndNodes++;
+                        edgesAtEndNode++;
                     }
                 }
 
                 // After this check every node has at most two surface edges, so the Single call
                 // further down cannot find more than one match.
-                if (countStartNodes > 1 || countEndNodes > 1)
+                if (edgesAtStartNode > 1 || edgesAtEndNode > 1)
                 {
                     return SurfaceCheckResult.SURFACE_NETWORK;
                 }
 
             }
 
-            List<EdgeModel> tempEdges = new List<EdgeModel>(this.SurfaceEdges);
+            List<EdgeModel> remainingEdges = new List<EdgeModel>(this.SurfaceEdges);
 
             EdgeModel currentEdgeToConnectTo = SurfaceEdges[0];
             usedEdges.Add(currentEdgeToConnectTo);
-            tempEdges.Remove(currentEdgeToConnectTo);
+            remainingEdges.Remove(currentEdgeToConnectTo);
 
-            NodeModel StartPoint = currentEdgeToConnectTo.StartNode;
-            NodeModel EndPoint = currentEdgeToConnectTo.EndNode;
+            NodeModel startNode = currentEdgeToConnectTo.StartNode;
+            NodeModel endNode = currentEdgeToConnectTo.EndNode;
 
             while (true)
             {
                 // Closed only when the walk returns to the start node and has used every edge.
-                if (tempEdges.Count == 0 && EndPoint == StartPoint)
+                if (remainingEdges.Count == 0 && endNode == startNode)
                 {
                     // geschlossen
                     UpdateSurfaceLabel(usedEdges);
                     return SurfaceCheckResult.SURFACE_CLOSED;
                 }
 
-                if ((tempEdges.Count > 0) && (EndPoint == StartPoint))
+                if ((remainingEdges.Count > 0) && (endNode == startNode))
                 {
                     // nicht alle kanten benutzt
                     return SurfaceCheckResult.SURFACE_UNUSED;
                 }
 
-                if (tempEdges.Count == 0)
+                if (remainingEdges.Count == 0)
                 {
                     // Noch Punkte frei, es ist aber keine Kante mehr verfügbar
                     return SurfaceCheckResult.SURFACE_OPEN;
@@ -403,7 +389,7 @@ namespace DataModel
                 {
                     // Single throws when there is no match. That is caught below and reported as
                     // OPEN.
-                    localEdgeToConnectTo = EndPoint.ConnectedEdges.Single(edge => edge != currentEdgeToConnectTo && this.SurfaceEdges.Contains(edge));
+                    localEdgeToConnectTo = endNode.ConnectedEdges.Single(edge => edge != currentEdgeToConnectTo && this.SurfaceEdges.Contains(edge));
                 }
                 catch (Exception)
                 {
@@ -417,23 +403,23 @@ namespace DataModel
 
                 // An edge that was already walked means the chain turned back on itself, so it is
                 // treated as open.
-                if (!tempEdges.Contains(localEdgeToConnectTo))
+                if (!remainingEdges.Contains(localEdgeToConnectTo))
                 {
                     return SurfaceCheckResult.SURFACE_OPEN;
                 }
 
                 usedEdges.Add(localEdgeToConnectTo);
-                tempEdges.Remove(localEdgeToConnectTo);
+                remainingEdges.Remove(localEdgeToConnectTo);
                 currentEdgeToConnectTo = localEdgeToConnectTo;
 
                 // bestimme den andern Punkt und iteriere
-                if (localEdgeToConnectTo.StartNode == EndPoint)
+                if (localEdgeToConnectTo.StartNode == endNode)
                 {
-                    EndPoint = localEdgeToConnectTo.EndNode;
+                    endNode = localEdgeToConnectTo.EndNode;
                 }
                 else
                 {
-                    EndPoint = localEdgeToConnectTo.StartNode;
+                    endNode = localEdgeToConnectTo.StartNode;
                 }
             }
         }
@@ -478,12 +464,12 @@ namespace DataModel
 
                 double distEdge = Math.Sqrt((ex - sx) * (ex - sx) + (ey - sy) * (ey - sy));
 
-                double distStartEnd = Math.Sqrt((test.X - sx) * (test.X - sx) + (test.Y - sy) * (test.Y - sy));
-                double distStartEndEnd = Math.Sqrt((ex - test.X) * (ex - test.X) + (ey - test.Y) * (ey - test.Y));
+                double distStartToTest = Math.Sqrt((test.X - sx) * (test.X - sx) + (test.Y - sy) * (test.Y - sy));
+                double distTestToEnd = Math.Sqrt((ex - test.X) * (ex - test.X) + (ey - test.Y) * (ey - test.Y));
 
                 // A point on the boundary counts as inside. This needs exact floating-point
                 // equality, so only points lying exactly on an edge match.
-                if (distEdge == (distStartEnd + distStartEndEnd))
+                if (distEdge == (distStartToTest + distTestToEnd))
                 {
                     return true;
                 }
@@ -578,11 +564,9 @@ namespace DataModel
             {
                 foreach (XElement element in root.Element("Kanten").Elements())
                 {
-                    int edgeid = int.Parse(element.Value);
                     // An unknown edge ID adds null. CheckIfClosed then throws when it reads that
                     // edge's nodes.
-                    EdgeModel currentedge = EdgeModel.GetEdgeWithID(edgeid);
-                    this.SurfaceEdges.Add(currentedge);
+                    this.SurfaceEdges.Add(EdgeModel.GetEdgeWithID(int.Parse(element.Value)));
                 }
             }
         }
