@@ -329,13 +329,11 @@ namespace DocWriter
                 if (selectedLfkId.StartsWith("1")) // Lastfall
                 {
                     // An unknown ID passes through whatever the lookup returns for it.
-                    Lastfall lf = Lastfall.GetLastfallWithID(int.Parse(selectedLfkId.Remove(0, 1)));
-                    this.SelectedLastfallLFK = lf;
+                    this.SelectedLastfallLFK = Lastfall.GetLastfallWithID(int.Parse(selectedLfkId.Remove(0, 1)));
                 }
                 else // Lastfallkombination
                 {
-                    LastfallKombination lfk = LastfallKombination.GetLfkWithId(int.Parse(selectedLfkId.Remove(0, 1)));
-                    this.SelectedLastfallLFK = lfk;
+                    this.SelectedLastfallLFK = LastfallKombination.GetLfkWithId(int.Parse(selectedLfkId.Remove(0, 1)));
                 }
             }
 

@@ -78,10 +78,10 @@ namespace DocWriter
             if (dataInput.NodeSprings.Count > 0)
             {
                 TocHelper.AddTocElement(document.LastSection, "Punktfedern", "GeometriePunktFedern", HeadingLevel.Heading3);
-                Table punktfedern = TableFactory.CreateTable(new ColumnDefintion[] {
-                                new ColumnDefintion("Name", 40),
-                                new ColumnDefintion("Feder in z-Richtung [MN/m]", 40),
-                                new ColumnDefintion("Feder in x-Richtung [MN/m]", 40)});
+                Table punktfedern = TableFactory.CreateTable(new ColumnDefinition[] {
+                                new ColumnDefinition("Name", 40),
+                                new ColumnDefinition("Feder in z-Richtung [MN/m]", 40),
+                                new ColumnDefinition("Feder in x-Richtung [MN/m]", 40)});
 
 
                 foreach (SpringModel sm in dataInput.NodeSprings)
@@ -98,10 +98,10 @@ namespace DocWriter
                 TocHelper.AddTocElement(document.LastSection, "Linienfedern", "GeometrieLinienFedern", HeadingLevel.Heading3);
                 // Edge springs are given per length, hence MN/m^2 here against MN/m for node
                 // springs.
-                Table linienfedern = TableFactory.CreateTable(new ColumnDefintion[] {
-                                new ColumnDefintion("Name", 40),
-                                new ColumnDefintion("Feder in z-Richtung [MN/m^2]", 40),
-                                new ColumnDefintion("Feder in x-Richtung [MN/m^2]", 40)});
+                Table linienfedern = TableFactory.CreateTable(new ColumnDefinition[] {
+                                new ColumnDefinition("Name", 40),
+                                new ColumnDefinition("Feder in z-Richtung [MN/m^2]", 40),
+                                new ColumnDefinition("Feder in x-Richtung [MN/m^2]", 40)});
 
 
                 foreach (SpringModel sm in dataInput.EdgeSprings)
@@ -128,11 +128,11 @@ namespace DocWriter
 
             TocHelper.AddTocElement(document.LastSection, "Balken", "GeometrieBalken", HeadingLevel.Heading2);
 
-            Table balkenTable = TableFactory.CreateTable(new ColumnDefintion[] {
-                                new ColumnDefintion("Name", 32),
-                                new ColumnDefintion("Typ", 32),
-                                new ColumnDefintion("A [cm2]", 32),
-                                new ColumnDefintion("Iy [cm4]", 32)});
+            Table balkenTable = TableFactory.CreateTable(new ColumnDefinition[] {
+                                new ColumnDefinition("Name", 32),
+                                new ColumnDefinition("Typ", 32),
+                                new ColumnDefinition("A [cm2]", 32),
+                                new ColumnDefinition("Iy [cm4]", 32)});
 
 
             foreach (BeamModel bm in dataInput.Beams)
@@ -158,13 +158,13 @@ namespace DocWriter
         {
             TocHelper.AddTocElement(document.LastSection, "Punktkoordinaten", "GeometrieKnoten", HeadingLevel.Heading2);
 
-            Table table = TableFactory.CreateTable(new ColumnDefintion[] {
-                                new ColumnDefintion("Punkt Nr.", 20),
-                                new ColumnDefintion("x", 26),
-                                new ColumnDefintion("z", 26),
-                                new ColumnDefintion("Lager in x", 22),
-                                new ColumnDefintion("Lager in z", 22),
-                                new ColumnDefintion("Feder", 22)});
+            Table table = TableFactory.CreateTable(new ColumnDefinition[] {
+                                new ColumnDefinition("Punkt Nr.", 20),
+                                new ColumnDefinition("x", 26),
+                                new ColumnDefinition("z", 26),
+                                new ColumnDefinition("Lager in x", 22),
+                                new ColumnDefinition("Lager in z", 22),
+                                new ColumnDefinition("Feder", 22)});
 
 
             foreach (NodeModel node in dataInput.UserNodes)
@@ -199,13 +199,13 @@ namespace DocWriter
         {
             TocHelper.AddTocElement(document.LastSection, "Linien", "GeometrieLinien", HeadingLevel.Heading2);
 
-            Table table = TableFactory.CreateTable(new ColumnDefintion[] {
-                                new ColumnDefintion("Linie Nr.", 20),
-                                new ColumnDefintion("Anfangspunkt", 26),
-                                new ColumnDefintion("Endpunkt", 26),
-                                new ColumnDefintion("Lager in x", 22),
-                                new ColumnDefintion("Lager in z", 22),
-                                new ColumnDefintion("Feder", 22)});
+            Table table = TableFactory.CreateTable(new ColumnDefinition[] {
+                                new ColumnDefinition("Linie Nr.", 20),
+                                new ColumnDefinition("Anfangspunkt", 26),
+                                new ColumnDefinition("Endpunkt", 26),
+                                new ColumnDefinition("Lager in x", 22),
+                                new ColumnDefinition("Lager in z", 22),
+                                new ColumnDefinition("Feder", 22)});
 
 
                 foreach (EdgeModel edge in dataInput.UserEdges)
@@ -249,10 +249,10 @@ namespace DocWriter
 
             TocHelper.AddTocElement(document.LastSection, "Öffnungen", "GeometrieÖffnungen", HeadingLevel.Heading2);
 
-            Table table = TableFactory.CreateTable(new ColumnDefintion[] {
-                                new ColumnDefintion("Öffnung Nummer", 40),
-                                new ColumnDefintion("X", 30),
-                                new ColumnDefintion("Y", 30)});
+            Table table = TableFactory.CreateTable(new ColumnDefinition[] {
+                                new ColumnDefinition("Öffnung Nummer", 40),
+                                new ColumnDefinition("X", 30),
+                                new ColumnDefinition("Y", 30)});
 
 
             foreach (HoleModel hole in dataInput.Holes)
@@ -274,13 +274,13 @@ namespace DocWriter
         {
             TocHelper.AddTocElement(document.LastSection, "Flächen", "GeometrieFlächen", HeadingLevel.Heading2);
 
-            Table table = TableFactory.CreateTable(new ColumnDefintion[] {
-                                new ColumnDefintion("Fläche Nummer", 30),
-                                new ColumnDefintion("Flächenname", 30),
-                                new ColumnDefintion("Flächenumrandung (Linien)", 35),
-                                new ColumnDefintion("Dicke [cm]", 20),
-                                new ColumnDefintion("Material", 20),
-                                new ColumnDefintion("E-Modul [MN/m²]", 25)});
+            Table table = TableFactory.CreateTable(new ColumnDefinition[] {
+                                new ColumnDefinition("Fläche Nummer", 30),
+                                new ColumnDefinition("Flächenname", 30),
+                                new ColumnDefinition("Flächenumrandung (Linien)", 35),
+                                new ColumnDefinition("Dicke [cm]", 20),
+                                new ColumnDefinition("Material", 20),
+                                new ColumnDefinition("E-Modul [MN/m²]", 25)});
 
 
             foreach (SurfaceModel surface in dataInput.UserSurfaces)
@@ -305,7 +305,7 @@ namespace DocWriter
         /// <param name="document"></param>
         private void PrintImages(Document document)
         {
-            IEnumerable<DocImage> geometryImages = ImageHandler.DocumentImages.Where(img => img.ImageType == DocImageType.Geometry);
+            IEnumerable<DocImage> geometryImages = ImageHandler.DocumentImages.Where(img => img.ImageType == DocImageType.InputImage);
 
             // No Bilder heading is printed when there are no geometry images.
             if (geometryImages.Count() == 0)
@@ -333,9 +333,8 @@ namespace DocWriter
 
                 // ImageCounter is shared across printers and increments after use, so captions are
                 // numbered in the order images are added to the document.
-                string imageprintstring = "Bild " + OblatoDocWriter.ImageCounter++
-                        + ": Geometrie der Scheibe";
-                Paragraph par = document.LastSection.AddParagraph(imageprintstring, "Caption");
+                document.LastSection.AddParagraph("Bild " + OblatoDocWriter.ImageCounter++
+                        + ": Geometrie der Scheibe", "Caption");
             }
         }
 
@@ -343,11 +342,11 @@ namespace DocWriter
         {
             TocHelper.AddTocElement(document.LastSection, "Dreiecks-Elemente", "GeometrieElemente", HeadingLevel.Heading2);
 
-            Table table = TableFactory.CreateTable(new ColumnDefintion[] {
-                                new ColumnDefintion("Element Nummer", 40),
-                                new ColumnDefintion("ID Punkt 1", 30),
-                                new ColumnDefintion("ID Punkt 2", 30),
-                                new ColumnDefintion("ID Punkt 3", 30)});
+            Table table = TableFactory.CreateTable(new ColumnDefinition[] {
+                                new ColumnDefinition("Element Nummer", 40),
+                                new ColumnDefinition("ID Punkt 1", 30),
+                                new ColumnDefinition("ID Punkt 2", 30),
+                                new ColumnDefinition("ID Punkt 3", 30)});
 
 
             foreach (TriangleElement triangle in DataManager.Instance.Output.TriangleResult.CurrentTriangles.Values)

@@ -99,10 +99,10 @@ namespace DocWriter
             TocHelper.AddTocElement(document.LastSection, "Vorhandene Punktlasten in Lastfall " + lf.Name,
                 string.Format("Punktlasten{0}", lf.ID), HeadingLevel.Heading4);
 
-            Table punktlasten = TableFactory.CreateTable(new ColumnDefintion[] {
-                                new ColumnDefintion("Last auf Punkt Nr.", 40),
-                                new ColumnDefintion("Last in x-Richtung [kN]", 30),
-                                new ColumnDefintion("Last in z-Richtung [kN]", 30)});
+            Table punktlasten = TableFactory.CreateTable(new ColumnDefinition[] {
+                                new ColumnDefinition("Last auf Punkt Nr.", 40),
+                                new ColumnDefinition("Last in x-Richtung [kN]", 30),
+                                new ColumnDefinition("Last in z-Richtung [kN]", 30)});
 
 
             foreach (Punktlast pl in lf.PointLoads)
@@ -129,19 +129,19 @@ namespace DocWriter
             TocHelper.AddTocElement(document.LastSection, "Vorhandene Linienlasten in Lastfall " + lf.Name,
                 string.Format("Linienlasten{0}", lf.ID), HeadingLevel.Heading4);
 
-            Table punktlasten = TableFactory.CreateTable(new ColumnDefintion[] {
-                                new ColumnDefintion("Last auf Linie Nr.", 40),
-                                new ColumnDefintion("Last in x-Richtung [kN/m]", 30),
-                                new ColumnDefintion("Last in z-Richtung [kN/m]", 30)});
+            Table linienlasten = TableFactory.CreateTable(new ColumnDefinition[] {
+                                new ColumnDefinition("Last auf Linie Nr.", 40),
+                                new ColumnDefinition("Last in x-Richtung [kN/m]", 30),
+                                new ColumnDefinition("Last in z-Richtung [kN/m]", 30)});
 
 
             foreach (Linienlast lst in lf.EdgeLoads)
             {
-                TableFactory.AddDataRow(punktlasten,
+                TableFactory.AddDataRow(linienlasten,
                     new string[] { lst.Edge.ID.ToString(), lst.Dx.ToString("N2"), lst.Dz.ToString("N2") });
             }
 
-            document.LastSection.Add(punktlasten);
+            document.LastSection.Add(linienlasten);
         }
 
         /// <summary>
@@ -159,19 +159,19 @@ namespace DocWriter
             TocHelper.AddTocElement(document.LastSection, "Vorhandene Flächenlasten in Lastfall " + lf.Name,
                 string.Format("Flächenlasten{0}", lf.ID), HeadingLevel.Heading4);
 
-            Table punktlasten = TableFactory.CreateTable(new ColumnDefintion[] {
-                                new ColumnDefintion("Last auf Fläche Nr.", 40),
-                                new ColumnDefintion("Last vertikal z-Richtung [kN/m²]", 30)});
+            Table flächenlasten = TableFactory.CreateTable(new ColumnDefinition[] {
+                                new ColumnDefinition("Last auf Fläche Nr.", 40),
+                                new ColumnDefinition("Last vertikal z-Richtung [kN/m²]", 30)});
 
 
             foreach (Flächenlast fl in lf.BodyLoads)
             {
                 // Surface loads print Dx under the vertical z-direction column.
-                TableFactory.AddDataRow(punktlasten,
+                TableFactory.AddDataRow(flächenlasten,
                     new string[] { fl.Surface.ID.ToString(), fl.Dx.ToString("N2") });
             }
 
-            document.LastSection.Add(punktlasten);
+            document.LastSection.Add(flächenlasten);
         }
 
 
@@ -200,10 +200,10 @@ namespace DocWriter
                     PrintLoadImage(document, lfk);
                 }
 
-                Table lfkTable = TableFactory.CreateTable(new ColumnDefintion[] {
-                                new ColumnDefintion("Lastfall ID", 40),
-                                new ColumnDefintion("Lastfall Name", 40),
-                                new ColumnDefintion("γ", 40)});
+                Table lfkTable = TableFactory.CreateTable(new ColumnDefinition[] {
+                                new ColumnDefinition("Lastfall ID", 40),
+                                new ColumnDefinition("Lastfall Name", 40),
+                                new ColumnDefinition("γ", 40)});
 
 
                 // One row per load case in the combination, with its factor γ to two decimals.
@@ -225,7 +225,7 @@ namespace DocWriter
 
         private void PrintLoadImage(Document document, object lastfallOrLfk)
         {
-            IEnumerable<DocImage> images = ImageHandler.DocumentImages.Where(img => img.ImageType == DocImageType.LoadFLFLFK);
+            IEnumerable<DocImage> images = ImageHandler.DocumentImages.Where(img => img.ImageType == DocImageType.OverviewOfLoads);
             // Matching is done by reference, so an image is found only for the same Lastfall or
             // LFK instance it was created for; only the first match is printed.
             DocImage image = images.Where(img => img.SelectedLastfallLFK == lastfallOrLfk).FirstOrDefault();
@@ -245,9 +245,8 @@ namespace DocWriter
                 }
                 img.LockAspectRatio = true;
 
-                string imageprintstring = "Bild " + OblatoDocWriter.ImageCounter++
-                        + ": " + image.ImageDescriptionString;
-                Paragraph par = document.LastSection.AddParagraph(imageprintstring, "Caption");
+                document.LastSection.AddParagraph("Bild " + OblatoDocWriter.ImageCounter++
+                        + ": " + image.ImageDescriptionString, "Caption");
             }
         }
     }

@@ -211,7 +211,7 @@ namespace DocWriter
         /// <summary>
         /// Last reported percentage, used to avoid updating the progress dialog too often.
         /// </summary>
-        private int lastPercentHack = -1;
+        private int lastReportedPercent = -1;
 
         void DocumentRenderer_PrepareDocumentProgress(object sender, MigraDocCore.Rendering.DocumentRenderer.PrepareDocumentProgressEventArgs e)
         {
@@ -220,10 +220,10 @@ namespace DocWriter
             int percent = e.Value * 100 / e.Maximum;
             // The dialog is updated only when the whole-number percentage changes. The field is
             // never reset, so a later run that repeats the same value skips that report.
-            if (percent != lastPercentHack)
+            if (percent != lastReportedPercent)
             {
                 Parago.Windows.ProgressDialog.Current.Report(string.Format("Vorbereiten des Dokuments... {0}%", percent));
-                lastPercentHack = percent;
+                lastReportedPercent = percent;
             }
         }
 
@@ -350,34 +350,34 @@ namespace DocWriter
             document.Styles["Footer"].ParagraphFormat.AddTabStop("8cm", TabAlignment.Center);
 
             // Create a new style called TOC based on style Normal
-            MigraDocCore.DocumentObjectModel.Style stylez = document.Styles.AddStyle("TOC", "Normal");
+            MigraDocCore.DocumentObjectModel.Style tocStyle = document.Styles.AddStyle("TOC", "Normal");
             // TOC lines use a tab at 20 mm after the heading number and a right tab at 16 cm with
             // dot leaders before the page number.
-            stylez.ParagraphFormat.AddTabStop("20mm", TabAlignment.Left, TabLeader.Spaces);
-            stylez.ParagraphFormat.AddTabStop("16cm", TabAlignment.Right, TabLeader.Dots);
+            tocStyle.ParagraphFormat.AddTabStop("20mm", TabAlignment.Left, TabLeader.Spaces);
+            tocStyle.ParagraphFormat.AddTabStop("16cm", TabAlignment.Right, TabLeader.Dots);
 
             // Create a new style called Caption based on style Normal
-            MigraDocCore.DocumentObjectModel.Style stylezz = document.Styles.AddStyle("Caption", "Normal");
-            stylezz.ParagraphFormat.SpaceBefore = 2;
-            stylezz.ParagraphFormat.SpaceAfter = 6;
-            stylezz.ParagraphFormat.KeepTogether = true;
-            stylezz.ParagraphFormat.LineSpacingRule = LineSpacingRule.OnePtFive;
-            stylezz.Font.Italic = true;
+            MigraDocCore.DocumentObjectModel.Style captionStyle = document.Styles.AddStyle("Caption", "Normal");
+            captionStyle.ParagraphFormat.SpaceBefore = 2;
+            captionStyle.ParagraphFormat.SpaceAfter = 6;
+            captionStyle.ParagraphFormat.KeepTogether = true;
+            captionStyle.ParagraphFormat.LineSpacingRule = LineSpacingRule.OnePtFive;
+            captionStyle.Font.Italic = true;
 
             // Create a new style called TableCenterAlign based on style Normal for the rest of the table content
-            MigraDocCore.DocumentObjectModel.Style stylezzzz = document.Styles.AddStyle("TableCellCenterAlign", "Normal");
-            stylezzzz.ParagraphFormat.SpaceBefore = "0.5mm";
-            stylezzzz.ParagraphFormat.SpaceAfter = "0.5mm";
-            stylezzzz.ParagraphFormat.Alignment = ParagraphAlignment.Center;
-            stylezzzz.ParagraphFormat.LineSpacingRule = LineSpacingRule.Single;
+            MigraDocCore.DocumentObjectModel.Style tableCellCenterStyle = document.Styles.AddStyle("TableCellCenterAlign", "Normal");
+            tableCellCenterStyle.ParagraphFormat.SpaceBefore = "0.5mm";
+            tableCellCenterStyle.ParagraphFormat.SpaceAfter = "0.5mm";
+            tableCellCenterStyle.ParagraphFormat.Alignment = ParagraphAlignment.Center;
+            tableCellCenterStyle.ParagraphFormat.LineSpacingRule = LineSpacingRule.Single;
 
             // The left- and right-aligned cell styles derive from the centred style and change
             // only the alignment.
-            MigraDocCore.DocumentObjectModel.Style stylezzzzz = document.Styles.AddStyle("TableCellLeftAlign", "TableCellCenterAlign");
-            stylezzzzz.ParagraphFormat.Alignment = ParagraphAlignment.Left;
+            MigraDocCore.DocumentObjectModel.Style tableCellLeftStyle = document.Styles.AddStyle("TableCellLeftAlign", "TableCellCenterAlign");
+            tableCellLeftStyle.ParagraphFormat.Alignment = ParagraphAlignment.Left;
 
-            MigraDocCore.DocumentObjectModel.Style stylezzzzzz = document.Styles.AddStyle("TableCellRightAlign", "TableCellCenterAlign");
-            stylezzzzzz.ParagraphFormat.Alignment = ParagraphAlignment.Right;
+            MigraDocCore.DocumentObjectModel.Style tableCellRightStyle = document.Styles.AddStyle("TableCellRightAlign", "TableCellCenterAlign");
+            tableCellRightStyle.ParagraphFormat.Alignment = ParagraphAlignment.Right;
         }
 
         private void DefineHeaderFooter(Document document, int startPageNumber, string pageNumberPrefix, bool printTableOfContents)
@@ -464,11 +464,11 @@ namespace DocWriter
             if (printTableOfContents)
             {
                 // The heading style is overridden here with an explicit outline level.
-                Paragraph tOCHeading = TOCSection.AddParagraph("Inhaltsverzeichnis", "Heading1");
-                tOCHeading.Format.Font.Size = 14;
-                tOCHeading.Format.Font.Bold = true;
-                tOCHeading.Format.SpaceAfter = 24;
-                tOCHeading.Format.OutlineLevel = OutlineLevel.Level1;
+                Paragraph tocHeading = TOCSection.AddParagraph("Inhaltsverzeichnis", "Heading1");
+                tocHeading.Format.Font.Size = 14;
+                tocHeading.Format.Font.Bold = true;
+                tocHeading.Format.SpaceAfter = 24;
+                tocHeading.Format.OutlineLevel = OutlineLevel.Level1;
             }
         }
 

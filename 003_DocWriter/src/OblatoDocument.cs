@@ -86,16 +86,16 @@ namespace DocWriter
             }
         }
 
-        private bool mPrintTriangleAllElements;
+        private bool mPrintAllTriangleElements;
         /// <summary>
         /// Gibt dabei an, ob die Geometrie der Scheibe alle Dreieckselemente beinhalten soll.
         /// </summary>
         public bool PrintAllTriangleElements
         {
-            get { return mPrintTriangleAllElements; }
+            get { return mPrintAllTriangleElements; }
             set
             {
-                mPrintTriangleAllElements = value;
+                mPrintAllTriangleElements = value;
                 OnPropertyChanged("PrintAllTriangleElements");
             }
         }

@@ -34,7 +34,6 @@ namespace DocWriter
 			currentDocument = document;
 
 			CentralDataManager.DataInput input = dataManager.Input;
-			CentralDataManager.DataOutput output = dataManager.Output;
 
 			// These checks must run before the per-load-case loops, because the loops use the
 			// flags to decide whether a heading is printed at all.
@@ -105,15 +104,15 @@ namespace DocWriter
 
 			// Table with Material- and Geometry-Properties of the SurfaceModels
 
-			var surfaceTable = TableFactory.CreateTable(new ColumnDefintion[]
+			var surfaceTable = TableFactory.CreateTable(new ColumnDefinition[]
 			{
-				new ColumnDefintion("Fläche Nummer", 20),
-				new ColumnDefintion("Beton", 20),
-				new ColumnDefintion("Flächendicke\n[cm]", 30),
-				new ColumnDefintion("d (unten,x)\n[cm]", 20),
-				new ColumnDefintion("d (unten,y)\n[cm]", 20),
-				new ColumnDefintion("d (oben,x)\n[cm]", 20),
-				new ColumnDefintion("d (oben,y)\n[cm]", 20),
+				new ColumnDefinition("Fläche Nummer", 20),
+				new ColumnDefinition("Beton", 20),
+				new ColumnDefinition("Flächendicke\n[cm]", 30),
+				new ColumnDefinition("d (unten,x)\n[cm]", 20),
+				new ColumnDefinition("d (unten,y)\n[cm]", 20),
+				new ColumnDefinition("d (oben,x)\n[cm]", 20),
+				new ColumnDefinition("d (oben,y)\n[cm]", 20),
 			});
 
 			foreach (DataModel.SurfaceModel surfaceModel in dataManager.Input.UserSurfaces)
@@ -141,7 +140,7 @@ namespace DocWriter
 		{
 			// Compares by reference against the stored SelectedLastfallLFK, so only images tied to
 			// this exact combination instance are counted.
-			int imgCounter = ImageHandler.DocumentImages.Where(img => (img.ImageType == DocImageType.Print || img.ImageType == DocImageType.Beam) && img.SelectedLastfallLFK == (object)lfk).Count();
+			int imgCounter = ImageHandler.DocumentImages.Where(img => (img.ImageType == DocImageType.ResultImage || img.ImageType == DocImageType.SupportResults) && img.SelectedLastfallLFK == lfk).Count();
 			// A combination gets a heading if it has images or if reaction tables are printed for a
 			// support anywhere in the model. The sub-methods then print only the parts that apply.
 			if (imgCounter > 0 || nodesWithReactionsExist || edgesWithReactionsExist)
@@ -157,7 +156,7 @@ namespace DocWriter
 
 		private void PrintLastfallReactions(DataModel.Lastfall lastfall, bool printReactionCharts, bool printBeamCharts)
 		{
-			int imgCounter = ImageHandler.DocumentImages.Where(img => (img.ImageType == DocImageType.Print || img.ImageType == DocImageType.Beam) && img.SelectedLastfallLFK == (object)lastfall).Count();
+			int imgCounter = ImageHandler.DocumentImages.Where(img => (img.ImageType == DocImageType.ResultImage || img.ImageType == DocImageType.SupportResults) && img.SelectedLastfallLFK == lastfall).Count();
 			if (imgCounter > 0 || nodesWithReactionsExist || edgesWithReactionsExist)
 			{
 				TocHelper.AddTocElement(currentDocument.LastSection, "Lastfall " + lastfall.Name, $"Results Lastfall {lastfall.ID}", HeadingLevel.Heading2);
@@ -175,9 +174,9 @@ namespace DocWriter
 		/// <param name="lastfallOrLfk"></param>
 		private void PrintLastfallImages(object lastfallOrLfk)
 		{
-			// The cast to object makes == a reference comparison, which matches the filter used
-			// when the heading decision was made.
-			IEnumerable<DocImage> lfImages = ImageHandler.DocumentImages.Where(img => (img.ImageType == DocImageType.Print || img.ImageType == DocImageType.Beam) && img.SelectedLastfallLFK == lastfallOrLfk);
+			// == compares references here, as in the filter used when the heading decision was
+			// made.
+			IEnumerable<DocImage> lfImages = ImageHandler.DocumentImages.Where(img => (img.ImageType == DocImageType.ResultImage || img.ImageType == DocImageType.SupportResults) && img.SelectedLastfallLFK == lastfallOrLfk);
 			// No images => return
 			if (lfImages.Count() == 0)
 			{
@@ -224,8 +223,7 @@ namespace DocWriter
 
 
 				// Insert Caption
-				string caption = $"Bild {OblatoDocWriter.ImageCounter++}: {img.ImageDescriptionString}";
-				currentDocument.LastSection.AddParagraph(caption, "Caption");
+				currentDocument.LastSection.AddParagraph($"Bild {OblatoDocWriter.ImageCounter++}: {img.ImageDescriptionString}", "Caption");
 			}
 		}
 
@@ -276,11 +274,11 @@ namespace DocWriter
 				result = CentralDataManager.DataManager.Instance.Output.LFKErgebnisse[lastfallOrLFK as DataModel.LastfallKombination].OOFEMResult;
 			}
 
-			Table table = TableFactory.CreateTable(new ColumnDefintion[]
+			Table table = TableFactory.CreateTable(new ColumnDefinition[]
 				{
-				new ColumnDefintion("Punkt Nummer", 40),
-				new ColumnDefintion( "Fx [kN]", 30),
-				new ColumnDefintion( "Fz [kN]", 30)
+				new ColumnDefinition("Punkt Nummer", 40),
+				new ColumnDefinition( "Fx [kN]", 30),
+				new ColumnDefinition( "Fz [kN]", 30)
 				});
 
 			// The table is built before we know whether it is needed, and it is added only if at
@@ -381,13 +379,13 @@ namespace DocWriter
 		{
 			CentralDataManager.DataInput input = CentralDataManager.DataManager.Instance.Input;
 
-			Table table = TableFactory.CreateTable(new ColumnDefintion[]
+			Table table = TableFactory.CreateTable(new ColumnDefinition[]
 				{
-				new ColumnDefintion("Linie Nummer", 40),
-				new ColumnDefintion("Länge [m]", 30),
-				new ColumnDefintion("Max [kN/m]", 30),
-				new ColumnDefintion("Min [kN/m]", 30),
-				new ColumnDefintion("Durchschnitt [kN/m]", 30)
+				new ColumnDefinition("Linie Nummer", 40),
+				new ColumnDefinition("Länge [m]", 30),
+				new ColumnDefinition("Max [kN/m]", 30),
+				new ColumnDefinition("Min [kN/m]", 30),
+				new ColumnDefinition("Durchschnitt [kN/m]", 30)
 				});
 
 			bool consideredAnEdge = false;
@@ -462,22 +460,22 @@ namespace DocWriter
 		/// <returns></returns>
 		private double GetAverageForLineReactions(List<double> values)
 		{
-			double Ax = 0;
+			double weightedSum = 0;
 			int counter = 0;
 			foreach (double value in values)
 			{
 				if (counter == 0 || counter == values.Count - 1)
 				{
-					Ax += value / 2;
+					weightedSum += value / 2;
 				}
 				else
 				{
-					Ax += value;
+					weightedSum += value;
 				}
 				counter++;
 			}
 			// Divides by the number of intervals, which the weights add up to.
-			return Math.Round(Ax / (values.Count - 1), 2);
+			return Math.Round(weightedSum / (values.Count - 1), 2);
 		}
 
 		/// <summary>
@@ -508,11 +506,11 @@ namespace DocWriter
 
 			// The values are taken as evenly spaced from the start node to the end node. A single
 			// value divides by zero here and gives infinity.
-			double lenghtOfElement = edge.Length / (reactionValues.Count - 1);
+			double lengthOfElement = edge.Length / (reactionValues.Count - 1);
 			double x = 0;
 
 			// First element is x = 0, last element x = edge.Length
-			int scaleFactor = (int)Math.Ceiling(reactionValues.Count / 12.0);
+			int labelStep = (int)Math.Ceiling(reactionValues.Count / 12.0);
 			for (int i = 0; i < reactionValues.Count; i++)
 			{
 				series.Add(reactionValues[i]);
@@ -521,7 +519,7 @@ namespace DocWriter
 				{
 					xSeries.Add("x = 0m");
 				}
-				else if (i % scaleFactor == 0 || i == reactionValues.Count - 1)
+				else if (i % labelStep == 0 || i == reactionValues.Count - 1)
 				{
 					// The label is the raw distance in metres. Only the first label carries the "x
 					// = ...m" text.
@@ -531,7 +529,7 @@ namespace DocWriter
 				{
 					xSeries.Add("");
 				}
-				x += lenghtOfElement;
+				x += lengthOfElement;
 			}
 
 			// Show reactionvalue as label in chart
@@ -591,17 +589,17 @@ namespace DocWriter
 			TocHelper.AddTocElement(currentDocument.LastSection, $"Lastfall {lastfall.ID}: {lastfall.Name}", $"FullResults-LF-{lastfall.ID}", HeadingLevel.Heading2);
 			CentralDataManager.LastfallResult result = dataManager.Output.LastfallErgebnisse[lastfall];
 
-			Table table = TableFactory.CreateTable(new ColumnDefintion[]
+			Table table = TableFactory.CreateTable(new ColumnDefinition[]
 				{
-					new ColumnDefintion("Element\nNummer", 21),
-					new ColumnDefintion( "mxx\n[kNm/m]", 18),
-					new ColumnDefintion( "mxy\n[kNm/m]", 18),
-					new ColumnDefintion( "myy\n[kNm/m]", 18),
-					new ColumnDefintion( "m1\n[kNm/m]", 17),
-					new ColumnDefintion( "m2\n[kNm/m]", 17),
-					new ColumnDefintion( "vx\n[kN/m]", 17),
-					new ColumnDefintion( "vy\n[kN/m]", 17),
-					new ColumnDefintion( "v1\n[kN/m]", 17)
+					new ColumnDefinition("Element\nNummer", 21),
+					new ColumnDefinition( "mxx\n[kNm/m]", 18),
+					new ColumnDefinition( "mxy\n[kNm/m]", 18),
+					new ColumnDefinition( "myy\n[kNm/m]", 18),
+					new ColumnDefinition( "m1\n[kNm/m]", 17),
+					new ColumnDefinition( "m2\n[kNm/m]", 17),
+					new ColumnDefinition( "vx\n[kN/m]", 17),
+					new ColumnDefinition( "vy\n[kN/m]", 17),
+					new ColumnDefinition( "v1\n[kN/m]", 17)
 				});
 
 			// Rows follow the enumeration order of the ElementResults dictionary, not a sorted
@@ -634,17 +632,17 @@ namespace DocWriter
 			TocHelper.AddTocElement(currentDocument.LastSection, $"Lastfallkombination {lfk.ID}: {lfk.Name}", $"FullResults-LFK-{lfk.ID}", HeadingLevel.Heading2);
 			CentralDataManager.LFKResult result = dataManager.Output.LFKErgebnisse[lfk];
 
-			Table table = TableFactory.CreateTable(new ColumnDefintion[]
+			Table table = TableFactory.CreateTable(new ColumnDefinition[]
 			{
-				new ColumnDefintion("Element\nNummer", 21),
-				new ColumnDefintion("mxx\n[kNm/m]", 18),
-				new ColumnDefintion("mxy\n[kNm/m]", 18),
-				new ColumnDefintion("myy\n[kNm/m]", 18),
-				new ColumnDefintion("m1\n[kNm/m]", 17),
-				new ColumnDefintion("m2\n[kNm/m]", 17),
-				new ColumnDefintion("vx\n[kN/m]", 17),
-				new ColumnDefintion("vy\n[kN/m]", 17),
-				new ColumnDefintion("v1\n[kN/m]", 17)
+				new ColumnDefinition("Element\nNummer", 21),
+				new ColumnDefinition("mxx\n[kNm/m]", 18),
+				new ColumnDefinition("mxy\n[kNm/m]", 18),
+				new ColumnDefinition("myy\n[kNm/m]", 18),
+				new ColumnDefinition("m1\n[kNm/m]", 17),
+				new ColumnDefinition("m2\n[kNm/m]", 17),
+				new ColumnDefinition("vx\n[kN/m]", 17),
+				new ColumnDefinition("vy\n[kN/m]", 17),
+				new ColumnDefinition("v1\n[kN/m]", 17)
 			});
 
 			foreach (CentralDataManager.OOFEMElementResult eleResult in result.OOFEMResult.ElementResults.Values)
@@ -665,26 +663,26 @@ namespace DocWriter
 
 			// This table is built by hand instead of through TableFactory, because its headers
 			// need subscript runs that a plain header string cannot hold.
-			Table tableree = new Table();
-			tableree.Borders.Width = 0.5;
+			Table reinforcementTable = new Table();
+			reinforcementTable.Borders.Width = 0.5;
 
-			Column column = tableree.AddColumn(Unit.FromMillimeter(24));
+			Column column = reinforcementTable.AddColumn(Unit.FromMillimeter(24));
 			column.Format.Alignment = ParagraphAlignment.Center;
 
-			column = tableree.AddColumn(Unit.FromMillimeter(34));
+			column = reinforcementTable.AddColumn(Unit.FromMillimeter(34));
 			column.Format.Alignment = ParagraphAlignment.Center;
 
-			column = tableree.AddColumn(Unit.FromMillimeter(34));
+			column = reinforcementTable.AddColumn(Unit.FromMillimeter(34));
 			column.Format.Alignment = ParagraphAlignment.Center;
 
-			column = tableree.AddColumn(Unit.FromMillimeter(34));
+			column = reinforcementTable.AddColumn(Unit.FromMillimeter(34));
 			column.Format.Alignment = ParagraphAlignment.Center;
 
-			column = tableree.AddColumn(Unit.FromMillimeter(34));
+			column = reinforcementTable.AddColumn(Unit.FromMillimeter(34));
 			column.Format.Alignment = ParagraphAlignment.Center;
 
 
-			Row headerRow = tableree.AddRow();
+			Row headerRow = reinforcementTable.AddRow();
 			headerRow.HeadingFormat = true;
 			headerRow.VerticalAlignment = VerticalAlignment.Center;
 
@@ -716,7 +714,7 @@ namespace DocWriter
 			// from the OOFEM results.
 			foreach (KeyValuePair<int, CentralDataManager.FEElementResult> pair in result.FEResult.FEElementResults)
 			{
-				TableFactory.AddDataRow(tableree, new string[]
+				TableFactory.AddDataRow(reinforcementTable, new string[]
 					{
 						pair.Key.ToString(),
 						pair.Value.As_u_x_zug.ToString("N2"),
@@ -729,7 +727,7 @@ namespace DocWriter
 			// The force table is added before the reinforcement table.
 			currentDocument.LastSection.Add(table);
 
-			currentDocument.LastSection.Add(tableree);
+			currentDocument.LastSection.Add(reinforcementTable);
 		}
 	}
 }

@@ -16,14 +16,14 @@ namespace DocWriter
 		/// <summary>
 		/// Returns a table with the given columns and a header row.
 		/// </summary>
-		/// <param name="columnDefinitions">An array containing ColumnDefintion.</param>
+		/// <param name="columnDefinitions">An array containing ColumnDefinition.</param>
 		/// <returns></returns>
-		internal static Table CreateTable(ColumnDefintion[] columnDefinitions)
+		internal static Table CreateTable(ColumnDefinition[] columnDefinitions)
 		{
 			Table table = new Table();
 			table.Borders.Width = 0.5;
 
-			foreach (ColumnDefintion columnDefinition in columnDefinitions)
+			foreach (ColumnDefinition columnDefinition in columnDefinitions)
 			{
 				// Widths are in whole millimetres.
 				Column column = table.AddColumn(Unit.FromMillimeter(columnDefinition.ColumnWidthInMm));
@@ -63,12 +63,12 @@ namespace DocWriter
 		}
 	}
 
-	class ColumnDefintion
+	class ColumnDefinition
 	{
 		public string ColumnHeader { get; set; }
 		public int ColumnWidthInMm { get; set; }
 
-		public ColumnDefintion(string colHeader, int colWidthMm)
+		public ColumnDefinition(string colHeader, int colWidthMm)
 		{
 			ColumnHeader = colHeader;
 			ColumnWidthInMm = colWidthMm;

@@ -76,9 +76,7 @@ namespace DocWriter
 
         public static void AddTocElement(Section sectionToAdd, string headingText, string linkText, HeadingLevel level)
         {
-            TocElement tocElement=new TocElement(headingText, linkText, level);
-
-            AddTocElement(sectionToAdd, tocElement);
+            AddTocElement(sectionToAdd, new TocElement(headingText, linkText, level));
         }
 
         private static string GetStyleStringForHeadingLevel(HeadingLevel level)

@@ -252,10 +252,10 @@ namespace ImageLibrary
                 double reaction = CDUtil.GetReactionForNode(node, lastfallOrLfk, axis);
                 Point at = drawing.P(node);
                 // The arrow points from the support to the node in the direction of the reaction.
-                Vector unit = axis == AxisType.X ? new Vector(1, 0) : new Vector(0, 1);
-                Vector sign = reaction >= 0 ? unit : -unit;
-                drawing.Arrow(ReactionPen, at - sign * 30, at);
-                drawing.Label(reaction.ToString("N2", Globals.CurrentCulture) + " kN", at - sign * 38, Brushes.DarkGreen, 8);
+                Vector axisDirection = axis == AxisType.X ? new Vector(1, 0) : new Vector(0, 1);
+                Vector arrowDirection = reaction >= 0 ? axisDirection : -axisDirection;
+                drawing.Arrow(ReactionPen, at - arrowDirection * 30, at);
+                drawing.Label(reaction.ToString("N2", Globals.CurrentCulture) + " kN", at - arrowDirection * 38, Brushes.DarkGreen, 8);
             }
 
             return drawing.ToPng();

@@ -12,7 +12,7 @@ namespace ImageLibrary
     /// </summary>
     public class LegendBuilder
     {
-        private const int Rows = 8;
+        private const int FieldCount = 8;
         private const double FieldWidth = 60;
 
         /// <summary>
@@ -30,23 +30,22 @@ namespace ImageLibrary
             double min, max;
             ImageDrawing.GetRange(result, displayUnit, isFilterEnabled, minFilterValue, maxFilterValue, out min, out max);
 
-            // A region of Rows * FieldWidth by 20 DIP at scale 1 leaves a 40 DIP margin around it.
-            ImageDrawing drawing = new ImageDrawing(new Rect(0, 0, Rows * FieldWidth, 20), Rows * FieldWidth, 20);
+            // A region of FieldCount * FieldWidth by 20 DIP at scale 1 leaves a 40 DIP margin around it.
+            ImageDrawing drawing = new ImageDrawing(new Rect(0, 0, FieldCount * FieldWidth, 20), FieldCount * FieldWidth, 20);
             drawing.Context.DrawText(drawing.Text(displayUnit.ToString(), 10, Brushes.Black), drawing.P(0, -16));
 
-            for (int i = 0; i < Rows; i++)
+            for (int i = 0; i < FieldCount; i++)
             {
-                double ratio = (double)i / (Rows - 1);
+                double ratio = (double)i / (FieldCount - 1);
                 double value = min + (max - min) * ratio;
                 string text = Math.Round(value, 2).ToString(Globals.CurrentCulture);
                 // Filtered values beyond the range carry the colour of the nearest end.
                 if (isFilterEnabled && i == 0)
                     text = "< " + text;
-                else if (isFilterEnabled && i == Rows - 1)
+                else if (isFilterEnabled && i == FieldCount - 1)
                     text = "> " + text;
 
-                Brush brush = ImageDrawing.HeatmapBrush(ratio);
-                drawing.Context.DrawRectangle(brush, null, new Rect(drawing.P(i * FieldWidth + 1, 0), new Size(FieldWidth - 2, 20)));
+                drawing.Context.DrawRectangle(ImageDrawing.HeatmapBrush(ratio), null, new Rect(drawing.P(i * FieldWidth + 1, 0), new Size(FieldWidth - 2, 20)));
                 drawing.Label(text, drawing.P(i * FieldWidth + FieldWidth / 2, 30), Brushes.Black, 9, false);
             }
 
