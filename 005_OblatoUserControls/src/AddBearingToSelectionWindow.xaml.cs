@@ -62,7 +62,7 @@ namespace Oblato.UserControls
             {
                 radioNodes.IsChecked = true;
             }
-            // Both combos are reset to index 0 before UpdateView, so the Verify methods can then
+            // Both combos are reset to index 0 before UpdateView, so the Preselect methods can then
             // preselect a spring shared by the whole selection. UpdateView is called directly
             // because checking only radioEdges raises no handler.
             comboNodeSpring.SelectedIndex = 0;
@@ -192,7 +192,7 @@ namespace Oblato.UserControls
                 NodeSpringPanel.Visibility = Visibility.Visible;
                 EdgeSpringPanel.Visibility = Visibility.Collapsed;
 
-                VerifyNodeBearings();
+                PreselectCommonNodeSpring();
             }
             else
             {
@@ -202,21 +202,21 @@ namespace Oblato.UserControls
                 NodeSpringPanel.Visibility = Visibility.Collapsed;
                 EdgeSpringPanel.Visibility = Visibility.Visible;
 
-                VerifyEdgeBearings();
+                PreselectCommonEdgeSpring();
             }
 
-            // This must run after the Verify call. Preselecting a spring fires SelectionChanged,
+            // This must run after the Preselect call. Preselecting a spring fires SelectionChanged,
             // which may clear both checkboxes, so they are refilled from the model here.
             UpdateBearingCheckboxes();
         }
 
-        private void VerifyEdgeBearings()
+        private void PreselectCommonEdgeSpring()
         {
             // The combo is preselected only when every selected edge has the same BeamOrSpring and
             // that value is not the empty model. Otherwise the combo keeps its current entry.
             var edges = SelectionHandler.SelectionHandler.SelectedObjects.Where(n => n is EdgeModel).ToList();
             BeamOrSpring current = null;
-            bool add = true;
+            bool allSame = true;
             foreach (EdgeModel edge in edges)
             {
                 if (current == null)
@@ -227,23 +227,23 @@ namespace Oblato.UserControls
                 {
                     if (edge.BeamOrSpring != current)
                     {
-                        add = false;
+                        allSame = false;
                         break;
                     }
                 }
             }
-            if (add && current != BeamOrSpring.EmptyModel)
+            if (allSame && current != BeamOrSpring.EmptyModel)
             {
                 this.comboEdgeSpring.SelectedItem = current;
             }
         }
 
-        private void VerifyNodeBearings()
+        private void PreselectCommonNodeSpring()
         {
-            // The same rule as VerifyEdgeBearings, applied to node springs.
+            // The same rule as PreselectCommonEdgeSpring, applied to node springs.
             var nodes = SelectionHandler.SelectionHandler.SelectedObjects.Where(n => n is NodeModel).ToList();
             SpringModel current = null;
-            bool add = true;
+            bool allSame = true;
             foreach (NodeModel node in nodes)
             {
                 if (current == null)
@@ -254,12 +254,12 @@ namespace Oblato.UserControls
                 {
                     if (node.Spring != current)
                     {
-                        add = false;
+                        allSame = false;
                         break;
                     }
                 }
             }
-            if (add && current != SpringModel.EmptySpring)
+            if (allSame && current != SpringModel.EmptySpring)
             {
                 this.comboNodeSpring.SelectedItem = current;
             }
@@ -301,7 +301,7 @@ namespace Oblato.UserControls
             this.Close();
         }
 
-        private void comboEdgeSpring_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void comboSpring_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Both spring combos share this handler, which is why it reads the sender. A spring
             // cannot be combined with x or z bearings, so picking one clears both checkboxes, also
@@ -320,7 +320,7 @@ namespace Oblato.UserControls
         /// so a click never produces the mixed state. A checked box becomes unchecked. An unchecked
         /// or mixed box becomes checked, unless the spring combo of the current mode is off index 0.
         /// </summary>
-        private void chkDw_PreviewMouseDown(object sender, MouseButtonEventArgs e)
+        private void chkBearing_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
             var chkBox = (CheckBox)sender;
             if(chkBox.IsChecked == true)

@@ -72,7 +72,7 @@ namespace Oblato.UserControls
             this.DataContext = this;
 
             var hasNodeSelection = false;
-            var haslineSelection = false;
+            var hasLineSelection = false;
             // Anything that is not a NodeModel counts as a line. The loop stops once both kinds
             // have been seen.
             foreach (var obj in SelectionHandler.SelectionHandler.SelectedObjects)
@@ -83,9 +83,9 @@ namespace Oblato.UserControls
                 }
                 else
                 {
-                    haslineSelection = true;
+                    hasLineSelection = true;
                 }
-                if (hasNodeSelection && haslineSelection)
+                if (hasNodeSelection && hasLineSelection)
                 {
                     break;
                 }
@@ -94,10 +94,10 @@ namespace Oblato.UserControls
             // Lines are checked first and nodes last. Both buttons share a group, so with a mixed
             // selection the nodes button wins. Each change raises RadioButton_Checked, which sets
             // the hints. With an empty selection neither button is checked or enabled.
-            radioEdges.IsChecked = haslineSelection;
+            radioEdges.IsChecked = hasLineSelection;
             radioNodes.IsChecked = hasNodeSelection;
             radioNodes.IsEnabled = hasNodeSelection;
-            radioEdges.IsEnabled = haslineSelection;
+            radioEdges.IsEnabled = hasLineSelection;
             lblSelectedLf.Content = SelectedLastfall.Name ?? "";
         }
 
@@ -109,8 +109,8 @@ namespace Oblato.UserControls
         {
             if(radioNodes.IsChecked == true)
             {
-                MaterialDesignThemes.Wpf.HintAssist.SetHint(txtLoadDialogDw, "Last Richtung x [kN]");
-                MaterialDesignThemes.Wpf.HintAssist.SetHint(txtLoadDialogRu, "Last Richtung z [kN]");
+                MaterialDesignThemes.Wpf.HintAssist.SetHint(txtLoadDx, "Last Richtung x [kN]");
+                MaterialDesignThemes.Wpf.HintAssist.SetHint(txtLoadDz, "Last Richtung z [kN]");
                 // Only a single selected object prefills Dx and Dz from its load in this load
                 // case; otherwise the last entered values stay.
                 if (SelectionHandler.SelectionHandler.SelectedObjects.Count == 1)
@@ -126,8 +126,8 @@ namespace Oblato.UserControls
             }
             else if (radioNodes.IsChecked == false)
             {
-                MaterialDesignThemes.Wpf.HintAssist.SetHint(txtLoadDialogDw, "Last Richtung x [kN/m]");
-                MaterialDesignThemes.Wpf.HintAssist.SetHint(txtLoadDialogRu, "Last Richtung z [kN/m]");
+                MaterialDesignThemes.Wpf.HintAssist.SetHint(txtLoadDx, "Last Richtung x [kN/m]");
+                MaterialDesignThemes.Wpf.HintAssist.SetHint(txtLoadDz, "Last Richtung z [kN/m]");
                 if (SelectionHandler.SelectionHandler.SelectedObjects.Count == 1)
                 {
                     // With one selected object only the button of its own kind is enabled, so the

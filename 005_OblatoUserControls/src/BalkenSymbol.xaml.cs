@@ -38,8 +38,7 @@ namespace Oblato.UserControls
         /// </summary>
         private void UpdateScaleTransform()
         {
-            ScaleTransform scale = new ScaleTransform(1.0 / ViewManager.Instance.CurrentSystemZoomLevel, 1.0 / ViewManager.Instance.CurrentSystemZoomLevel);
-            this.RenderTransform = scale;
+            this.RenderTransform = new ScaleTransform(1.0 / ViewManager.Instance.CurrentSystemZoomLevel, 1.0 / ViewManager.Instance.CurrentSystemZoomLevel);
         }
     }
 }

@@ -106,8 +106,7 @@ namespace Oblato.UserControls
             {
                 Point resultingStartPoint = new Point(OriginalEdge.StartNode.X + this.XValue, OriginalEdge.StartNode.Y + YValue);
                 Point resultingEndPoint = new Point(OriginalEdge.EndNode.X + this.XValue, OriginalEdge.EndNode.Y + YValue);
-                string output = string.Format("P1({0}/{1}), P2({2}/{3})", resultingStartPoint.X, resultingStartPoint.Y, resultingEndPoint.X, resultingEndPoint.Y);
-                lblNewLineCoordinates.Content = output;
+                lblNewLineCoordinates.Content = string.Format("P1({0}/{1}), P2({2}/{3})", resultingStartPoint.X, resultingStartPoint.Y, resultingEndPoint.X, resultingEndPoint.Y);
             }
         }
 
@@ -115,7 +114,7 @@ namespace Oblato.UserControls
         /// Needs OriginalEdge to be set. The end points are built from the bound offsets, not from
         /// the text boxes, and the clone flags follow the two check boxes.
         /// </summary>
-        private void btnDialogCopyNode_Click(object sender, RoutedEventArgs e)
+        private void btnDialogCopyEdge_Click(object sender, RoutedEventArgs e)
         {
             bool copyLoads = chkCopyLoads.IsChecked == true;
             bool copyBearings = chkCopyBearings.IsChecked == true;

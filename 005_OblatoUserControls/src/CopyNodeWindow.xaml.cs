@@ -189,9 +189,7 @@ namespace Oblato.UserControls
                 MessageBox.Show("Bitte gültige Koordinaten eingeben.", "Punkt kopieren");
                 return;
             }
-            Point point = new Point(x, y);
-
-            CentralDataManager.DataManager.Instance.CloneNode(OriginalNode, point, copyBearings, copyLoads);
+            CentralDataManager.DataManager.Instance.CloneNode(OriginalNode, new Point(x, y), copyBearings, copyLoads);
             Close();
         }
 

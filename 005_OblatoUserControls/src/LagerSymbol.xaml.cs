@@ -28,13 +28,13 @@ namespace Oblato.UserControls
                     mActiveLager = value;
                     mActiveLager.PropertyChanged += mActiveLager_PropertyChanged;
 
-                    UpdateLayout();
+                    UpdateBearingCircles();
                 }
             } }
 
         private void mActiveLager_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            UpdateLayout();
+            UpdateBearingCircles();
         }
 
         public LagerSymbol()
@@ -60,15 +60,14 @@ namespace Oblato.UserControls
         /// </summary>
         private void UpdateScaleTransform()
         {
-            ScaleTransform scale = new ScaleTransform(1.0 / ViewManager.Instance.CurrentSystemZoomLevel, 1.0 / ViewManager.Instance.CurrentSystemZoomLevel);
-            this.RenderTransform = scale;
+            this.RenderTransform = new ScaleTransform(1.0 / ViewManager.Instance.CurrentSystemZoomLevel, 1.0 / ViewManager.Instance.CurrentSystemZoomLevel);
         }
 
         /// <summary>
         /// Dx and Dz each drive one circle. A true value is drawn filled black. A false value is
         /// drawn white with a gray outline. This only runs once ActiveLager has been set.
         /// </summary>
-        private void UpdateLayout()
+        private void UpdateBearingCircles()
         {
             LagerDx.Fill = mActiveLager.Dx ? Brushes.Black : Brushes.White;
             LagerDz.Fill = mActiveLager.Dz ? Brushes.Black : Brushes.White;

@@ -82,8 +82,8 @@ namespace Oblato.UserControls
             // rows of any other type.
             if ((sender as Button).DataContext is Flächenlast)
             {
-                Flächenlast fll = (Flächenlast)(sender as Button).DataContext;
-                mCurrentLastfall.BodyLoads.Remove(fll);
+                Flächenlast load = (Flächenlast)(sender as Button).DataContext;
+                mCurrentLastfall.BodyLoads.Remove(load);
             }
         }
 
@@ -91,8 +91,8 @@ namespace Oblato.UserControls
         {
             if ((sender as Button).DataContext is Linienlast)
             {
-                Linienlast fll = (Linienlast)(sender as Button).DataContext;
-                mCurrentLastfall.EdgeLoads.Remove(fll);
+                Linienlast load = (Linienlast)(sender as Button).DataContext;
+                mCurrentLastfall.EdgeLoads.Remove(load);
             }
         }
 
@@ -100,12 +100,12 @@ namespace Oblato.UserControls
         {
             if ((sender as Button).DataContext is Punktlast)
             {
-                Punktlast fll = (Punktlast)(sender as Button).DataContext;
-                mCurrentLastfall.PointLoads.Remove(fll);
+                Punktlast load = (Punktlast)(sender as Button).DataContext;
+                mCurrentLastfall.PointLoads.Remove(load);
             }
         }
 
-        private void NodeGrid_Selected(object sender, RoutedEventArgs e)
+        private void LoadGrid_Selected(object sender, RoutedEventArgs e)
         {
             // Selecting a cell starts editing at once, so one click is enough. The delete-button
             // column has no Header either, so clicking its cells does not start an edit.
@@ -140,7 +140,7 @@ namespace Oblato.UserControls
         private void btnDeleteLf_Click(object sender, RoutedEventArgs e)
         {
             // Remove any occurances of this Lastfall in an LastfallKombination
-            bool waskept = false;
+            bool userWasAsked = false;
             // Nothing happens unless MainVM owns this load case. The prompt appears at most once.
             // Yes exits the inner loop, and every remaining combination is then cleaned without
             // asking again. No or Cancel returns before anything is removed.
@@ -152,9 +152,9 @@ namespace Oblato.UserControls
                     {
                         if(lmf.CurrentLastfall == this.CurrentLastfall)
                         {
-                            if (waskept == false)
+                            if (userWasAsked == false)
                             {
-                                waskept = true;
+                                userWasAsked = true;
                                 MessageBoxResult result = MessageBox.Show("Der zu löschende Lastfall wird in einer oder mehreren Lastfallkombinationen verwendet. Wenn Sie diesen Lastfall löschen wird er auch aus allen Lastfallkombinationen entfernt.\n\nSoll der Lastfall gelöscht werden?", "Lastfall Löschen", MessageBoxButton.YesNoCancel);
                                 if (result == MessageBoxResult.Yes)
                                 {

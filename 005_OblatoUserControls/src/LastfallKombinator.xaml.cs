@@ -34,9 +34,9 @@ namespace Oblato.UserControls
             }
         }
 
-        public LastfallKombinator(LastfallKombination lfk, MainViewModel mMainVM)
+        public LastfallKombinator(LastfallKombination lfk, MainViewModel mainVM)
         {
-            this.MainVM = mMainVM;
+            this.MainVM = mainVM;
             // The control is its own DataContext so the XAML can bind to MainVM.Lastfälle and
             // LFKombination.LastfälleMitFaktor. These properties raise no change notification, so
             // both are assigned before InitializeComponent.

@@ -96,8 +96,7 @@ namespace Oblato.UserControls
             {
                 Point resultingStartPoint = new Point(OriginalEdge.StartNode.X + this.XValue, OriginalEdge.StartNode.Y + YValue);
                 Point resultingEndPoint = new Point(OriginalEdge.EndNode.X + this.XValue, OriginalEdge.EndNode.Y + YValue);
-                string output = string.Format("P1({0}/{1}), P2({2}/{3})", resultingStartPoint.X, resultingStartPoint.Y, resultingEndPoint.X, resultingEndPoint.Y);
-                lblNewLineCoordinates.Content = output;
+                lblNewLineCoordinates.Content = string.Format("P1({0}/{1}), P2({2}/{3})", resultingStartPoint.X, resultingStartPoint.Y, resultingEndPoint.X, resultingEndPoint.Y);
             }
         }
 
@@ -106,7 +105,7 @@ namespace Oblato.UserControls
         /// that refers to these nodes moves with them. Needs OriginalEdge to be set. Cancel changes
         /// nothing.
         /// </summary>
-        private void btnDialogCopyNode_Click(object sender, RoutedEventArgs e)
+        private void btnDialogMoveEdge_Click(object sender, RoutedEventArgs e)
         {
             OriginalEdge.StartNode.X = OriginalEdge.StartNode.X + XValue;
             OriginalEdge.StartNode.Y = OriginalEdge.StartNode.Y + YValue;

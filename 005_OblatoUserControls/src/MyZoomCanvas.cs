@@ -94,7 +94,7 @@ namespace Oblato.UserControls
             
             // Weak, so a removed canvas can be collected.
             System.ComponentModel.PropertyChangedEventManager.AddHandler(GlobalSettings.Instance, GlobalSettings_PropertyChanged, string.Empty);
-            System.ComponentModel.PropertyChangedEventManager.AddHandler(ViewManager.Instance, Instance_PropertyChanged, string.Empty);
+            System.ComponentModel.PropertyChangedEventManager.AddHandler(ViewManager.Instance, ViewManager_PropertyChanged, string.Empty);
             MouseMove += MyZoomCanvas_MouseMove;
             SetupBackground();
         }
@@ -118,12 +118,10 @@ namespace Oblato.UserControls
             x = Math.Round(x, 1);
             y = Math.Round(y, 1);
 
-            Point cursorPosition = new Point(x, y);
-
-            ViewManager.Instance.CursorPosition = cursorPosition;
+            ViewManager.Instance.CursorPosition = new Point(x, y);
         }
 
-        private void Instance_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        private void ViewManager_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             // Each canvas follows only its own zoom level.
             if(e.PropertyName == "CurrentSystemZoomLevel" && IsSystemCanvas)

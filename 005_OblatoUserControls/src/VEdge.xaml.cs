@@ -48,13 +48,12 @@ namespace Oblato.UserControls
                 }
 
                 // Length is rounded to two decimals for display only.
-                string info = string.Format("Linie {0} (P{1} - P{2}) L={3} {4}",
+                this.MenuInfoItem.Header = string.Format("Linie {0} (P{1} - P{2}) L={3} {4}",
                                             mViewModel.ID,
                                             mViewModel.ParentModel.StartNode.ID,
                                             mViewModel.ParentModel.EndNode.ID,
                                             Math.Round(mViewModel.ParentModel.Length, 2),
                                             bearingInfo);
-                this.MenuInfoItem.Header = info;
                 this.MenuInfoItem.Visibility = Visibility.Visible;
             }
             else

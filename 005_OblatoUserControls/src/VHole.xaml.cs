@@ -9,7 +9,7 @@ namespace Oblato.UserControls
     /// </summary>
     public partial class VHole : UserControlBase
     {
-        private HoleVM ViewModel;
+        private HoleVM mViewModel;
 
         public VHole()
         {
@@ -21,7 +21,7 @@ namespace Oblato.UserControls
             // Any other data context leaves the previous HoleVM in place.
             if (e.NewValue != null && e.NewValue is HoleVM)
             {
-                ViewModel = e.NewValue as HoleVM;
+                mViewModel = e.NewValue as HoleVM;
             }
         }
     }

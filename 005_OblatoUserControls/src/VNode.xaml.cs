@@ -45,12 +45,11 @@ namespace Oblato.UserControls
                     bearingInfo = "Lager: " + mViewModel.ParentModel.Spring.Name;
                 }
 
-                string info = string.Format("Punkt {0} ({1}/{2}) {3}", 
+                this.MenuInfoItem.Header = string.Format("Punkt {0} ({1}/{2}) {3}", 
                                             mViewModel.ID,
                                             Math.Round(mViewModel.ParentModel.X,2),
                                             Math.Round(mViewModel.ParentModel.Y, 2),
                                             bearingInfo);
-                this.MenuInfoItem.Header = info;
                 this.MenuInfoItem.Visibility = Visibility.Visible;
             }
             else

@@ -22,17 +22,17 @@ namespace Oblato.UserControls.ResultVisuals
         /// </summary>
         public void UpdateUI()
         {
-            var filterUnit = ViewManager.Instance.LFKDisplayUnit;
+            var displayUnit = ViewManager.Instance.LFKDisplayUnit;
             // get min and max
-            double maxX = CurrentFEResult.MaxFEElementResult.GetValue(filterUnit, 'x');
-            double maxY = CurrentFEResult.MaxFEElementResult.GetValue(filterUnit, 'y');
-            double minX = CurrentFEResult.MinFEElementResult.GetValue(filterUnit, 'x');
-            double minY = CurrentFEResult.MinFEElementResult.GetValue(filterUnit, 'y');
+            double maxX = CurrentFEResult.MaxFEElementResult.GetValue(displayUnit, 'x');
+            double maxY = CurrentFEResult.MaxFEElementResult.GetValue(displayUnit, 'y');
+            double minX = CurrentFEResult.MinFEElementResult.GetValue(displayUnit, 'x');
+            double minY = CurrentFEResult.MinFEElementResult.GetValue(displayUnit, 'y');
             // Unit types not listed in the switch use the combined range over both components.
             double max = Math.Max(maxX, maxY);
             double min = Math.Min(minX, minY);
 
-            switch (filterUnit)
+            switch (displayUnit)
             {
                 case LFKResultDisplayUnit.fx:
                 case LFKResultDisplayUnit.Mxy:

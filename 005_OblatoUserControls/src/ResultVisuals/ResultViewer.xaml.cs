@@ -255,8 +255,6 @@ namespace Oblato.UserControls.ResultVisuals
 
         private void CreateSystemBackground()
         {
-            var DManager = DataManager.Instance;
-
             // Knoten
             foreach (var node in DManager.Input.UserNodes)
             {
@@ -320,12 +318,12 @@ namespace Oblato.UserControls.ResultVisuals
                     // receives the clicks.
                     ResultZoomControl.ZCanvas.Children.Add(dblClickLine);
 
-                    dblClickLine.MouseDown += L_MouseDown;
+                    dblClickLine.MouseDown += EdgeClickLine_MouseDown;
                 }
             }
         }
 
-        private void L_MouseDown(object sender, MouseButtonEventArgs e)
+        private void EdgeClickLine_MouseDown(object sender, MouseButtonEventArgs e)
         {
             if (e.ChangedButton == MouseButton.Left && e.ClickCount == 2)
             {
@@ -363,7 +361,7 @@ namespace Oblato.UserControls.ResultVisuals
             }
 
             // Remove old items
-            ClearResultview();
+            ClearResultView();
 
             // Get the desired Unit for display
             var displayUnit = ViewManager.Instance.LFKDisplayUnit;
@@ -396,7 +394,7 @@ namespace Oblato.UserControls.ResultVisuals
                 Point p1 = new Point(item.P1.X * ViewManager.Instance.ScaleFactor, item.P1.Y * ViewManager.Instance.ScaleFactor);
                 Point p2 = new Point(item.P2.X * ViewManager.Instance.ScaleFactor, item.P2.Y * ViewManager.Instance.ScaleFactor);
 
-                ResultTriangle trii = new ResultTriangle(p0, p1, p2);
+                ResultTriangle triangle = new ResultTriangle(p0, p1, p2);
 
                 if (gridsize > 0)
                 {
@@ -427,24 +425,22 @@ namespace Oblato.UserControls.ResultVisuals
                         yLimitTop += 20;
                     }
 
-                    var xLimitLeft2 = xLimitLeft;
                     var xLimitRight = Math.Max(p0a.X, Math.Max(p1a.X, p2a.X));
-                    var yLimitTop2 = yLimitTop;
                     var yLimitBot = Math.Max(p0a.Y, Math.Max(p1a.Y, p2a.Y));
 
                     // create Vectortext only  for triangles, which are big enough
-                    bool isEnoughSpace = (int)(xLimitLeft2 / gridsize) < (int)(xLimitRight / gridsize) && (int)(yLimitTop2 / gridsize) < (int)(yLimitBot / gridsize);
+                    bool isEnoughSpace = (int)(xLimitLeft / gridsize) < (int)(xLimitRight / gridsize) && (int)(yLimitTop / gridsize) < (int)(yLimitBot / gridsize);
                     if (isEnoughSpace)
                     {
                         // Limits für das Layout des Vectortext
-                        var xLimitLeftA = (int)(xLimitRight / gridsize) * gridsize;
-                        var yLimitTopA = (int)(yLimitBot / gridsize) * gridsize;
+                        var gridX = (int)(xLimitRight / gridsize) * gridsize;
+                        var gridY = (int)(yLimitBot / gridsize) * gridsize;
 
                         // find a spot to put the Vectortext
-                        bool vectorTextExists = HelperMethods.IsPointInTriangle(new Point(xLimitLeftA, yLimitTopA), p0a, p1a, p2a);
-                        if (vectorTextExists == true)
+                        bool containsGridPoint = HelperMethods.IsPointInTriangle(new Point(gridX, gridY), p0a, p1a, p2a);
+                        if (containsGridPoint == true)
                         {
-                            trii.IsVectorTextVisible = true;
+                            triangle.IsVectorTextVisible = true;
                         }
                     }
                 }
@@ -452,15 +448,15 @@ namespace Oblato.UserControls.ResultVisuals
                 {
                     // A grid size of zero or less turns the size test off, so every triangle shows
                     // its text.
-                    trii.IsVectorTextVisible = true;
+                    triangle.IsVectorTextVisible = true;
                 }
 
-                trii.ElementResult = feResult;
+                triangle.ElementResult = feResult;
 
                 // Add throws on a duplicate ID, so the dictionary must be cleared first;
-                // CreateMesh does this through ClearResultview.
-                IDResultvisualDict.Add(id, trii);
-                zoomCanvas.Children.Add(trii);
+                // CreateMesh does this through ClearResultView.
+                IDResultvisualDict.Add(id, triangle);
+                zoomCanvas.Children.Add(triangle);
             }
         }
 
@@ -479,8 +475,8 @@ namespace Oblato.UserControls.ResultVisuals
 
             if (LFKRadio.IsChecked.Value)
             {
-                LFKDisplayUnit.Visibility = Visibility.Visible;
-                LFDisplayUnit.Visibility = Visibility.Collapsed;
+                LFKDisplayUnitCombo.Visibility = Visibility.Visible;
+                LFDisplayUnitCombo.Visibility = Visibility.Collapsed;
                 SelectedLFKPanel.Visibility = Visibility.Visible;
                 SelectedLastfallPanel.Visibility = Visibility.Collapsed;
 
@@ -492,8 +488,8 @@ namespace Oblato.UserControls.ResultVisuals
             }
             else
             {
-                LFKDisplayUnit.Visibility = Visibility.Collapsed;
-                LFDisplayUnit.Visibility = Visibility.Visible;
+                LFKDisplayUnitCombo.Visibility = Visibility.Collapsed;
+                LFDisplayUnitCombo.Visibility = Visibility.Visible;
                 SelectedLFKPanel.Visibility = Visibility.Collapsed;
                 SelectedLastfallPanel.Visibility = Visibility.Visible;
 
@@ -522,8 +518,8 @@ namespace Oblato.UserControls.ResultVisuals
                 return;
             }
 
-            LFKResultDisplayUnit ddUnit = VManager.LFKDisplayUnit;
-            Dictionary<int, TriangleElement> eleResults = DataManager.Instance.Output.TriangleResult.CurrentTriangles;
+            LFKResultDisplayUnit displayUnit = VManager.LFKDisplayUnit;
+            Dictionary<int, TriangleElement> triangles = DataManager.Instance.Output.TriangleResult.CurrentTriangles;
 
             // Get the Max and Min Element Result from fe results
             // find element results
@@ -533,8 +529,8 @@ namespace Oblato.UserControls.ResultVisuals
             var FEResultMax = CurrentFEResult.MaxFEElementResult;
             var FEResultMin = CurrentFEResult.MinFEElementResult;
 
-            maxElem = FEResultMax.GetValue(ddUnit);
-            minElem = FEResultMin.GetValue(ddUnit);
+            maxElem = FEResultMax.GetValue(displayUnit);
+            minElem = FEResultMin.GetValue(displayUnit);
 
             if (VManager.IsFilterEnabled == true)
             {
@@ -548,12 +544,11 @@ namespace Oblato.UserControls.ResultVisuals
             double difference = maxElem - minElem;
             bool maxMinEqual = maxElem == minElem;
 
-            foreach (var elem in eleResults.Values)
+            foreach (var elem in triangles.Values)
             {
-                int key = elem.ID;
                 // This throws if a current triangle has no visual, so the dictionary must have
                 // been built from the same CurrentTriangles by CreateMesh.
-                ResultTriangle elemVis = this.IDResultvisualDict[key];
+                ResultTriangle elemVis = this.IDResultvisualDict[elem.ID];
 
                 elemVis.UpdateLabels();
 
@@ -586,10 +581,10 @@ namespace Oblato.UserControls.ResultVisuals
                     neighbors++;
                 }
 
-                double value = res.GetValue(ddUnit);
+                double value = res.GetValue(displayUnit);
                 // The tooltip is built before filter clamping, so it always shows the unclamped
                 // value, rounded to 3 decimals.
-                string description = string.Format("ID: {0}\n{1}: {2}", res.ElementID, ddUnit.ToString(), Math.Round(value, 3));
+                string description = string.Format("ID: {0}\n{1}: {2}", res.ElementID, displayUnit.ToString(), Math.Round(value, 3));
 
                 if (VManager.IsFilterEnabled == true)
                 {
@@ -602,15 +597,15 @@ namespace Oblato.UserControls.ResultVisuals
 
                 if (n1Res != null)
                 {
-                    average += n1Res.GetValue(ddUnit);
+                    average += n1Res.GetValue(displayUnit);
                 }
                 if (n2Res != null)
                 {
-                    average += n2Res.GetValue(ddUnit);
+                    average += n2Res.GetValue(displayUnit);
                 }
                 if (n3Res != null)
                 {
-                    average += n3Res.GetValue(ddUnit);
+                    average += n3Res.GetValue(displayUnit);
                 }
 
                 double colorCoding = double.NaN;
@@ -704,7 +699,7 @@ namespace Oblato.UserControls.ResultVisuals
         /// <summary>
         /// Removes all result shapes in the canvas
         /// </summary>
-        public void ClearResultview()
+        public void ClearResultView()
         {
             // The canvas is cleared on the UI thread, while the dictionary is cleared on the
             // calling thread.
