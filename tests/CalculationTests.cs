@@ -16,7 +16,7 @@ namespace Tests
     public class CalculationTests
     {
         static readonly string Solver = Path.Combine(Path.GetDirectoryName(typeof(CalculationTests).Assembly.Location),
-            "..", "..", "..", "..", "000_Oblato", "bin", "Release", "net48", "oofem_2.4", "oofem.exe");
+            "..", "..", "..", "..", "Oblato", "bin", "Release", "net48", "oofem_2.4", "oofem.exe");
 
         // FEProcessor.ExecuteFEProcess and FEConnector.ExecuteFEProgram mention MessageBox, so under Mono
         // their steps run here in the same order: mesh, then per load case and combination reset the
