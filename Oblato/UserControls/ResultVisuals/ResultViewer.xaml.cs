@@ -643,14 +643,14 @@ namespace Oblato.UserControls.ResultVisuals
 
         private void UpdateUnit()
         {
-            var key = VManager.LFKDisplayUnit;
+            var displayUnit = VManager.LFKDisplayUnit;
             if (!LFKRadio.IsChecked.Value)
             {
                 // Load-case units are mapped to the combination unit so one switch can cover both.
-                key = Util.HelperMethods.GetLfkUnitForLfUnit(VManager.LFDisplayUnit);
+                displayUnit = Util.HelperMethods.GetLfkUnitForLfUnit(VManager.LFDisplayUnit);
             }
 
-            switch (key)
+            switch (displayUnit)
             {
                 case Util.LFKResultDisplayUnit.M11:
                 case Util.LFKResultDisplayUnit.M22:
